@@ -1,0 +1,7 @@
+namespace Splash {
+    /// <summary>
+    /// Uses ArcadeGameManager's behaviour unchanged under its own type.
+    /// </summary>
+    public class ChallengeGameManager : ArcadeGameManager {
+    }
+}

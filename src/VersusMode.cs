@@ -1,0 +1,10 @@
+namespace Splash 
+{
+	//The order of this enum MUST match the order of entires in the .csv file
+	public enum VersusMode
+	{
+		Versus = 0,
+		TeamVersus,
+		UnlinkTeamVersus
+	}
+}
