@@ -156,7 +156,7 @@ namespace Splash {
 				if (stuckPlayer != null) {
 					// The death stat and sounds run only once per life, not again while the player
 					// is dead or respawning.
-					if (!stuckPlayer.gameManager.already_dead [stuckPlayer.playerNumber -1] && !stuckPlayer.isRespawning) {
+					if (!stuckPlayer.gameManager.already_dead [(int)stuckPlayer.playerNumber -1] && !stuckPlayer.isRespawning) {
 						stuckPlayer.UpdateDeathStat ();
 						if (gameManager == null) {
 							gameManager = GameObject.Find ("GameManager").GetComponent<GameManager> ();
@@ -166,7 +166,7 @@ namespace Splash {
 							stuckPlayer.soundManager.PlaySound (PlayerSoundManager.PlayerSound.EJECT);
 						}
 					}
-					OutIconView o = stuckPlayer.gameManager.view.outicons [stuckPlayer.playerNumber - 1];
+					OutIconView o = stuckPlayer.gameManager.view.outicons [(int)stuckPlayer.playerNumber - 1];
 					o.GetComponent<OutIconView> ().setInactive ();
 					// The fall is reported even when the stat was skipped; the bubble is always
 					// destroyed at the limit.

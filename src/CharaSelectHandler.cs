@@ -262,7 +262,7 @@ namespace Splash
             {
                 // With no AI every slot that is not ready and has no pick (or holds an AI) shows
                 // an open podium.
-                if (menuDataManager.gameData.aiMode == AIMode.NO_AI && (!menuDataManager.gameData.playerReady[i]))
+                if (menuDataManager.gameData.aiMode == AIModeType.NO_AI && (!menuDataManager.gameData.playerReady[i]))
                 {
                     if ((menuDataManager.gameData.characters[i] == CharaName.NONE && menuDataManager.gameData.random[i] != true) || menuDataManager.gameData.ia[i])
                     {
@@ -524,7 +524,7 @@ namespace Splash
                 // AI count follows aiMode - 1; NO_AI uses 4 so the human-only threshold always
                 // passes once someone is ready.
                 aiNumber = (int)(menuDataManager.gameData.aiMode - 1);
-                if (menuDataManager.gameData.aiMode == AIMode.NO_AI)
+                if (menuDataManager.gameData.aiMode == AIModeType.NO_AI)
                 {
                     aiNumber = 4;
                 }
@@ -744,7 +744,7 @@ namespace Splash
 
             cursors[index].gameObject.SetActive(true);
 
-            if (menuDataManager.gameData.aiMode == AIMode.NO_AI)
+            if (menuDataManager.gameData.aiMode == AIModeType.NO_AI)
             {
                 podiums[index].SetActive(true);
             }

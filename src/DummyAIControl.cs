@@ -505,7 +505,7 @@ namespace Splash {
             {
                 SuperShinobi ninja = (SuperShinobi)currentSuper;
                 //Checks if player is in shuriken shot
-                if (ninja.state == SuperShinobi.State.RUN)
+                if (ninja.state == SuperShinobi.SuperState.SHURIKEN)
                 {
                     Vector3 shurDir = ninja.GetShurikenDirection(true);
                     Vector3 shurPos = ninja.GetShurikenPosition(true);
@@ -674,7 +674,7 @@ namespace Splash {
             else if (currentSuper is SuperShinobi)
             {
                 SuperShinobi ninja = (SuperShinobi)currentSuper;
-                if (ninja.state == SuperShinobi.State.RUN)
+                if (ninja.state == SuperShinobi.SuperState.SHURIKEN)
                 {
                     Vector3 shurDir = ninja.GetShurikenDirection(true);
                     Vector3 shurPos = ninja.GetShurikenPosition(true);
@@ -1019,11 +1019,11 @@ namespace Splash {
             if(GetComponent<GhostPlayer>() != null && GetComponent<GhostPlayer>().enabled)
             {
                 m_Attack = Vector3.down;
-                GetComponent<GhostPlayer>().Move(direction.x, true, direction.y, m_Attack, m_Dash);
+                GetComponent<GhostPlayer>().Move(direction.x, true, direction.y, m_Attack, m_Dash, m_Jump);
             }
             else if (GetComponent<PlayerCharacter>() != null && GetComponent<PlayerCharacter>().enabled)
             {
-                GetComponent<PlayerCharacter>().Move(direction.x, true, direction.y, m_Attack, m_Dash);
+                GetComponent<PlayerCharacter>().Move(direction.x, true, direction.y, m_Attack, m_Dash, m_Jump);
             }           
 
 

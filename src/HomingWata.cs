@@ -95,7 +95,7 @@ namespace Splash {
 					float closestDistance = -1f;
 
 					foreach (ArcadeTarget t in gameManager.GetComponent<ArcadeGameManager> ().currentTargets) {
-						if (t.state == ArcadeTarget.TargetState.ALIVE) {
+						if (t.state == ArcadeTarget.TargetState.MOVING) {
 							Vector3 diff = t.transform.position - transform.position;
 							
 							if (closestDistance < 0f || diff.magnitude < closestDistance) {

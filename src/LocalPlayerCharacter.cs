@@ -125,7 +125,7 @@ namespace Splash
 					{
 						// The direction is normalized, so the impulse is always 500 whatever the
 						// distance inside the circle.
-						component.m_PlayerPhysics.AddForce((component.transform.position - base.transform.position).normalized * dashGroundForce, ForceMode2D.Impulse);
+						component.m_PlayerPhysics.AddForce((component.transform.position - base.transform.position).normalized * dashGroundForce, 3);
 						this.playerFX.impactHardFX(component.transform.position, true);
 					}
 				}

@@ -76,7 +76,7 @@ namespace Splash {
             if (targetPlayer.platform == lastPlatform) {
                 arcadeGameManager.arcadeManager.finishMechanicaTime = false;
                 arcadeGameManager.arcadeManager.remainingTime = gameManager.remainingTime;
-                arcadeGameManager.ExitGame();
+                arcadeGameManager.ExitGame(null);
             }
             //Spawn sentinels
             for (int i = 0; i < sentiGunPointsUsed.Length ; i++) {
@@ -211,7 +211,7 @@ namespace Splash {
         {
             if (targetPlayer != null) {
                 foreach (var pipe in pipes) {
-                    if (pipe.m_PipeState == Pipe.PipeState.NONE) {
+                    if (pipe.m_PipeState == Pipe.PipeState.IDLE) {
                         // A pipe starts splashing once the player is within half a view width of
                         // it horizontally. It starts only from the NONE state.
                         if (Mathf.Abs(targetPlayer.transform.position.x - pipe.transform.position.x) < movingCamera.GetComponent<Camera>().Size().x) {

@@ -459,7 +459,7 @@ namespace Splash
                     MenuPlayerCharacter playerChar = collider.gameObject.GetComponent<MenuPlayerCharacter>();
                     if (playerChar != this && playerChar.grounded)
                     {
-                        playerChar.GetComponent<PlayerPhysics>().AddForce(((playerChar.transform.position - transform.position).normalized * dashGroundForce), PlayerPhysics.ForceMode.EXTERNAL);
+                        playerChar.GetComponent<PlayerPhysics>().AddForce(((playerChar.transform.position - transform.position).normalized * dashGroundForce), 3);
                         GetComponent<PlayerFX>().impactHardFX(playerChar.transform.position);
                     }
                 }

@@ -31,7 +31,7 @@ public class QualityOverall : OptionItem {
         base.UpdateLanguage();
         values = new string[QualitySettings.names.Length];
         for(int i=0;i<values.Length;i++){
-            string currentText = SingletonScriptableObject<TextLanguages>.Instance.GetWord((TextCode)((int)TextCode.low + i)).ToUpper();
+            string currentText = SingletonScriptableObject<TextLanguages>.Instance.GetWord((TextCode)((int)TextCode.fastest + i)).ToUpper();
             if(string.IsNullOrEmpty(currentText)){
                 values[i] = QualitySettings.names[i];
             }else{

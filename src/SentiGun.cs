@@ -371,7 +371,7 @@ namespace Splash
                         foreach (ArcadeTarget target in gameManager.GetComponent<ArcadeGameManager>().currentTargets)
                         {
                             Debug.Log("SENTI GUN ARCADE TARGET: " + target);
-                            if (target != null && target.state == ArcadeTarget.State.IDLE)
+                            if (target != null && target.state == ArcadeTarget.TargetState.MOVING)
                             {
                                 Vector3 deltaPos = target.transform.position - transform.position;
                                 Debug.Log("SENTI GUN ARCADE DELTAPOS: " + deltaPos + " " + shootingMagnitude);

@@ -186,6 +186,8 @@ namespace Splash
 		/// <summary>
 		/// The optional parameter is set only when its name is non-empty.
 		/// </summary>
+		public static void PlayOneShot(string eventName, Vector3 position) { PlayOneShot(eventName, position, maxVolume); }
+
 		public static void PlayOneShot(string eventName, Vector3 position, float volume, PlayerPitch pitch = PlayerPitch.NONE, string parameter = "", float value = -1)
 		{
 			if (string.IsNullOrEmpty(eventName))

@@ -172,7 +172,7 @@ namespace Splash
                         if(player != null && player.GetComponent<PlayerCharacter>() != null)
                         {
                             // Wind force is applied every physics step, only while blowing.
-                            player.GetComponent<PlayerPhysics>().AddForce(new Vector2(windDir * windForce, 0));
+                            player.GetComponent<PlayerPhysics>().AddForce(new Vector2(windDir * windForce, 0), 0);
                         }
                     }
                     if(gameManager is ArcadeGameManager)
@@ -180,7 +180,7 @@ namespace Splash
                         ArcadeGameManager aGM = gameManager.GetComponent<ArcadeGameManager>();
                         foreach (var target in aGM.currentTargets)
                         {
-                            if(target.state == TargetState.ACTIVATED)
+                            if(target.state == ArcadeTarget.TargetState.MOVING)
                             {
                                 // Active targets are pushed three times as hard as players.
                                 target.GetComponent<Rigidbody2D>().AddForce(windForce * 3 * Vector2.right * windDir);

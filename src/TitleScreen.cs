@@ -42,7 +42,7 @@ namespace Splash
         Spine.Unity.SkeletonAnimation[] introAnim = new Spine.Unity.SkeletonAnimation[4];
 
         Chronometer delayJingleTimer = new Chronometer(1f, 1f);
-        Chronometer introTimer = new Chronometer(-1f);
+        Chronometer introTimer = new Chronometer(-1f, 0f);
         Chronometer delayTimer = new Chronometer(-1f, 0.5f);
 
         void Start()

@@ -264,7 +264,7 @@ namespace Splash {
 				// Waiting for SuperRunning to be false lets the last super finish before the game
 				// exits.
 				if (CountSuperPlayers () == CountPlayers () && !SuperRunning ()) {
-					ExitGame ();
+					ExitGame (null);
 
 					tutorialPhase = TutorialPhase.VOILA;
 					controls.gameObject.SetActive (false);

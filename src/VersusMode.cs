@@ -5,6 +5,7 @@ namespace Splash
 	{
 		Versus = 0,
 		TeamVersus,
-		UnlinkTeamVersus
+		UnlinkTeamVersus,
+		SoloVersus = Versus, FreeForAll = Versus, FFAVersus = Versus, FFA = Versus
 	}
 }

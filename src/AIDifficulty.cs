@@ -1,0 +1,10 @@
+namespace Splash
+{
+	// AIDifficultyItem's menu order: easy, medium, hard.
+	public enum AIDifficulty
+	{
+		EASY,
+		NORMAL,
+		HARD
+	}
+}

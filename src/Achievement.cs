@@ -1,0 +1,36 @@
+namespace Splash
+{
+	// Order of VictoryAchievement.achievementTitles and achievementScore.
+	public enum Achievement
+	{
+		DAREDEVIL,
+		SUPERWIN,
+		AIRHEART,
+		GROUNDED,
+		CAMERASHY,
+		ITEMMADMAN,
+		DRYSPELL,
+		POUNDINGIT,
+		GOLDSTAR,
+		SUPERSOAKED,
+		TWITCHYFINGERS,
+		DATGUY,
+		RIGGED,
+		PURIST,
+		DIAMONDCRAP,
+		SOCLOSE,
+		MEGAMAN,
+		BOMBERMAN,
+		SNIPERELITE,
+		BUBBLEBOBBLE,
+		SUICIDEBOMBER,
+		FCKINGX,
+		AVERAGEMAN,
+		FORHONOR,
+		PUNCHOUT,
+		EXPEDITIVE,
+		WHACK_A_MOLE,
+		MISTER_FREEZE,
+		AVALANCHED
+	}
+}

@@ -1,0 +1,9 @@
+namespace Splash
+{
+	public enum AchievementType
+	{
+		NONE,
+		STALEMATE,
+		LEADING
+	}
+}

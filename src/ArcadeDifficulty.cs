@@ -1,0 +1,11 @@
+namespace Splash
+{
+	// ArcadeDifficultyMenu's order: easy, medium, hard.
+	public enum ArcadeDifficulty
+	{
+		EASY,
+		NORMAL,
+		HARD,
+		NONE
+	}
+}

@@ -1,0 +1,8 @@
+namespace Splash
+{
+	public enum BigBossHandType
+	{
+		LEFT,
+		RIGHT
+	}
+}

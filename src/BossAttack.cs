@@ -1,0 +1,12 @@
+namespace Splash
+{
+	// The first four follow BigBoss.bossAttackProb; SUPER is never drawn.
+	public enum BossAttack
+	{
+		FIRE,
+		LASER,
+		MOVE,
+		GWAHAHA,
+		SUPER
+	}
+}

@@ -1,0 +1,10 @@
+namespace Splash
+{
+	// Order of BigBoss.supers.
+	public enum BossSuper
+	{
+		LUCHA,
+		LUCHADETTE,
+		SHINOBI
+	}
+}

@@ -1,0 +1,20 @@
+namespace Splash
+{
+	public enum DeathType
+	{
+		NONE,
+		WATERED,
+		DASHED,
+		DASHING,
+		ICEY,
+		ICEY_DASHED,
+		BUBBLE,
+		SPIKED,
+		GOLDPACK,
+		SUPER,
+		FRIENDLY,
+		COLLISION,
+		LEVEL_GIMMICK,
+		SUDDEN_DEATH
+	}
+}

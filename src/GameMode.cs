@@ -1,0 +1,9 @@
+namespace Splash
+{
+	public enum GameMode
+	{
+		Local,
+		Online,
+		Arcade
+	}
+}

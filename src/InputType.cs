@@ -1,0 +1,10 @@
+namespace Splash
+{
+	public enum InputType
+	{
+		Joystick,
+		KeyboardMouse,
+		KeyMouse = KeyboardMouse,
+		MouseKeyboard = KeyboardMouse
+	}
+}

@@ -1,0 +1,12 @@
+namespace Splash
+{
+	// LoadController.animName order.
+	public enum LoadControllerState
+	{
+		MOVE,
+		JETPACK,
+		SHOOT,
+		STOMP,
+		SUPER
+	}
+}

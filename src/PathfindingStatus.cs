@@ -1,0 +1,8 @@
+namespace Splash
+{
+	public enum PathfindingStatus
+	{
+		SUCCESS,
+		FAILURE
+	}
+}

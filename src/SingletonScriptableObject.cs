@@ -1,0 +1,29 @@
+using UnityEngine;
+
+namespace Splash
+{
+	/// <summary>
+	/// A global manager asset, made on first use and initialised once.
+	/// </summary>
+	public class SingletonScriptableObject<T> : ScriptableObject where T : SingletonScriptableObject<T>
+	{
+		private static T instance;
+
+		public static T Instance
+		{
+			get
+			{
+				if (instance == null)
+				{
+					instance = CreateInstance<T>();
+					instance.Init();
+				}
+				return instance;
+			}
+		}
+
+		public virtual void Init()
+		{
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace Splash
+{
+	// SuperModeItem's menu order: none, default, double gain.
+	public enum SuperMode
+	{
+		Off,
+		Default,
+		DoubleGain
+	}
+}

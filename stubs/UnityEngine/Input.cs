@@ -1,0 +1,14 @@
+// Stands in for UnityEngine.Input: keys, buttons and axes read from the StandIn input state.
+namespace UnityEngine
+{
+	public static class Input
+	{
+		public static float GetAxis(string axisName) => StandIn.Axis(axisName);
+		public static bool GetButton(string buttonName) => StandIn.IsHeld(buttonName);
+		public static bool GetButtonDown(string buttonName) => StandIn.WasPressed(buttonName);
+		public static bool GetButtonUp(string buttonName) => StandIn.WasReleased(buttonName);
+		public static bool GetMouseButton(int button) => StandIn.IsHeld("Mouse" + button);
+		public static Vector3 mousePosition => Vector3.zero;
+		public static string inputString => StandIn.Typed;
+	}
+}

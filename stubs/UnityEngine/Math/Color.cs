@@ -1,0 +1,30 @@
+// Stands in for UnityEngine.Color: an RGBA colour of floats.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+	public struct Color : IEquatable<Color>
+	{
+		public float r;
+		public float g;
+		public float b;
+		public float a;
+
+		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+		public Color(float r, float g, float b) : this(r, g, b, 1f) { }
+
+		public static Color white => new Color(1f, 1f, 1f, 1f);
+		public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
+
+		public static Color operator +(Color x, Color y) => new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
+		public static Color operator -(Color x, Color y) => new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a);
+		public static bool operator ==(Color x, Color y) => x.Equals(y);
+		public static bool operator !=(Color x, Color y) => !x.Equals(y);
+
+		public bool Equals(Color o) => r.Equals(o.r) && g.Equals(o.g) && b.Equals(o.b) && a.Equals(o.a);
+		public override bool Equals(object o) => o is Color c && Equals(c);
+		public override int GetHashCode() => HashCode.Combine(r, g, b, a);
+		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
+	}
+}

@@ -1,0 +1,37 @@
+// Stands in for UnityEngine.Rigidbody2D: a body moved by Physics2D.Simulate.
+namespace UnityEngine
+{
+	public class Rigidbody2D : Component
+	{
+		float m_Mass = 1f;
+		internal Vector2 force;
+
+		public Vector2 velocity { get; set; }
+		public float gravityScale { get; set; } = 1f;
+		public bool isKinematic { get; set; }
+		public bool simulated { get; set; } = true;
+		public bool freezeRotation { get; set; }
+		public CollisionDetectionMode2D collisionDetectionMode { get; set; }
+
+		// The engine keeps the mass above a small minimum.
+		public float mass
+		{
+			get { return m_Mass; }
+			set { m_Mass = value < 0.0001f ? 0.0001f : value; }
+		}
+
+		public Vector2 position => transform.position;
+
+		// A force acts over the next physics step; an impulse changes the velocity at once.
+		public void AddForce(Vector2 f, ForceMode2D mode = ForceMode2D.Force)
+		{
+			if (mode == ForceMode2D.Impulse)
+				velocity += f / m_Mass;
+			else
+				force += f;
+		}
+
+		// No rotation is simulated, so the point of application only matters for torque, which is dropped.
+		public void AddForceAtPosition(Vector2 f, Vector2 point, ForceMode2D mode = ForceMode2D.Force) => AddForce(f, mode);
+	}
+}

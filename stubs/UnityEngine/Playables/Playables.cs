@@ -1,0 +1,5 @@
+// Stands in for UnityEngine.Playables, which the scripts only import.
+namespace UnityEngine.Playables
+{
+	public enum PlayState { Paused, Playing }
+}

@@ -1,0 +1,43 @@
+// Runs the program as a player does: its start, a scene name and an input script, in a data folder of the test's own.
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Splash.Tests
+{
+    public static class Game
+    {
+        public static string NewDataDir()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "splash-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        /// <summary>Starts the program on SCENE with the script on its standard input and returns what it printed.</summary>
+        public static string Run(string scene, string script, string dataDir = null)
+        {
+            string program = typeof(Splash.Start.Program).Assembly.Location;
+            ProcessStartInfo start = new ProcessStartInfo("dotnet")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                UseShellExecute = false,
+            };
+            start.ArgumentList.Add(program);
+            start.ArgumentList.Add(scene);
+            start.Environment["SPLASH_DATA_DIR"] = dataDir ?? NewDataDir();
+            using Process process = Process.Start(start);
+            var error = process.StandardError.ReadToEndAsync();
+            process.StandardInput.Write(script);
+            process.StandardInput.Close();
+            string output = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
+            return output + error.Result;
+        }
+    }
+}
