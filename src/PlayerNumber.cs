@@ -1,14 +1,14 @@
 namespace Splash
 {
-	// Player slots are 1-based; NONE and ALL sit where SoundManager.PlayerPitch has NONE and RANDOM.
+	// Player slots are 1-based; ALL (everyone, or no player such as the stage) is 0, as ControllerNumber.ALL.
 	public enum PlayerNumber
 	{
-		NONE,
+		NONE = -1,
+		ALL,
 		P1,
 		P2,
 		P3,
 		P4,
-		ALL,
 		PLAYER1 = P1
 	}
 }

@@ -1,6 +1,6 @@
 // Reads the input script, one step a line: `wait N`, `NAME [N]`, `NAME+NAME [N]`, `type TEXT`,
-// `plug P2` / `unplug P2`, `# comment`. A held control is released after its N frames (default 1),
-// and one more frame runs so the release is seen before the next step.
+// `plug P2` / `unplug P2`, `# comment`; in TEXT, \b is a backspace. A held control is released
+// after its N frames (default 1), and one more frame runs so the release is seen before the next step.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -30,7 +30,7 @@ namespace Splash.Start
                     StandIn.Frames(int.Parse(rest));
                     return;
                 case "type":
-                    foreach (char c in rest)
+                    foreach (char c in rest.Replace("\\b", "\b"))
                     {
                         StandIn.Type(c.ToString());
                         StandIn.Frame();

@@ -11,6 +11,7 @@ namespace Splash.Start
         {
             StandIn.RegisterScene("TitleScreen", TitleScreenScene.Build);
             StandIn.RegisterScene("NewMenu", NewMenuScene.Build);
+            OldMenuScenes.RegisterAll();
         }
     }
 }
