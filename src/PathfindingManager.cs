@@ -18,7 +18,7 @@ namespace Splash
 		{
 			path.Clear();
 			Camera view = Camera.main;
-			Vector3 origin = view.transform.position - new Vector3(view.orthographicSize * view.aspect, view.orthographicSize, 0f);
+			Vector3 origin = new Vector3(view.transform.position.x - view.orthographicSize * view.aspect, view.transform.position.y - view.orthographicSize, 0f);
 			int width = (int)System.Math.Ceiling(2f * view.orthographicSize * view.aspect / cellSize);
 			int height = (int)System.Math.Ceiling(2f * view.orthographicSize / cellSize);
 			int start = CellOf(from, origin, width, height);
@@ -27,19 +27,17 @@ namespace Splash
 			Dictionary<int, bool> blocked = new Dictionary<int, bool>();
 			Dictionary<int, float> cost = new Dictionary<int, float> { { start, 0f } };
 			Dictionary<int, int> cameFrom = new Dictionary<int, int>();
-			List<int> open = new List<int> { start };
+			// Ordered by cost so far plus straight distance to the goal.
+			PriorityQueue<int, float> open = new PriorityQueue<int, float>();
+			open.Enqueue(start, Distance(start, goal, width));
 			HashSet<int> closed = new HashSet<int>();
 
 			while (open.Count > 0)
 			{
-				// The open cell with the lowest cost plus straight distance to the goal.
-				int current = open[0];
-				foreach (int cell in open)
+				int current = open.Dequeue();
+				if (!closed.Add(current))
 				{
-					if (cost[cell] + Distance(cell, goal, width) < cost[current] + Distance(current, goal, width))
-					{
-						current = cell;
-					}
+					continue;
 				}
 				if (current == goal)
 				{
@@ -50,8 +48,6 @@ namespace Splash
 					path.Add(to);
 					return PathfindingStatus.SUCCESS;
 				}
-				open.Remove(current);
-				closed.Add(current);
 
 				for (int dx = -1; dx <= 1; dx++)
 				{
@@ -77,10 +73,7 @@ namespace Splash
 						{
 							cost[next] = newCost;
 							cameFrom[next] = current;
-							if (!open.Contains(next))
-							{
-								open.Add(next);
-							}
+							open.Enqueue(next, newCost + Distance(next, goal, width));
 						}
 					}
 				}

@@ -19,13 +19,14 @@ namespace Splash
 			superTimer.period = superPeriod;
 			superTimer.Reset();
 
-			float halfWidth = Camera.main.orthographicSize * Camera.main.aspect - 2f;
+			float halfHeight = Camera.main.GetComponent<ZoomingCamera>().originCameraSize;
+			float halfWidth = halfHeight * Camera.main.aspect - 2f;
 			for (int i = 0; i < chestCount; i++)
 			{
 				Item chest = Instantiate(chestPrefabs[Random.Range(0, chestPrefabs.Length)]);
 				// One chest in each equal slice of the width.
 				float x = -halfWidth + 2f * halfWidth * (i + Random.Range(0f, 1f)) / chestCount;
-				chest.transform.position = new Vector3(x, Camera.main.orthographicSize, 0f);
+				chest.transform.position = new Vector3(x, halfHeight, 0f);
 				if (Camera.main.GetComponent<MovingCamera>() != null)
 				{
 					chest.transform.position += new Vector3(0f, Camera.main.GetComponent<MovingCamera>().movingPos.y, 0f);
