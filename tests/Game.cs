@@ -2,6 +2,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -38,6 +39,18 @@ namespace Splash.Tests
             string output = process.StandardOutput.ReadToEnd();
             process.WaitForExit();
             return output + error.Result;
+        }
+
+        /// <summary>The printed lines that start with PREFIX.</summary>
+        public static string[] Lines(string output, string prefix)
+        {
+            return output.Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith(prefix)).ToArray();
+        }
+
+        /// <summary>The scenes loaded, in order.</summary>
+        public static string[] Scenes(string output)
+        {
+            return Lines(output, "[scene] ").Select(l => l.Substring(8)).ToArray();
         }
     }
 }

@@ -100,7 +100,7 @@ namespace UnityEngine
 				return tr;
 			}
 			foreach (RequireComponent req in type.GetCustomAttributes<RequireComponent>(true))
-				if (req.m_Type0 != null && GetComponent(req.m_Type0) == null)
+				if (req.m_Type0 != null && !req.m_Type0.IsAbstract && GetComponent(req.m_Type0) == null)
 					AddComponent(req.m_Type0);
 			Component c = Engine.Attach(this, type);
 			if (c is MonoBehaviour mb)

@@ -80,6 +80,7 @@ namespace Splash.Start
                 PlayerSoundManager s = Make<PlayerSoundManager>(CharaLabel(i) + "Sounds");
                 // The scene's list holds one gun sound more than the declared default.
                 s.Set("wataGunEvents", new string[7]);
+                s.Events(CharaLabel(i));
                 Prefab(s.gameObject);
                 sounds[i] = s;
             }
@@ -125,7 +126,7 @@ namespace Splash.Start
             go.AddComponent<MenuUserControl>();
             go.AddComponent<PlayerAnim>();
             go.AddComponent<MenuPlayerAnim>();
-            go.AddComponent<PlayerActions>();
+            PlayerActions actions = go.AddComponent<PlayerActions>();
             go.AddComponent<PlayerFX>();
 
             NumberBadge(go.transform);
@@ -140,7 +141,9 @@ namespace Splash.Start
             player.Set("m_CharAnimPrefab", Bodies());
             player.Set("m_CharArmPrefab", Arms());
             player.Set("playerSoundsPrefab", Sounds());
-            player.Set("wataPrefab", Water());
+            Wata water = Water();
+            player.Set("wataPrefab", water);
+            actions.wataPrefab = water;
             Prefab(go);
             return player;
         }

@@ -78,7 +78,10 @@ namespace Splash.Start
             return data;
         }
 
-        /// <summary>The arcade run's state, kept across scenes; made only when none is left over.</summary>
+        /// <summary>
+        /// The arcade run's state, kept across scenes; made only when none is left over. Its
+        /// gameManagerPrefab (an ArcadeGameManager) belongs to the stage builders and is still unset.
+        /// </summary>
         static ArcadeManager ArcadeManager()
         {
             GameObject kept = GameObject.Find("ArcadeManager");
@@ -88,7 +91,9 @@ namespace Splash.Start
             }
             ArcadeManager arcade = Make<ArcadeManager>("ArcadeManager");
             arcade.whiteScreen = SpriteObject("WhiteScreen", arcade.transform, 0f, 0f, false);
-            arcade.Set("bossExplosionPrefab", (SkeletonAnimation)Prefab(Anim("BossExplosion", null, 0f, 0f, "Explode").gameObject).GetComponent<SkeletonAnimation>());
+            SkeletonAnimation explosion = Anim("BossExplosion", null, 0f, 0f, "Explode");
+            Prefab(explosion.gameObject);
+            arcade.Set("bossExplosionPrefab", explosion);
             return arcade;
         }
 
@@ -226,7 +231,7 @@ namespace Splash.Start
             Ground("WallRight", t, 9.8f, 0f, 0.4f, 10.8f);
 
             // Seven squares a row, one per character and then the random square; a cursor at rest
-            // sits below the first column of its quarter.
+            // sits below a square of the first row (CAT, OWL, LUCHA, SHINOBI).
             Transform squares = Make("Squares", t).transform;
             PlayerSelect playerSelect = PlayerSelectPrefab();
             List<CharaSquare> squareList = new List<CharaSquare>();
@@ -249,7 +254,7 @@ namespace Splash.Start
 
             MenuPlayerCharacter playerPrefab = FighterParts.MenuPlayer();
             Transform cursorsParent = Make("Cursors", t).transform;
-            float[] cursorX = { -5.3f, -2.1f, 1.1f, 4.3f };
+            float[] cursorX = { -5.3f, -3.7f, -0.5f, 2.7f };
             PlayerCursor[] cursors = new PlayerCursor[4];
             Podium[] podiums = new Podium[4];
             for (int i = 0; i < 4; i++)
@@ -499,7 +504,8 @@ namespace Splash.Start
             ScoreFX scoreFX = Make<ScoreFX>("ScoreFX");
             scoreFX.Add<MeshRenderer>();
             scoreFX.Add<TextMesh>();
-            arcade.Set("scoreFXPrefab", (ScoreFX)Prefab(scoreFX.gameObject).GetComponent<ScoreFX>());
+            Prefab(scoreFX.gameObject);
+            arcade.Set("scoreFXPrefab", scoreFX);
             GameObject targetCount = Make("TargetCount", t, 0f, 1f, false);
             arcade.Set("arcadeTargetCountText", Label("Text", targetCount.transform));
             arcade.Set("topUi", topUi);

@@ -12,6 +12,8 @@ namespace Splash.Start
             StandIn.RegisterScene("TitleScreen", TitleScreenScene.Build);
             StandIn.RegisterScene("NewMenu", NewMenuScene.Build);
             OldMenuScenes.RegisterAll();
+            StageScene.RegisterAll();
+            TutorialScene.Register();
         }
     }
 }
