@@ -1,0 +1,404 @@
+// The arcade parts: the ArcadeGameManager prefab each stage hands the kept ArcadeManager (made from
+// the stage's own match manager, with the targets, the space army, the boss, its life bar and the
+// big boss), and the MechanicaCorridor scene.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using Spine.Unity;
+using UnityEngine;
+using static Splash.Start.SceneKit;
+
+namespace Splash.Start
+{
+    public static class ArcadeScene
+    {
+        /// <summary>The corridor: nine screens side by side, the last platform at the far end.</summary>
+        const int Screens = 9;
+        const float ScreenWidth = 19.2f;
+
+        static ArcadeTarget[] targets;
+        static BossLifebar lifebar;
+        static BigBoss bigBoss;
+
+        public static void Register()
+        {
+            StandIn.RegisterScene("MechanicaCorridor", Corridor);
+        }
+
+        /// <summary>
+        /// Called by a stage builder once its match manager is made: in an arcade run the kept
+        /// ArcadeManager spawns a copy of this stage's manager that is an ArcadeGameManager.
+        /// </summary>
+        public static void Stage(LocalGameManager manager)
+        {
+            GameObject data = GameObject.Find("GameData");
+            ArcadeManager arcade = ArcadeManager.instance;
+            if (arcade == null || data == null || data.GetComponent<MenuDataManager>().gameData.gameMode != GameMode.Arcade)
+            {
+                return;
+            }
+            arcade.Events("arcade");
+            GameObject player = Field<PlayerCharacter>(manager, "playerPrefab").gameObject;
+            ArcadeGameManager arcadeManager = Swap<ArcadeGameManager>(manager.gameObject, typeof(LocalGameManager));
+            arcadeManager.targets = Targets();
+            arcadeManager.Set("spaceArmyPrefab", Swap<SpaceArmyCharacter>(player, typeof(LocalPlayerCharacter)));
+            arcadeManager.Set("bossPrefab", Swap<BossPlayerCharacter>(player, typeof(LocalPlayerCharacter)));
+            arcadeManager.Set("bossLifebarPrefab", Lifebar());
+            arcadeManager.Set("bigBossPrefab", BigBoss());
+            arcade.Set("gameManagerPrefab", arcadeManager);
+        }
+
+        static T Field<T>(object target, string name) where T : class
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (f != null)
+                {
+                    return f.GetValue(target) as T;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// A prefab copy of source's hierarchy in which the component of type replaced becomes a T
+        /// (a sibling class), keeping the fields the two share, as the scene's prefab variant does.
+        /// </summary>
+        static T Swap<T>(GameObject source, Type replaced) where T : Component
+        {
+            Dictionary<UnityEngine.Object, UnityEngine.Object> map = new Dictionary<UnityEngine.Object, UnityEngine.Object>();
+            List<Component> from = new List<Component>();
+            GameObject copy = CopyTree(source, null, map, from, replaced, typeof(T));
+            foreach (Component c in from)
+            {
+                CopyFields(c, map[c], map);
+            }
+            Prefab(copy);
+            return copy.GetComponent<T>();
+        }
+
+        static GameObject CopyTree(GameObject source, Transform parent, Dictionary<UnityEngine.Object, UnityEngine.Object> map, List<Component> from, Type replaced, Type by)
+        {
+            GameObject go = Make(source.name, parent, 0f, 0f, source.activeSelf);
+            go.transform.localPosition = source.transform.localPosition;
+            go.transform.localEulerAngles = source.transform.localEulerAngles;
+            go.transform.localScale = source.transform.localScale;
+            go.layer = source.layer;
+            go.tag = source.tag;
+            map[source] = go;
+            map[source.transform] = go.transform;
+            foreach (Component c in source.GetComponentsInChildren<Component>(true))
+            {
+                if (c.gameObject != source || c is Transform)
+                {
+                    continue;
+                }
+                Type type = c.GetType() == replaced ? by : c.GetType();
+                map[c] = go.GetComponent(type) ?? go.AddComponent(type);
+                from.Add(c);
+            }
+            foreach (Transform child in source.transform)
+            {
+                CopyTree(child.gameObject, go.transform, map, from, replaced, by);
+            }
+            return go;
+        }
+
+        static void CopyFields(Component source, UnityEngine.Object target, Dictionary<UnityEngine.Object, UnityEngine.Object> map)
+        {
+            if (source is Behaviour b)
+            {
+                ((Behaviour)target).enabled = b.enabled;
+            }
+            bool engine = source.GetType().Assembly == typeof(Component).Assembly;
+            for (Type t = source.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+            {
+                if (!t.IsInstanceOfType(target))
+                {
+                    continue;
+                }
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!f.IsInitOnly && (engine || f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
+                    {
+                        f.SetValue(target, Remap(f.GetValue(source), map));
+                    }
+                }
+            }
+        }
+
+        static object Remap(object value, Dictionary<UnityEngine.Object, UnityEngine.Object> map)
+        {
+            switch (value)
+            {
+                case UnityEngine.Object o:
+                    return map.TryGetValue(o, out UnityEngine.Object copy) ? copy : o;
+                case Array a:
+                    Array array = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
+                    for (int i = 0; i < a.Length; i++)
+                    {
+                        array.SetValue(Remap(a.GetValue(i), map), i);
+                    }
+                    return array;
+                case IList list when value.GetType().IsGenericType:
+                    IList newList = (IList)Activator.CreateInstance(value.GetType());
+                    foreach (object item in list)
+                    {
+                        newList.Add(Remap(item, map));
+                    }
+                    return newList;
+            }
+            return value;
+        }
+
+        /// <summary>One gun skeleton per GunMode; child 0 is the muzzle flash the sentinels switch on.</summary>
+        static SkeletonAnimation[] Guns()
+        {
+            int count = Enum.GetValues(typeof(GunMode)).Length;
+            SkeletonAnimation[] guns = new SkeletonAnimation[count];
+            for (int i = 0; i < count; i++)
+            {
+                guns[i] = Anim(((GunMode)i) + "Canon", null, 0f, 0f, "idle", true);
+                guns[i].Add<BoneFollower>();
+                Make("Flash", guns[i].transform, 0.5f, 0f, false);
+                Prefab(guns[i].gameObject);
+            }
+            return guns;
+        }
+
+        /// <summary>The floating targets, one per difficulty (ArcadeDifficulty order); the hard one rolls a gun.</summary>
+        static ArcadeTarget[] Targets()
+        {
+            if (targets != null && targets[0] != null)
+            {
+                return targets;
+            }
+            SkeletonAnimation[] guns = Guns();
+            int count = guns.Length;
+            GameObject[] bullets = new GameObject[count];
+            float[] periods = new float[count];
+            GameObject water = FighterParts.Water().gameObject;
+            for (int i = 0; i < count; i++)
+            {
+                bullets[i] = water;
+                periods[i] = 0.5f;
+            }
+            targets = new ArcadeTarget[3];
+            for (int d = 0; d < targets.Length; d++)
+            {
+                SkeletonAnimation body = Anim("ArcadeTarget" + (ArcadeDifficulty)d, null, 0f, 0f, "idle", true);
+                body.Add<Rigidbody2D>().gravityScale = 0f;
+                CircleCollider2D circle = body.Add<CircleCollider2D>();
+                circle.radius = 0.5f;
+                circle.isTrigger = true;
+                Anim("Canon", body.transform, 0f, 0f, "idle", true);
+                ArcadeTarget target = body.Add<ArcadeTarget>();
+                target.Set("m_BaseAnim", body);
+                target.Set("meshRenderer", body.GetComponent<MeshRenderer>());
+                target.Set("guns", guns);
+                target.Set("bullets", bullets);
+                target.Set("shootingPeriod", periods);
+                target.Set("hardMode", d == (int)ArcadeDifficulty.HARD);
+                target.Events("arcade/target");
+                targets[d] = target;
+                Prefab(body.gameObject);
+            }
+            return targets;
+        }
+
+        /// <summary>The boss's bar: a masked sprite whose mask slides as life is lost.</summary>
+        static BossLifebar Lifebar()
+        {
+            if (lifebar != null)
+            {
+                return lifebar;
+            }
+            lifebar = Make<BossLifebar>("BossLifebar");
+            SpriteRenderer bar = SpriteObject("Lifebar", lifebar.transform, 0f, 0f, true, Sprite("Lifebar", 8f, 0.4f));
+            bar.material = Material("Lifebar");
+            bar.material.SetTexture("_MaskTex", new Texture { name = "LifebarMask" });
+            lifebar.Set("lifebar", bar);
+            Prefab(lifebar.gameObject);
+            return lifebar;
+        }
+
+        static Fireball FireballPrefab()
+        {
+            SkeletonAnimation ball = Anim("Fireball", null, 0f, 0f, "idle", true);
+            ball.Add<Rigidbody2D>().gravityScale = 0f;
+            ball.Add<CircleCollider2D>().isTrigger = true;
+            Fireball fireball = ball.Add<Fireball>().Events("arcade/fireball");
+            Prefab(ball.gameObject);
+            return fireball;
+        }
+
+        /// <summary>A sprite with a trigger that hurts the players for the boss's supers.</summary>
+        static GameObject Zone(string name, SuperBoss super, bool circle)
+        {
+            SkeletonAnimation zone = Anim(name, null, 0f, 0f, "idle", true);
+            zone.Add<SpriteRenderer>().sprite = Sprite(name);
+            zone.Add<Rigidbody2D>().gravityScale = 0f;
+            Collider2D c = circle ? (Collider2D)zone.Add<CircleCollider2D>() : zone.Add<PolygonCollider2D>();
+            c.isTrigger = true;
+            zone.Add<SuperBossCollision>().super = super;
+            return Prefab(zone.gameObject);
+        }
+
+        /// <summary>
+        /// The phase 2 boss: its skeleton and body, two hands, two eyes, the GWA/HA letters and
+        /// the three supers it throws (BossSuper order).
+        /// </summary>
+        static BigBoss BigBoss()
+        {
+            if (bigBoss != null)
+            {
+                return bigBoss;
+            }
+            SkeletonAnimation body = Anim("BigBoss", null, 0f, 2f, "idle", true);
+            body.Add<Rigidbody2D>().gravityScale = 0f;
+            body.Add<PolygonCollider2D>();
+            bigBoss = body.Add<BigBoss>().Events("arcade/bigboss");
+            Fireball fireball = FireballPrefab();
+            GameObject laser = Prefab(SpriteObject("BossLaserCharge", null).gameObject);
+            SkeletonAnimation laserWata = Anim("BossLaserWata", null, 0f, 0f, "idle", true, false);
+            laserWata.Add<BoxCollider2D>().isTrigger = true;
+            Prefab(laserWata.gameObject);
+
+            BigBossHand[] hands = new BigBossHand[2];
+            for (int i = 0; i < hands.Length; i++)
+            {
+                SkeletonAnimation hand = Anim(((BigBossHandType)i) + "Hand", body.transform, i == 0 ? -4f : 4f, -1f, "idle", true);
+                hand.Add<CircleCollider2D>();
+                if (i == 1)
+                {
+                    hand.transform.localScale = new Vector3(-1f, 1f, 1f);
+                }
+                hands[i] = hand.Add<BigBossHand>().Events("arcade/bigboss");
+                hands[i].Set("bigBoss", bigBoss);
+                hands[i].Set("laserPrefab", laser);
+                hands[i].Set("laserWataPrefab", laserWata);
+                hands[i].Set("fireballPrefab", fireball);
+            }
+            BigBossEye[] eyes = new BigBossEye[2];
+            for (int i = 0; i < eyes.Length; i++)
+            {
+                eyes[i] = Make<BigBossEye>("Eye" + (i + 1), body.transform, i == 0 ? -0.8f : 0.8f, 1f).Set("bigBoss", bigBoss);
+            }
+            SkeletonAnimation letter = Anim("BigBossLetter", null, 0f, 0f, "letter");
+            letter.Add<BigBossLetter>().Set("fireballPrefab", fireball);
+            Prefab(letter.gameObject);
+
+            bigBoss.Set("hands", hands);
+            bigBoss.Set("eyes", eyes);
+            bigBoss.Set("letterPrefab", letter.GetComponent<BigBossLetter>());
+            bigBoss.Set("supers", new SuperBoss[] { LuchaSuper(), LuchadetteSuper(), ShinobiSuper() });
+            Prefab(body.gameObject);
+            return bigBoss;
+        }
+
+        static SuperBoss LuchaSuper()
+        {
+            SkeletonAnimation go = Anim("SuperLuchaBoss", null, 0f, 0f, "idle", true);
+            SuperLuchaBoss super = go.Add<SuperLuchaBoss>().Events("arcade/boss");
+            PolygonCollider2D hit = Make<PolygonCollider2D>("Collision", go.transform);
+            hit.isTrigger = true;
+            hit.enabled = false;
+            hit.Add<SuperBossCollision>().super = super;
+            super.Set("m_ArrowPrefab", Prefab(SpriteObject("LuchaArrow", null).gameObject));
+            Prefab(go.gameObject);
+            return super;
+        }
+
+        static SuperBoss LuchadetteSuper()
+        {
+            SkeletonAnimation go = Anim("SuperLuchadetteBoss", null, 0f, 0f, "idle", true);
+            SuperLuchadetteBoss super = go.Add<SuperLuchadetteBoss>().Events("arcade/boss");
+            super.Set("slapPrefab", Prefab(Anim("Slap", null, 0f, 0f, "luchadette_slap").gameObject));
+            super.Set("superZonePrefab", Zone("LuchadetteZone", null, true));
+            Prefab(go.gameObject);
+            return super;
+        }
+
+        static SuperBoss ShinobiSuper()
+        {
+            SkeletonAnimation go = Anim("SuperShinobiBoss", null, 0f, 0f, "idle", true);
+            SuperShinobiBoss super = go.Add<SuperShinobiBoss>().Events("arcade/boss");
+            super.Set("superZonePrefab", Prefab(SpriteObject("ShinobiZone", null).gameObject));
+            super.shurikenPrefab = Zone("Shuriken", null, true);
+            super.Set("sakuraPetalPrefab", Prefab(SpriteObject("SakuraPetal", null).gameObject));
+            Prefab(go.gameObject);
+            return super;
+        }
+
+        /// <summary>Runs one of the stage builder's own steps (the parts every stage shares).</summary>
+        static object Common(string step, params object[] args)
+        {
+            return typeof(StageScene).GetMethod(step, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Invoke(null, args);
+        }
+
+        /// <summary>
+        /// The Mechanica corridor: a stage's common parts with a moving camera that carries the
+        /// game limit, the corridor level (floor, pipes, the last platform), the screens under
+        /// MechanicaCorridorManager, the parallax backdrops and the sentinel spawn points.
+        /// </summary>
+        static void Corridor()
+        {
+            InputManager().gameObject.AddComponent<PadBindings>();
+            Camera camera = (Camera)Common("StageCamera", true);
+            LocalGameManager manager = (LocalGameManager)Common("GameManager");
+            Common("GameLimit");
+            GameObject.Find("GameLimit").transform.SetParent(camera.transform, false);
+            Common("Spawn");
+            Common("PauseScreen");
+            Common("DeathEffect");
+            Make<PathfindingManager>("PathfindingManager");
+
+            GameObject level = Make("CorridorLevel");
+            float end = (Screens - 1) * ScreenWidth;
+            StageScene.Ground("Floor", level.transform, end / 2f - 2f, -3.25f, end + 15.2f);
+            StageScene.Ground("Step", level.transform, 2f * ScreenWidth, -2.5f, 3f, 1f);
+            for (int i = 1; i < Screens - 1; i += 2)
+            {
+                SkeletonAnimation pipe = Anim("Pipe" + i, level.transform, i * ScreenWidth + 4f, -2.8f, "idle");
+                SkeletonAnimation jet = Anim("WaterJet", pipe.transform, 0f, 2f, null, false, false);
+                BoxCollider2D hit = Make<BoxCollider2D>("Jet", jet.transform, 0f, 0f, false);
+                hit.size = new Vector2(0.6f, 4f);
+                hit.isTrigger = true;
+                Pipe p = pipe.Add<Pipe>().Events("arcade/pipe");
+                p.updatePipeDir = true;
+                p.Set("m_WaterJetAnim", jet);
+            }
+            BoxCollider2D last = StageScene.Ground("LastPlatform", level.transform, end + 7.6f, -3.25f, 4f, 0.5f, "MovingPlatform");
+            last.Add<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+            PatrolPlatform platform = last.Add<PatrolPlatform>();
+            platform.amplitude = 0f;
+
+            MechanicaCorridorManager corridor = Make<MechanicaCorridorManager>("MechanicaCorridorManager");
+            for (int i = 0; i < Screens; i++)
+            {
+                CorridorScreen screen = Make<CorridorScreen>("Screen" + (i + 1), corridor.transform, i * ScreenWidth, 0f);
+                screen.extends = new ScreenExtends(i == 0 ? 0 : -1, i == Screens - 1 ? 0 : 1, 0, 0);
+            }
+            GameObject[] backdrops = new GameObject[2];
+            for (int i = 0; i < backdrops.Length; i++)
+            {
+                SpriteRenderer back = SpriteObject("Parrallax" + (i + 1), null, 0f, 0f, true, Sprite("Parrallax" + (i + 1), 40f + 20f * i, 10.8f));
+                back.Add<Parrallax>().amplitude = 1f + i;
+                backdrops[i] = back.gameObject;
+            }
+            GameObject[] spawnPoints = new GameObject[3];
+            for (int i = 0; i < spawnPoints.Length; i++)
+            {
+                spawnPoints[i] = Make("SentiGunSpawn" + (i + 1), corridor.transform.parent, (2 * i + 1.5f) * ScreenWidth, 0f);
+            }
+            corridor.movingObjects = backdrops;
+            corridor.Set("corridorLevel", level);
+            corridor.Set("sentiGunSpawnPoints", spawnPoints);
+            corridor.Set("lastPlatform", platform);
+            manager.Set("levelGimmick", corridor);
+            Stage(manager);
+        }
+    }
+}

@@ -1,0 +1,27 @@
+// The tutorial jobs, reached from the main menu's TUTORIAL entry.
+using System;
+using Xunit;
+
+namespace Splash.Tests
+{
+    public class TutorialTests
+    {
+        // TUTORIAL is two entries above VERSUS; P1's pad then joins from its HUD panel.
+        const string ToTutorial = "wait 60\nKMConfirm\nwait 30\nKMConfirm\nwait 300\nKMVertical+\nwait 10\nKMVertical+\nwait 10\nKMJump\nwait 400\n"
+            + "P1.Action1\nwait 400\n";
+        const string PauseAndPickNext = "P1.Start\nwait 10\nP1.LeftStickDown 3\nwait 5\nP1.Action1\n";
+
+        [Fact]
+        public void ThePauseMenuRestartsTrainsAndGoesBackToTheMenu()
+        {
+            string script = ToTutorial + "P1.LeftStickRight 90\nwait 30\nP1.Start\nwait 10\nP1.Action1\nwait 300\n"
+                + PauseAndPickNext + "wait 300\n" + PauseAndPickNext + "wait 600\n" + PauseAndPickNext + "wait 600\n";
+            string output = Game.Run("TitleScreen", script);
+            Assert.Equal(new[] { "TitleScreen", "NewMenu", "Tutorial", "NewMenu" }, Game.Scenes(output));
+            Assert.Contains("[text] LoadController/SHOOT: SHOOT", output);
+            int training = output.IndexOf("[text] PlayerCharacter(Clone)/PlayerNumber/Number: P4", StringComparison.Ordinal);
+            Assert.True(training > output.IndexOf("[scene] Tutorial", StringComparison.Ordinal));
+            Assert.DoesNotContain("[error]", output.Substring(training));
+        }
+    }
+}
