@@ -1,12 +1,12 @@
 namespace Splash
 {
-	// MatchType's menu order: stocks, time.
+	// MatchType's menu order: stocks, time. VictoryManager ranks a stock match under LastStock.
 	public enum MatchMode
 	{
 		Stock,
 		Time,
-		LastStock,
 		PointLimit,
-		Stocks = Stock
+		Stocks = Stock,
+		LastStock = Stock
 	}
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace Splash
 {
 	/// <summary>
-	/// A global manager asset, made on first use and initialised once.
+	/// A global manager asset, loaded by its type's name on first use and initialised once.
 	/// </summary>
 	public class SingletonScriptableObject<T> : ScriptableObject where T : SingletonScriptableObject<T>
 	{
@@ -15,7 +15,7 @@ namespace Splash
 			{
 				if (instance == null)
 				{
-					instance = CreateInstance<T>();
+					instance = Resources.Load<T>(typeof(T).Name);
 					instance.Init();
 				}
 				return instance;

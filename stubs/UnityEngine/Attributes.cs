@@ -33,9 +33,14 @@ namespace UnityEngine
 
 	public static class Resources
 	{
-		// Art and data assets come back as blank placeholders; scene objects cannot be loaded.
+		internal static readonly System.Collections.Generic.Dictionary<string, Object> assets = new System.Collections.Generic.Dictionary<string, Object>();
+
+		// The assets the start adds come back as added; other art and data assets as blank
+		// placeholders; scene objects cannot be loaded.
 		public static T Load<T>(string path) where T : Object
 		{
+			if (assets.TryGetValue(path, out Object added) && added is T found)
+				return found;
 			if (typeof(ScriptableObject).IsAssignableFrom(typeof(T)))
 				return (T)(Object)ScriptableObject.CreateInstance(typeof(T));
 			if (typeof(GameObject).IsAssignableFrom(typeof(T)) || typeof(Component).IsAssignableFrom(typeof(T)) || typeof(T).IsAbstract)

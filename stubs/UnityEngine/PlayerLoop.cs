@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -183,10 +184,23 @@ namespace UnityEngine
 			}
 		}
 
+		// The project's script execution order: scripts of a type (or of a type derived from it) with
+		// a lower number run first; the others keep their creation order at 0.
+		internal static readonly Dictionary<Type, int> executionOrder = new Dictionary<Type, int>();
+
+		static int Order(MonoBehaviour mb)
+		{
+			for (Type t = mb.GetType(); t != null; t = t.BaseType)
+				if (executionOrder.TryGetValue(t, out int order))
+					return order;
+			return 0;
+		}
+
 		static void Pass(string message)
 		{
 			behaviours.RemoveAll(b => b.destroyed);
-			foreach (MonoBehaviour mb in behaviours.ToArray())
+			IEnumerable<MonoBehaviour> ordered = executionOrder.Count == 0 ? behaviours.ToArray() : behaviours.OrderBy(Order).ToArray();
+			foreach (MonoBehaviour mb in ordered)
 				if (mb.on && mb.started && !mb.destroyed)
 					Call(mb, message);
 		}

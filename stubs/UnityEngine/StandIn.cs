@@ -40,6 +40,12 @@ namespace UnityEngine
 				Engine.Frame();
 		}
 
+		/// <summary>The project setting that runs a script type's messages before (negative) or after (positive) the others.</summary>
+		public static void SetExecutionOrder(Type script, int order) => Engine.executionOrder[script] = order;
+
+		/// <summary>Adds an asset that Resources.Load(path) hands back, as the project's asset folders would.</summary>
+		public static void AddResource(string path, Object asset) => Resources.assets[path] = asset;
+
 		public static bool QuitRequested { get; internal set; }
 		public static int FrameCount => Time.frames;
 

@@ -11,6 +11,25 @@ using static Splash.Start.SceneKit;
 
 namespace Splash.Start
 {
+    /// <summary>
+    /// Wakes an object once the match manager has made its players: in the project the manager's
+    /// scripts start first, here the arcade manager is spawned after the scene's objects.
+    /// </summary>
+    public class AfterManager : MonoBehaviour
+    {
+        public GameObject held;
+
+        void Update()
+        {
+            GameObject manager = GameObject.Find("GameManager");
+            if (manager != null && manager.GetComponent<GameManager>().players != null)
+            {
+                held.SetActive(true);
+                Destroy(gameObject);
+            }
+        }
+    }
+
     public static class ArcadeScene
     {
         /// <summary>The corridor: nine screens side by side, the last platform at the far end.</summary>
@@ -96,7 +115,7 @@ namespace Splash.Start
                     continue;
                 }
                 Type type = c.GetType() == replaced ? by : c.GetType();
-                map[c] = go.GetComponent(type) ?? go.AddComponent(type);
+                map[c] = Added(go, type, map) ?? go.AddComponent(type);
                 from.Add(c);
             }
             foreach (Transform child in source.transform)
@@ -104,6 +123,19 @@ namespace Splash.Start
                 CopyTree(child.gameObject, go.transform, map, from, replaced, by);
             }
             return go;
+        }
+
+        /// <summary>A component of exactly this type a RequireComponent already added, not yet matched.</summary>
+        static Component Added(GameObject go, Type type, Dictionary<UnityEngine.Object, UnityEngine.Object> map)
+        {
+            foreach (Component c in go.GetComponentsInChildren(type, true))
+            {
+                if (c.gameObject == go && c.GetType() == type && !map.ContainsValue(c))
+                {
+                    return c;
+                }
+            }
+            return null;
         }
 
         static void CopyFields(Component source, UnityEngine.Object target, Dictionary<UnityEngine.Object, UnityEngine.Object> map)
@@ -220,6 +252,9 @@ namespace Splash.Start
             bar.material = Material("Lifebar");
             bar.material.SetTexture("_MaskTex", new Texture { name = "LifebarMask" });
             lifebar.Set("lifebar", bar);
+            // Full, as the scene sets it: the fight checks the bar from its first frame.
+            lifebar.totalLife = BossLifebar.smallBossLife;
+            lifebar.currentLife = BossLifebar.smallBossLife;
             Prefab(lifebar.gameObject);
             return lifebar;
         }
@@ -348,8 +383,23 @@ namespace Splash.Start
             InputManager().gameObject.AddComponent<PadBindings>();
             Camera camera = (Camera)Common("StageCamera", true);
             LocalGameManager manager = (LocalGameManager)Common("GameManager");
+            // The limit rides with the camera and is wide enough for the sentinels, which come in
+            // a full view width from the player.
             Common("GameLimit");
-            GameObject.Find("GameLimit").transform.SetParent(camera.transform, false);
+            Transform limit = GameObject.Find("GameLimit").transform;
+            limit.SetParent(camera.transform, false);
+            foreach (Transform side in limit)
+            {
+                BoxCollider2D box = side.GetComponent<BoxCollider2D>();
+                if (side.localPosition.x != 0f)
+                {
+                    side.localPosition = side.localPosition.withX(Mathf.Sign(side.localPosition.x) * 22f);
+                }
+                else
+                {
+                    box.size = box.size.withX(50f);
+                }
+            }
             Common("Spawn");
             Common("PauseScreen");
             Common("DeathEffect");
@@ -358,7 +408,6 @@ namespace Splash.Start
             GameObject level = Make("CorridorLevel");
             float end = (Screens - 1) * ScreenWidth;
             StageScene.Ground("Floor", level.transform, end / 2f - 2f, -3.25f, end + 15.2f);
-            StageScene.Ground("Step", level.transform, 2f * ScreenWidth, -2.5f, 3f, 1f);
             for (int i = 1; i < Screens - 1; i += 2)
             {
                 SkeletonAnimation pipe = Anim("Pipe" + i, level.transform, i * ScreenWidth + 4f, -2.8f, "idle");
@@ -371,11 +420,13 @@ namespace Splash.Start
                 p.Set("m_WaterJetAnim", jet);
             }
             BoxCollider2D last = StageScene.Ground("LastPlatform", level.transform, end + 7.6f, -3.25f, 4f, 0.5f, "MovingPlatform");
-            last.Add<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+            last.Add<Rigidbody2D>().isKinematic = true;
             PatrolPlatform platform = last.Add<PatrolPlatform>();
             platform.amplitude = 0f;
 
-            MechanicaCorridorManager corridor = Make<MechanicaCorridorManager>("MechanicaCorridorManager");
+            // Held back until the match manager has its players, as the project's script order does.
+            MechanicaCorridorManager corridor = Make<MechanicaCorridorManager>("MechanicaCorridorManager", null, 0f, 0f, false);
+            Make<AfterManager>("AfterManager").held = corridor.gameObject;
             for (int i = 0; i < Screens; i++)
             {
                 CorridorScreen screen = Make<CorridorScreen>("Screen" + (i + 1), corridor.transform, i * ScreenWidth, 0f);
@@ -391,7 +442,7 @@ namespace Splash.Start
             GameObject[] spawnPoints = new GameObject[3];
             for (int i = 0; i < spawnPoints.Length; i++)
             {
-                spawnPoints[i] = Make("SentiGunSpawn" + (i + 1), corridor.transform.parent, (2 * i + 1.5f) * ScreenWidth, 0f);
+                spawnPoints[i] = Make("SentiGunSpawn" + (i + 1), null, (2 * i + 1.5f) * ScreenWidth, 0f);
             }
             corridor.movingObjects = backdrops;
             corridor.Set("corridorLevel", level);

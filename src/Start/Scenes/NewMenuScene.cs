@@ -457,7 +457,7 @@ namespace Splash.Start
             arcade.Set("cinematicPortraits", Sprites("CinematicPortrait", charas));
             arcade.Set("cinematicEvent", new string[3]);
 
-            GameObject gameOver = Make("GameOverOptions", t, 0f, -8f, false);
+            GameObject gameOver = Make("GameOverOptions", t, 0f, -8f);
             Entry<MenuEntry>("Continue", gameOver.transform, 0f, 0.5f, TextCode.continue_txt);
             Entry<MenuEntry>("Exit", gameOver.transform, 0f, -0.5f, TextCode.exit);
             arcade.Set("gameOverOptions", gameOver.AddComponent<GameOverOptions>());

@@ -1,6 +1,5 @@
-// Registers one builder per scene name the scripts load. Still without a builder (loading one prints
-// the engine's error): the ten stages of GameConst.sceneNames, MechanicaCorridor, Tutorial, and the
-// older MainMenu, CharMenu and Options.
+// Registers one builder per scene name the scripts load, the sound assets' event links, and the
+// project's script execution order.
 using UnityEngine;
 
 namespace Splash.Start
@@ -14,6 +13,12 @@ namespace Splash.Start
             OldMenuScenes.RegisterAll();
             StageScene.RegisterAll();
             TutorialScene.Register();
+            ArcadeScene.Register();
+            StandIn.AddResource("SoundManager", ScriptableObject.CreateInstance<SoundManager>().Events("sound"));
+            StandIn.AddResource("MusicManager", ScriptableObject.CreateInstance<MusicManager>().Events("music"));
+            // The pause panels read START after the players' controls, so the press that resumes
+            // the match is not read again as a new pause.
+            StandIn.SetExecutionOrder(typeof(PauseChar), 1);
         }
     }
 }

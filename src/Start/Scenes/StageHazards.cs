@@ -37,31 +37,7 @@ namespace Splash.Start
         /// <summary>Every FMOD event path field of the component gets a placeholder path.</summary>
         public static T Events<T>(T c) where T : Component
         {
-            for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-            {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (f.GetCustomAttribute<FMODUnity.EventRefAttribute>() == null)
-                    {
-                        continue;
-                    }
-                    string path = "event:/" + t.Name + "/" + f.Name;
-                    if (f.FieldType == typeof(string))
-                    {
-                        f.SetValue(c, path);
-                    }
-                    else if (f.FieldType == typeof(string[]))
-                    {
-                        string[] paths = (string[])f.GetValue(c) ?? new string[0];
-                        for (int i = 0; i < paths.Length; i++)
-                        {
-                            paths[i] = path + i;
-                        }
-                        f.SetValue(c, paths);
-                    }
-                }
-            }
-            return c;
+            return c.Events(c.GetType().Name);
         }
 
         /// <summary>A platform drawn by a skeleton, solid on the given layer.</summary>
@@ -217,7 +193,7 @@ namespace Splash.Start
         static BackgroundFiller Filler(string name, float y)
         {
             BackgroundFiller filler = Make<BackgroundFiller>(name, null, -9.6f, y);
-            SpriteObject(name + "Tile", filler.transform);
+            Anim(name + "Tile", filler.transform, 0f, 0f, "idle", true);
             filler.baseWidth = 4f;
             filler.move = true;
             filler.Set("xSpeed", 0.5f);
@@ -244,6 +220,7 @@ namespace Splash.Start
         {
             Floor(false);
             SkeletonAnimation head = Anim("LuchaManager", null, 0f, 4f, "closed", true);
+            // Every child of the head is a smoke puff.
             Anim("Smoke0", head.transform, -1f, 0f);
             Anim("Smoke1", head.transform, 1f, 0f);
             LuchaManager lucha = head.Add<LuchaManager>();
@@ -264,7 +241,7 @@ namespace Splash.Start
             lucha.Set("luchaBalances", new[] { balances[0].gameObject, balances[1].gameObject });
             lucha.Set("m_Anchor", anchor);
             lucha.Set("m_FireballPrefab", FireballPrefab());
-            lucha.Set("superGlow", SpriteObject("SuperGlow", head.transform, 0f, 0f, false).gameObject);
+            lucha.Set("superGlow", SpriteObject("SuperGlow", null, 0f, 4f, false).gameObject);
             return lucha;
         }
 

@@ -55,6 +55,7 @@ namespace Splash.Start
             DeathEffect();
             Make<PathfindingManager>("PathfindingManager");
             manager.Set("levelGimmick", StageHazards.Build(stage, manager, camera));
+            ArcadeScene.Stage(manager);
         }
 
         /// <summary>A solid block on the Ground (or MovingPlatform) layer the fighters stand on.</summary>
@@ -152,7 +153,16 @@ namespace Splash.Start
             view.ejectFXPrefab = Prefab(Anim("EjectFX", null, 0f, 0f, "eject").gameObject);
 
             manager.Set("playerPrefab", PlayerPrefab());
-            manager.Set("charsPrefab", FighterParts.Bodies());
+            SkeletonAnimation[] bodies = FighterParts.Bodies();
+            foreach (SkeletonAnimation body in bodies)
+            {
+                // The spike helmet item plays its skeleton on the body's own helmet and has it
+                // follow the head bone.
+                GameObject helmet = body.transform.Find("SpikeHelmet").gameObject;
+                helmet.AddComponent<SkeletonAnimation>();
+                helmet.AddComponent<BoneFollower>();
+            }
+            manager.Set("charsPrefab", bodies);
             Arm[] arms = FighterParts.Arms();
             foreach (Arm arm in arms)
             {
