@@ -1,0 +1,63 @@
+// The arcade jobs, from the main menu's ARCADE entry on EASY.
+using System;
+using System.IO;
+using Xunit;
+
+namespace Splash.Tests
+{
+    public class ArcadeTests
+    {
+        // ARCADE is the entry above VERSUS; EASY is the first difficulty.
+        const string ToArcade = "wait 60\nKMConfirm\nwait 30\nKMConfirm\nwait 400\nP1.LeftStickUp\nwait 20\nP1.Action1\nwait 60\nP1.Action1\nwait 60\n";
+        // P1 joins and picks CAT, START, then START skips the cinematic's panels and the first stage is won.
+        const string Solo = ToArcade + "P1.Action1\nwait 10\nP1.LeftStickUp 45\nwait 5\nP1.Action1\nwait 60\n" + Cinematic;
+        const string Cinematic = "P1.Start\nwait 120\nP1.Start\nwait 60\nP1.Start\nwait 60\nP1.Start\nwait 60\nP1.Start\nwait 900\n";
+        // The tally is done: CONFIRM, then the next stage's card.
+        const string NextStage = "P1.Action1\nwait 60\nP1.Start\nwait 60\nP1.Action1\n";
+
+        [Fact]
+        public void ASoloRunWinsTheFirstStageTalliesAndGoesOn()
+        {
+            string output = Game.Run("TitleScreen", Solo + NextStage + "wait 300\n");
+            Assert.Equal(new[] { "TitleScreen", "NewMenu", "Kittymanjaro", "NewMenu", "SerengHooty" }, Game.Scenes(output));
+            Assert.Contains("[text] ArcadeScreen/Score: SCORE: 00000200", output);
+            Assert.Contains("[text] ArcadeScreen/Score: SCORE: 00000260", output);
+        }
+
+        [Fact]
+        public void TwoPadsPlayInCoop()
+        {
+            string script = ToArcade + "P1.Action1\nP2.Action1\nwait 10\nP1.LeftStickUp+P2.LeftStickUp 45\nwait 5\nP1.Action1\nP2.Action1\nwait 60\n"
+                + Cinematic + "wait 600\n";
+            string output = Game.Run("TitleScreen", script);
+            Assert.Contains("[text] ArcadeScreen/Score: SCORE: 00000520", output);
+        }
+
+        [Fact]
+        public void ContinueHalvesTheScoreAndExitResetsTheRun()
+        {
+            string script = Solo + NextStage + "wait 5400\nP1.Action1\nwait 300\nwait 5400\nP1.LeftStickDown\nwait 20\nP1.Action1\nwait 300\n";
+            string output = Game.Run("TitleScreen", script);
+            int over = output.IndexOf("GameOverOptions/Continue/Text:  CONTINUE", StringComparison.Ordinal);
+            Assert.True(over > 0);
+            Assert.Contains("[text] ArcadeScreen/Score: SCORE: 00000130", output.Substring(over));
+            Assert.Equal(new[] { "SerengHooty", "NewMenu", "SerengHooty", "NewMenu" }, Game.Scenes(output)[^4..]);
+            Assert.Contains("[log] CALLING RESET!", output.Substring(output.LastIndexOf("GameOverOptions/Exit", StringComparison.Ordinal)));
+        }
+
+        [Fact]
+        public void AnUnlockIsShownRecordedAndKeptAfterARestart()
+        {
+            string data = Game.NewDataDir();
+            string output = Game.Run("TitleScreen", Solo, data);
+            Assert.Contains("[log] Menu SET ACTIVE: CharaUnlock", output);
+            Assert.Contains("[log] Achievement: SLEEPING_BEAUTY", output);
+            Assert.Contains("[text] ArcadeScreen/Achievement Anchor/VictoryAchievement(Clone)/AchievementText: GOLD STAR", output);
+            Assert.Contains("SLEEPING_BEAUTY", File.ReadAllText(Path.Combine(data, "achievements.txt")));
+            // KOALA stands right of the first-row start, one row down.
+            string pick = ToArcade + "P1.Action1\nwait 10\nP1.LeftStickUp+P1.LeftStickRight 28\nP1.LeftStickUp 6\nwait 5\nP1.Action1\nwait 60\n";
+            Assert.Contains("[log] SET CHARA SELECT: KOALA", Game.Run("TitleScreen", pick, data));
+            Assert.DoesNotContain("[log] Achievement: SLEEPING_BEAUTY", Game.Run("TitleScreen", Solo, data));
+        }
+    }
+}
