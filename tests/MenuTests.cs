@@ -53,6 +53,18 @@ namespace Splash.Tests
         }
 
         [Fact]
+        public void ExpoModeRefusesArcadeAndPlaysTheTrailerWhenIdle()
+        {
+            string data = Game.NewDataDir();
+            File.WriteAllText(Path.Combine(data, "config.txt"), "expoMode=true\n");
+            string script = SkipIntro + "KMVertical+ 3\n" + Step + "KMJump\nwait 10\nKMVertical- 3\n" + Step + "KMJump\nwait 1900\n";
+            string output = Game.Run("TitleScreen", script, data);
+            Assert.DoesNotContain("Move To Menu: ArcadeDifficulty", output);
+            Assert.Contains("Move To Menu: CharaSelect", output);
+            Assert.Contains("[log] Video killed the radio show", output);
+        }
+
+        [Fact]
         public void CreditsScrollFasterUpAndSlowerDown()
         {
             const string back = "from Credits";
