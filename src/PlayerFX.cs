@@ -21,7 +21,7 @@ namespace Splash
 			Spawn("ImpactHard", position);
 			if (playSound)
 			{
-				GetComponent<PlayerSoundManager>().PlaySound(PlayerSoundManager.PlayerSound.IMPACT4);
+				GetComponent<PlayerCharacter>().soundManager.PlaySound(PlayerSoundManager.PlayerSound.IMPACT4);
 			}
 		}
 

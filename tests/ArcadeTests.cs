@@ -28,9 +28,12 @@ namespace Splash.Tests
         public void TwoPadsPlayInCoop()
         {
             string script = ToArcade + "P1.Action1\nP2.Action1\nwait 10\nP1.LeftStickUp+P2.LeftStickUp 45\nwait 5\nP1.Action1\nP2.Action1\nwait 60\n"
-                + Cinematic + "wait 600\n";
+                + Cinematic + "wait 4800\n";
             string output = Game.Run("TitleScreen", script);
-            Assert.Contains("[text] ArcadeScreen/Score: SCORE: 00000520", output);
+            Assert.Contains("[text] GameManager/PlayerUI(Clone)/PlayerText: PLAYER 2", output);
+            // The stage is won and the tally counts each player's bonus.
+            Assert.Equal(new[] { "TitleScreen", "NewMenu", "Kittymanjaro", "NewMenu" }, Game.Scenes(output));
+            Assert.Equal(2, Game.Lines(output, "[text] ScoreFX(Clone): +50").Length);
         }
 
         [Fact]

@@ -41,6 +41,22 @@ namespace Splash.Tests
             return output + error.Result;
         }
 
+        /// <summary>
+        /// Plays the script in this process, so the game's objects can be read afterwards; the
+        /// engine is reset first and the data folder is one of this process' own.
+        /// </summary>
+        public static string RunHere(string scene, string script)
+        {
+            Environment.SetEnvironmentVariable("SPLASH_DATA_DIR", dataHere);
+            UnityEngine.StandIn.Reset();
+            StringWriter output = new StringWriter();
+            UnityEngine.StandIn.Output = output;
+            Splash.Start.Program.Run(scene, new StringReader(script));
+            return output.ToString();
+        }
+
+        static readonly string dataHere = NewDataDir();
+
         /// <summary>The printed lines that start with PREFIX.</summary>
         public static string[] Lines(string output, string prefix)
         {

@@ -1,5 +1,7 @@
 // The versus match jobs, reached as a player reaches them: the menu, four pads, the rules, the stage.
 using System;
+using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace Splash.Tests
@@ -16,6 +18,9 @@ namespace Splash.Tests
         // OPTIONS held, then a one-minute time match.
         const string OneMinute = "P1.Action3 80\nwait 40\nP1.LeftStickDown 3\nwait 10\nP1.LeftStickDown 3\nwait 10\n"
             + "P1.LeftStickLeft 3\nwait 10\nP1.LeftStickLeft 3\nwait 10\nP1.Action2\nwait 60\n";
+        // OPTIONS held, then LINKED TEAM, STOCKS with one life.
+        const string LinkedOneStock = "P1.Action3 80\nwait 40\nP1.LeftStickRight 3\nwait 10\nP1.LeftStickDown 3\nwait 10\nP1.LeftStickRight 3\nwait 10\n"
+            + "P1.LeftStickDown 3\nwait 10\nP1.LeftStickLeft 3\nwait 10\nP1.LeftStickLeft 3\nwait 10\nP1.Action2\nwait 60\n";
         // START, then CONFIRM the first stage.
         const string FirstStage = "P1.Start\nwait 60\nP1.Action1\nwait 400\n";
         // P1, P2 and P3 walk off the floor one after the other.
@@ -63,6 +68,84 @@ namespace Splash.Tests
         {
             string output = Game.Run("TitleScreen", FourPads + FirstStage + "unplug P2\nwait 30\n");
             Assert.Contains("[log] PAUSE: P2", output);
+        }
+
+        static string Down(int rows)
+        {
+            return string.Concat(Enumerable.Repeat("P1.LeftStickDown 3\nwait 10\n", rows));
+        }
+
+        [Fact]
+        public void LinkedPartnersFallTogetherAndTheWinningTeamRanksFirst()
+        {
+            string output = Game.Run("TitleScreen", FourPads + LinkedOneStock + FirstStage + "P1.LeftStickLeft 200\nwait 900\n");
+            Assert.Contains("[text] Victory/Row1/PlayerName: PLAYER 3", output);
+            Assert.Contains("[text] Victory/Row2/PlayerName: PLAYER 4", output);
+            Assert.Contains("[text] Victory/Row2/Rank:  1ST", output);
+            Assert.Contains("[text] Victory/Row4/PlayerName: PLAYER 2", output);
+        }
+
+        [Fact]
+        public void ItemsArePickedUpAndASuperFires()
+        {
+            // Items MADNESS, item duration HALF, supers DOUBLE GAIN; everyone shoots, then P3 fires its super.
+            string rules = "P1.Action3 80\nwait 40\n" + Down(3) + "P1.LeftStickRight 3\nwait 10\n" + Down(1) + "P1.LeftStickLeft 3\nwait 10\n"
+                + Down(1) + "P1.LeftStickRight 3\nwait 10\nP1.Action2\nwait 60\n";
+            string script = FourPads + rules + FirstStage + "P1.RightStickRight+P2.RightStickLeft+P3.RightStickLeft+P4.RightStickRight 1500\nP1.Action3+P2.Action3+P3.Action3+P4.Action3\nwait 80\n";
+            string output = Game.RunHere("TitleScreen", script);
+            Assert.NotEmpty(Game.Lines(output, "[text] ItemText: "));
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<Super>());
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Theory]
+        [InlineData("EASY", -1)]
+        [InlineData("HARD", 1)]
+        [InlineData("MEDIUM", 0)]
+        public void AiOpponentsPlayAMatchAtEachDifficulty(string difficulty, int step)
+        {
+            // One pad against AI in every free slot, one stock.
+            string rules = "P1.Action3 80\nwait 40\n" + Down(1) + "P1.LeftStickRight 3\nwait 10\n" + Down(1) + "P1.LeftStickLeft 3\nwait 10\nP1.LeftStickLeft 3\nwait 10\n"
+                + Down(6) + "P1.LeftStickLeft 3\nwait 10\n" + Down(1) + (step < 0 ? "P1.LeftStickLeft 3\nwait 10\n" : step > 0 ? "P1.LeftStickRight 3\nwait 10\n" : "")
+                + "P1.Action2\nwait 60\n";
+            string join = "wait 60\nKMConfirm\nwait 30\nKMConfirm\nwait 300\nKMJump\nwait 60\nP1.Action1\nwait 10\nP1.LeftStickUp 45\nwait 5\nP1.Action1\nwait 30\n";
+            string output = Game.Run("TitleScreen", join + rules + "P1.Start\nwait 60\nP1.Action1\nwait 3000\n");
+            Assert.Contains("[text] GameOptions/AIMode/Value: ALL", output);
+            Assert.Contains("[text] GameOptions/AIDifficulty/Value: " + difficulty, output);
+            Assert.Contains("[text] Victory/Row4/Rank:  4TH", output);
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void APadJoinsARunningMatchFromAnIdleHudPanelInExpoMode()
+        {
+            string data = Game.NewDataDir();
+            File.WriteAllText(Path.Combine(data, "config.txt"), "expoMode=true\n");
+            string script = "wait 60\nKMConfirm\nwait 30\nKMConfirm\nwait 300\nKMJump\nwait 60\nP1.Action1\nP2.Action1\nwait 10\n"
+                + "P1.LeftStickUp+P2.LeftStickUp 45\nwait 5\nP1.Action1\nP2.Action1\nwait 30\n" + FirstStage + "P3.Action1\nwait 300\n";
+            string output = Game.Run("TitleScreen", script, data);
+            Assert.Contains("[text] GameManager/PlayerUI(Clone)/PlayerText: PRESS ANY\\nBUTTON TO JOIN", output);
+            Assert.Contains("[text] GameManager/PlayerUI(Clone)/PlayerText: PLAYER 3", output);
+            Assert.Contains("[text] PlayerCharacter(Clone)/PlayerNumber/Number: P3", output);
+        }
+
+        [Fact]
+        public void AfterTheResultsRematchLevelSelectAndCharaSelect()
+        {
+            string results = FourPads + OneStock + FirstStage + ThreeFall + "P1.Start\nwait 60\n";
+            string output = Game.Run("TitleScreen", results + "P1.Action1\nwait 200\n");
+            Assert.Equal(new[] { "Kittymanjaro", "NewMenu", "Kittymanjaro" }, Game.Scenes(output)[^3..]);
+            output = AfterVictory(Game.Run("TitleScreen", results + Down(1) + "P1.Action1\nwait 200\n"));
+            Assert.Contains("[log] Menu SET ACTIVE: LevelSelect", output);
+            Assert.DoesNotContain("[scene]", output);
+            output = AfterVictory(Game.Run("TitleScreen", results + Down(2) + "P1.Action1\nwait 200\n"));
+            Assert.Contains("[log] SET CHARA SELECT: CAT", output);
+            Assert.Contains("[log] SET CHARA SELECT: SHIN", output);
+        }
+
+        static string AfterVictory(string output)
+        {
+            return output.Substring(output.LastIndexOf("[text] Victory/Row1/PlayerName", StringComparison.Ordinal));
         }
     }
 }

@@ -12,6 +12,19 @@ namespace Splash.Tests
         const string PauseAndPickNext = "P1.Start\nwait 10\nP1.LeftStickDown 3\nwait 5\nP1.Action1\n";
 
         [Fact]
+        public void EachPhaseAdvancesWhenDoneAndTheTutorialEndsOnTheMenu()
+        {
+            // Move, shoot, jetpack, an air stomp (up, arm with the trigger, push down), then the super.
+            string script = ToTutorial + "P1.LeftStickRight 90\nwait 60\nP1.RightStickRight 90\nwait 60\nP1.LeftStickUp 60\nwait 60\n"
+                + "P1.LeftStickUp 40\nP1.LeftStickUp+P1.RightTrigger 2\nP1.LeftStickDown 15\nwait 120\nP1.Action3\nwait 900\n";
+            string output = Game.Run("TitleScreen", script);
+            string[] hints = Game.Lines(output, "[text] LoadController/");
+            Assert.Equal(new[] { "MOVE", "SHOOT", "JETPACK", "STOMP", "SUPER" }, Array.ConvertAll(hints, h => h.Substring(22, h.IndexOf(':') - 22)));
+            Assert.Equal(new[] { "TitleScreen", "NewMenu", "Tutorial", "NewMenu" }, Game.Scenes(output));
+            Assert.Contains("[log] CALLING RESET!", output.Substring(output.LastIndexOf("[scene] NewMenu", StringComparison.Ordinal)));
+        }
+
+        [Fact]
         public void ThePauseMenuRestartsTrainsAndGoesBackToTheMenu()
         {
             string script = ToTutorial + "P1.LeftStickRight 90\nwait 30\nP1.Start\nwait 10\nP1.Action1\nwait 300\n"

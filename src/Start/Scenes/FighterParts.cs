@@ -20,7 +20,7 @@ namespace Splash.Start
             return ((CharaName)i).ToString();
         }
 
-        /// <summary>The body a fighter script renames "Anim": skeleton, trail and the spike helmet.</summary>
+        /// <summary>The body a fighter script renames "Anim": skeleton and trail (GameManager.InitChara moves the fighter's spike helmet under it).</summary>
         public static SkeletonAnimation[] Bodies()
         {
             SkeletonAnimation[] bodies = new SkeletonAnimation[Count];
@@ -28,7 +28,6 @@ namespace Splash.Start
             {
                 SkeletonAnimation body = Anim(CharaLabel(i), null, 0f, 0f, "idle", true);
                 body.Add<TrailRenderer>();
-                Make<MeshRenderer>("SpikeHelmet", body.transform, 0f, 0.8f, false);
                 Prefab(body.gameObject);
                 bodies[i] = body;
             }
@@ -61,7 +60,8 @@ namespace Splash.Start
             {
                 Arm arm = Make<Arm>(CharaLabel(i) + "Arm");
                 arm.Add<BoneFollower>();
-                SkeletonAnimation armAnim = Anim("Arm", arm.transform, 0f, 0f, "idle", true);
+                // The ghost a fallen fighter becomes looks the arm skeleton up by this name.
+                SkeletonAnimation armAnim = Anim("RightArm", arm.transform, 0f, 0f, "idle", true);
                 GameObject gun = Gun("Gun");
                 gun.transform.SetParent(armAnim.transform, false);
                 arm.guns = guns;

@@ -82,7 +82,7 @@ namespace Splash.Start
         }
 
         /// <summary>The zooming main camera: child 0 darkens the screen during a super's preparation.</summary>
-        static Camera StageCamera(bool moving)
+        internal static Camera StageCamera(bool moving)
         {
             Camera camera = MainCamera();
             SpriteObject("Darken", camera.transform, 0f, 0f, false);
@@ -96,14 +96,17 @@ namespace Splash.Start
             return camera;
         }
 
-        /// <summary>Four triggers just outside the view, in BoxGameLimitSide order.</summary>
-        static void GameLimit()
+        /// <summary>
+        /// Four triggers in BoxGameLimitSide order, some way outside the view: a fighter just off
+        /// screen is shown by its out icon, and a bot there turns back (DummyAIControl.SaveWhenOut).
+        /// </summary>
+        internal static void GameLimit()
         {
             GameObject limit = Make("GameLimit");
-            Limit("Left", limit.transform, -11f, 0f, 2f, 30f);
-            Limit("Right", limit.transform, 11f, 0f, 2f, 30f);
-            Limit("Up", limit.transform, 0f, 8f, 30f, 2f);
-            Limit("Down", limit.transform, 0f, -7.5f, 30f, 2f);
+            Limit("Left", limit.transform, -14f, 0f, 2f, 36f);
+            Limit("Right", limit.transform, 14f, 0f, 2f, 36f);
+            Limit("Up", limit.transform, 0f, 11f, 36f, 2f);
+            Limit("Down", limit.transform, 0f, -10f, 36f, 2f);
         }
 
         static void Limit(string name, Transform parent, float x, float y, float width, float height)
@@ -114,7 +117,7 @@ namespace Splash.Start
             box.isTrigger = true;
         }
 
-        static void Spawn()
+        internal static void Spawn()
         {
             GameObject spawn = Make("Spawn");
             float[] xs = { -4.5f, 4.5f, -1.5f, 1.5f };
@@ -124,7 +127,7 @@ namespace Splash.Start
             }
         }
 
-        static LocalGameManager GameManager()
+        internal static LocalGameManager GameManager()
         {
             GameObject go = Make("GameManager");
             GameManagerView view = go.AddComponent<GameManagerView>();
@@ -153,23 +156,8 @@ namespace Splash.Start
             view.ejectFXPrefab = Prefab(Anim("EjectFX", null, 0f, 0f, "eject").gameObject);
 
             manager.Set("playerPrefab", PlayerPrefab());
-            SkeletonAnimation[] bodies = FighterParts.Bodies();
-            foreach (SkeletonAnimation body in bodies)
-            {
-                // The spike helmet item plays its skeleton on the body's own helmet and has it
-                // follow the head bone.
-                GameObject helmet = body.transform.Find("SpikeHelmet").gameObject;
-                helmet.AddComponent<SkeletonAnimation>();
-                helmet.AddComponent<BoneFollower>();
-            }
-            manager.Set("charsPrefab", bodies);
-            Arm[] arms = FighterParts.Arms();
-            foreach (Arm arm in arms)
-            {
-                // The ghost a fallen fighter becomes looks the arm skeleton up by this name.
-                arm.transform.GetChild(0).name = "RightArm";
-            }
-            manager.Set("armsPrefab", arms);
+            manager.Set("charsPrefab", FighterParts.Bodies());
+            manager.Set("armsPrefab", FighterParts.Arms());
             manager.Set("playerSounds", FighterParts.Sounds());
             manager.Set("chains", Sprites("Chain", 2));
             manager.Set("itemsPrefab", Items());
@@ -220,6 +208,8 @@ namespace Splash.Start
             reserveBar.Set("gunsIcon", icons);
             TextMesh fallen = Label("FallenText", ui.transform, 0f, -1.3f, "", false);
             fallen.Add<AchievementText>();
+            // An idle panel (no fighter yet) shows the random fighter's stat graphic.
+            ui.charName = GameConst.charactersName[GameConst.charactersName.Length - 1];
             ui.containers = Sprites("ScoreContainer", 4);
             ui.fallenText = fallen;
             Prefab(ui.gameObject);
@@ -252,7 +242,6 @@ namespace Splash.Start
             body.collisionDetectionMode = CollisionDetectionMode2D.Continuous;
             body.freezeRotation = true;
             go.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 1.2f);
-            go.AddComponent<DistanceJoint2D>().enabled = false;
             LocalPlayerCharacter player = go.AddComponent<LocalPlayerCharacter>();
             go.AddComponent<UserControl>();
             go.AddComponent<DummyAIControl>().enabled = false;
@@ -269,8 +258,8 @@ namespace Splash.Start
             // in that step (the velocity cap reads the body's speed before it is reset).
             go.AddComponent<PlayerPhysics>();
 
-            SkeletonAnimation helmet = Anim("SpikeHelmet", go.transform, 0f, 0.8f, null, false, false);
-            helmet.Add<BoneFollower>();
+            // InitChara moves it under the body; PlayerItems plays it and has it follow the head bone.
+            Anim("SpikeHelmet", go.transform, 0f, 0.8f, null, false, false).Add<BoneFollower>();
             Anim("Mirror", go.transform, 0f, 0f, "idle", true, false).Add<Mirror>();
             Anim("Clouds", go.transform, 0f, -0.6f, "respawn", true, false);
             Anim("GoldGlow", go.transform, 0f, 0f, null, false, false);
@@ -318,7 +307,7 @@ namespace Splash.Start
             return wata;
         }
 
-        static BombWater BombWata(string name)
+        public static BombWater BombWata(string name)
         {
             BombWater bomb = Shot<BombWater>(name, 0.5f);
             bomb.wataPrefab = FighterParts.Water();
@@ -360,7 +349,7 @@ namespace Splash.Start
         }
 
         /// <summary>The floating turret the sentinel item gives: it turns its "Canon" and shoots.</summary>
-        static SentiGun SentiGunPrefab(Wata wata)
+        public static SentiGun SentiGunPrefab(Wata wata)
         {
             SkeletonAnimation go = Anim("SentiGun", null, 0f, 0f, "idle", true);
             SentiGun senti = go.Add<SentiGun>();
@@ -372,7 +361,7 @@ namespace Splash.Start
         }
 
         /// <summary>One falling pick-up per ItemType, in the enum's order.</summary>
-        static Item[] Items()
+        public static Item[] Items()
         {
             ItemType[] types = (ItemType[])Enum.GetValues(typeof(ItemType));
             Item[] items = new Item[types.Length];
@@ -392,14 +381,16 @@ namespace Splash.Start
             return items;
         }
 
-        /// <summary>The pair holder of a linked team match and the links of its chain.</summary>
+        /// <summary>
+        /// The pair holder of a linked team match and the links of its chain (Couple gives the
+        /// links and the second fighter their joints).
+        /// </summary>
         static GameObject CouplePrefab()
         {
             Couple couple = Make<Couple>("Couple");
             GameObject chain = Make("Chain");
             chain.AddComponent<SpriteRenderer>().sprite = Sprite("Chain", 0.2f, 0.2f);
             chain.AddComponent<Rigidbody2D>();
-            chain.AddComponent<DistanceJoint2D>();
             chain.AddComponent<Chain>();
             couple.chainPrefab = Prefab(chain);
             return Prefab(couple.gameObject);
@@ -409,7 +400,7 @@ namespace Splash.Start
         /// The pause overlay: who paused, the four players' vote panels in player order, and the
         /// three captions.
         /// </summary>
-        static void PauseScreen()
+        internal static void PauseScreen()
         {
             GameObject go = Make("PauseScreen");
             Image paused = Make<Image>("PlayerPausedImg", go.transform, 0f, 2f);
@@ -432,7 +423,7 @@ namespace Splash.Start
         }
 
         /// <summary>The backdrops that flash when a fighter falls.</summary>
-        static void DeathEffect()
+        internal static void DeathEffect()
         {
             GameObject go = Make("DeathEffect");
             Anim("Back", go.transform, 0f, 0f, "idle", true);

@@ -19,8 +19,8 @@ namespace Splash.Start
         static void Build()
         {
             InputManager();
-            Stage("StageCamera", false);
-            GameObject stageManager = ((Component)Stage("GameManager")).gameObject;
+            StageScene.StageCamera(false);
+            GameObject stageManager = StageScene.GameManager().gameObject;
             // The tutorial shows no clock.
             Drop(stageManager.transform.Find("Timer").gameObject);
             TutorialGameManager manager = Retype(stageManager, typeof(LocalGameManager), typeof(TutorialGameManager)).GetComponent<TutorialGameManager>();
@@ -33,13 +33,13 @@ namespace Splash.Start
                 typeof(DummyAIControl), typeof(TutorialAI));
             manager.Set("playerPrefab", Prefab(player).GetComponent<TutorialPlayerCharacter>());
             manager.gameData = Data();
-            Stage("GameLimit");
-            Stage("Spawn");
-            Stage("PauseScreen");
+            StageScene.GameLimit();
+            StageScene.Spawn();
+            StageScene.PauseScreen();
             GameObject stagePause = GameObject.Find("PauseScreen");
             PauseScreen(Retype(stagePause, typeof(PauseScreen), typeof(TutorialPauseScreen)).GetComponent<TutorialPauseScreen>());
             Drop(stagePause);
-            Stage("DeathEffect");
+            StageScene.DeathEffect();
             Make<PathfindingManager>("PathfindingManager");
             StageScene.Floor();
             manager.controls = Hints();
@@ -135,12 +135,6 @@ namespace Splash.Start
             }
             select.Set("cursors", cursors);
             return select;
-        }
-
-        /// <summary>Runs one of StageScene's part builders.</summary>
-        static object Stage(string part, params object[] args)
-        {
-            return typeof(StageScene).GetMethod(part, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(null, args);
         }
 
         static T Field<T>(object target, string name)

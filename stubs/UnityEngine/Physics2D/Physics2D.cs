@@ -121,7 +121,7 @@ namespace UnityEngine
 				}
 			}
 
-			SolveJoints(map);
+			SolveJoints(map, step);
 			foreach (Body b in bodies)
 				if (b.dynamic)
 					Resolve(b, cols, 0f);
@@ -191,7 +191,7 @@ namespace UnityEngine
 		}
 
 		// Keeps each distance joint's bodies at (or, with maxDistanceOnly, within) its distance.
-		static void SolveJoints(Dictionary<Rigidbody2D, Body> map)
+		static void SolveJoints(Dictionary<Rigidbody2D, Body> map, float step)
 		{
 			List<(DistanceJoint2D j, Body a, Body b)> joints = new List<(DistanceJoint2D, Body, Body)>();
 			foreach (DistanceJoint2D j in Object.FindObjectsOfType<DistanceJoint2D>())
@@ -206,6 +206,12 @@ namespace UnityEngine
 				}
 				joints.Add((j, a, b));
 			}
+			Dictionary<Body, Vector2> held = new Dictionary<Body, Vector2>();
+			foreach ((DistanceJoint2D j, Body a, Body b) in joints)
+			{
+				held[a] = a.pos;
+				held[b] = b.pos;
+			}
 			for (int it = 0; it < 8; it++)
 			{
 				foreach ((DistanceJoint2D j, Body a, Body b) in joints)
@@ -219,14 +225,12 @@ namespace UnityEngine
 					Vector2 n = d / len;
 					a.pos += n * err * a.invMass / w;
 					b.pos -= n * err * b.invMass / w;
-					float vr = Vector2.Dot(b.vel - a.vel, n);
-					if (vr > 0f || !j.maxDistanceOnly)
-					{
-						a.vel += n * vr * a.invMass / w;
-						b.vel -= n * vr * b.invMass / w;
-					}
 				}
 			}
+			// A body the joints moved keeps moving that way, as the joint's impulse would have it: the
+			// velocity that took it past the distance is gone, and a hanging chain does not keep falling.
+			foreach (KeyValuePair<Body, Vector2> h in held)
+				h.Key.vel += (h.Key.pos - h.Value) / step;
 		}
 
 		// Finds the touching pairs and sends exit messages for pairs that parted, then enter or stay for the others.
