@@ -8,9 +8,6 @@ namespace Splash.Tests
 {
     public class HazardTests
     {
-        const string FourPads = "wait 60\nKMConfirm\nwait 30\nKMConfirm\nwait 300\nKMJump\nwait 60\n"
-            + "P1.Action1\nP2.Action1\nP3.Action1\nP4.Action1\nwait 10\nP4.LeftStickLeft 10\n"
-            + "P1.LeftStickUp+P2.LeftStickUp+P3.LeftStickUp+P4.LeftStickUp 45\nwait 5\nP1.Action1\nP2.Action1\nP3.Action1\nP4.Action1\nwait 30\n";
         // OPTIONS held, seven rows down to HAZARDS, switched off.
         const string HazardsOff = "P1.Action3 80\nwait 40\n" + "P1.LeftStickDown 3\nwait 10\nP1.LeftStickDown 3\nwait 10\nP1.LeftStickDown 3\nwait 10\n"
             + "P1.LeftStickDown 3\nwait 10\nP1.LeftStickDown 3\nwait 10\nP1.LeftStickDown 3\nwait 10\nP1.LeftStickDown 3\nwait 10\n"
@@ -18,7 +15,7 @@ namespace Splash.Tests
 
         static LevelGimmick Play(int stage, bool hazards)
         {
-            string script = FourPads + (hazards ? "" : HazardsOff) + "P1.Start\nwait 60\n"
+            string script = MatchTests.FourPads + (hazards ? "" : HazardsOff) + "P1.Start\nwait 60\n"
                 + string.Concat(Enumerable.Repeat("P1.LeftStickRight 3\nwait 10\n", stage)) + "P1.Action1\nwait 600\n";
             string output = Game.RunHere("TitleScreen", script);
             Assert.Equal(GameConst.sceneNames[stage], Game.Scenes(output)[^1]);
