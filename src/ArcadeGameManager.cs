@@ -581,7 +581,7 @@ namespace Splash
         #region UpdateWataStat
         public override void UpdateWataStat(PlayerNumber playerNumber, bool created = false, bool grounded = false, bool touched = false)
         {
-            if (playerNumber == PlayerNumber.NONE)
+            if (playerNumber <= 0)
                 return;
             else if (created == true)
                 autoAimWataStat[((int)playerNumber - 1), 0]++;

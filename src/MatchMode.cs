@@ -5,7 +5,7 @@ namespace Splash
 	{
 		Stock,
 		Time,
-		PointLimit,
+		PointLimit = Stock,
 		Stocks = Stock,
 		LastStock = Stock
 	}

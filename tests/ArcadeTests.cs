@@ -62,5 +62,49 @@ namespace Splash.Tests
             Assert.Contains("[log] SET CHARA SELECT: KOALA", Game.Run("TitleScreen", pick, data));
             Assert.DoesNotContain("[log] Achievement: SLEEPING_BEAUTY", Game.Run("TitleScreen", Solo, data));
         }
+
+        // The whole EASY ladder played by P1 (CAT), one section a stage, each headed by a "# STAGE" line.
+        static readonly string Ladder = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "scripts", "ArcadeLadder.txt"));
+
+        static string LadderUntil(string section)
+        {
+            return Ladder.Substring(0, Ladder.IndexOf("# " + section, StringComparison.Ordinal));
+        }
+
+        [Fact]
+        public void TargetsShotOnATargetStageCountInTheTally()
+        {
+            string output = Game.Run("TitleScreen", LadderUntil("STORM_TARGET"));
+            Assert.Equal(new[] { "Kittymanjaro", "NewMenu", "SerengHooty", "NewMenu" }, Game.Scenes(output)[^4..]);
+            string tally = output.Substring(output.LastIndexOf("[scene] NewMenu", StringComparison.Ordinal));
+            Assert.True(Game.Lines(tally, "[text] ScoreFX(Clone): +30").Length > 10);
+        }
+
+        [Fact]
+        public void TheCorridorIsWonInTimeAndLostWhenTimeRunsOut()
+        {
+            string output = Game.Run("TitleScreen", LadderUntil("SCALES_1V1"));
+            string tally = output.Substring(output.LastIndexOf("[scene] NewMenu", StringComparison.Ordinal));
+            Assert.Equal("MechanicaCorridor", Game.Scenes(output)[^2]);
+            Assert.Contains("[text] ArcadeScreen/RemainingTime: TIME: 1:", tally);
+            Assert.Contains("[text] ScoreFX(Clone): +10", tally);
+
+            output = Game.Run("TitleScreen", LadderUntil("MECHANICA_CORRIDOR") + "P1.Action1\nwait 6600\n");
+            tally = output.Substring(output.LastIndexOf("[scene] NewMenu", StringComparison.Ordinal));
+            Assert.Equal("MechanicaCorridor", Game.Scenes(output)[^2]);
+            Assert.DoesNotContain("RemainingTime", tally);
+            Assert.DoesNotContain("ScoreFX", tally);
+        }
+
+        [Fact]
+        public void TheWholeLadderRunsThroughTheSpaceStagesToTheCredits()
+        {
+            string output = Game.Run("TitleScreen", Ladder);
+            string[] stages = Array.FindAll(Game.Scenes(output), scene => scene != "NewMenu");
+            Assert.Equal(new[] { "TitleScreen", "Kittymanjaro", "SerengHooty", "StormTango", "MechanicaCorridor", "LuchaSteps",
+                "MorphingMansion", "GambleRumble", "CosmicChaos", "CosmicChaos" }, stages);
+            Assert.Contains("[log] SPACE BOSS KILL: P4 LOWER FALLLIFE", output);
+            Assert.EndsWith("[log] Move To Menu: Credits (Splash.Credits) from ArcadeScreen (Splash.ArcadeScreenMenu)", Game.Lines(output, "[log] Move To Menu")[^1]);
+        }
     }
 }

@@ -58,6 +58,14 @@ namespace Splash.Start
                 return;
             }
             arcade.Events("arcade");
+            if (arcade.arcadeIndex == ArcadeIndex.SERENG_TARGET || arcade.arcadeIndex == ArcadeIndex.STORM_TARGET)
+            {
+                // The targets come in on a ring through the view's corners (11 from the centre):
+                // the limit's top and bottom lie past it, as in the target stages' scenes.
+                Transform limit = GameObject.Find("GameLimit").transform;
+                limit.Find("Up").localPosition = new Vector3(0f, 13f, 0f);
+                limit.Find("Down").localPosition = new Vector3(0f, -13f, 0f);
+            }
             GameObject player = Field<PlayerCharacter>(manager, "playerPrefab").gameObject;
             ArcadeGameManager arcadeManager = Swap<ArcadeGameManager>(manager.gameObject, typeof(LocalGameManager));
             arcadeManager.targets = Targets();
