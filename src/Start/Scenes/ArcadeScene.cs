@@ -375,12 +375,6 @@ namespace Splash.Start
             return super;
         }
 
-        /// <summary>Runs one of the stage builder's own steps (the parts every stage shares).</summary>
-        static object Common(string step, params object[] args)
-        {
-            return typeof(StageScene).GetMethod(step, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Invoke(null, args);
-        }
-
         /// <summary>
         /// The Mechanica corridor: a stage's common parts with a moving camera that carries the
         /// game limit, the corridor level (floor, pipes, the last platform), the screens under
@@ -389,11 +383,11 @@ namespace Splash.Start
         static void Corridor()
         {
             InputManager().gameObject.AddComponent<PadBindings>();
-            Camera camera = (Camera)Common("StageCamera", true);
-            LocalGameManager manager = (LocalGameManager)Common("GameManager");
+            Camera camera = StageScene.StageCamera(true);
+            LocalGameManager manager = StageScene.GameManager();
             // The limit rides with the camera and is wide enough for the sentinels, which come in
             // a full view width from the player.
-            Common("GameLimit");
+            StageScene.GameLimit();
             Transform limit = GameObject.Find("GameLimit").transform;
             limit.SetParent(camera.transform, false);
             foreach (Transform side in limit)
@@ -408,9 +402,9 @@ namespace Splash.Start
                     box.size = box.size.withX(50f);
                 }
             }
-            Common("Spawn");
-            Common("PauseScreen");
-            Common("DeathEffect");
+            StageScene.Spawn();
+            StageScene.PauseScreen();
+            StageScene.DeathEffect();
             Make<PathfindingManager>("PathfindingManager");
 
             GameObject level = Make("CorridorLevel");
