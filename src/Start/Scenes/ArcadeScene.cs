@@ -2,9 +2,6 @@
 // the stage's own match manager, with the targets, the space army, the boss, its life bar and the
 // big boss), and the MechanicaCorridor scene.
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Reflection;
 using Spine.Unity;
 using UnityEngine;
 using static Splash.Start.SceneKit;
@@ -76,121 +73,12 @@ namespace Splash.Start
             arcade.Set("gameManagerPrefab", arcadeManager);
         }
 
-        static T Field<T>(object target, string name) where T : class
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null)
-                {
-                    return f.GetValue(target) as T;
-                }
-            }
-            return null;
-        }
-
-        /// <summary>
-        /// A prefab copy of source's hierarchy in which the component of type replaced becomes a T
-        /// (a sibling class), keeping the fields the two share, as the scene's prefab variant does.
-        /// </summary>
+        /// <summary>A prefab variant of source in which the component of type replaced becomes a T.</summary>
         static T Swap<T>(GameObject source, Type replaced) where T : Component
         {
-            Dictionary<UnityEngine.Object, UnityEngine.Object> map = new Dictionary<UnityEngine.Object, UnityEngine.Object>();
-            List<Component> from = new List<Component>();
-            GameObject copy = CopyTree(source, null, map, from, replaced, typeof(T));
-            foreach (Component c in from)
-            {
-                CopyFields(c, map[c], map);
-            }
-            Prefab(copy);
-            return copy.GetComponent<T>();
-        }
-
-        static GameObject CopyTree(GameObject source, Transform parent, Dictionary<UnityEngine.Object, UnityEngine.Object> map, List<Component> from, Type replaced, Type by)
-        {
-            GameObject go = Make(source.name, parent, 0f, 0f, source.activeSelf);
-            go.transform.localPosition = source.transform.localPosition;
-            go.transform.localEulerAngles = source.transform.localEulerAngles;
-            go.transform.localScale = source.transform.localScale;
-            go.layer = source.layer;
-            go.tag = source.tag;
-            map[source] = go;
-            map[source.transform] = go.transform;
-            foreach (Component c in source.GetComponentsInChildren<Component>(true))
-            {
-                if (c.gameObject != source || c is Transform)
-                {
-                    continue;
-                }
-                Type type = c.GetType() == replaced ? by : c.GetType();
-                map[c] = Added(go, type, map) ?? go.AddComponent(type);
-                from.Add(c);
-            }
-            foreach (Transform child in source.transform)
-            {
-                CopyTree(child.gameObject, go.transform, map, from, replaced, by);
-            }
-            return go;
-        }
-
-        /// <summary>A component of exactly this type a RequireComponent already added, not yet matched.</summary>
-        static Component Added(GameObject go, Type type, Dictionary<UnityEngine.Object, UnityEngine.Object> map)
-        {
-            foreach (Component c in go.GetComponentsInChildren(type, true))
-            {
-                if (c.gameObject == go && c.GetType() == type && !map.ContainsValue(c))
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
-        static void CopyFields(Component source, UnityEngine.Object target, Dictionary<UnityEngine.Object, UnityEngine.Object> map)
-        {
-            if (source is Behaviour b)
-            {
-                ((Behaviour)target).enabled = b.enabled;
-            }
-            bool engine = source.GetType().Assembly == typeof(Component).Assembly;
-            for (Type t = source.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
-            {
-                if (!t.IsInstanceOfType(target))
-                {
-                    continue;
-                }
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (!f.IsInitOnly && (engine || f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
-                    {
-                        f.SetValue(target, Remap(f.GetValue(source), map));
-                    }
-                }
-            }
-        }
-
-        static object Remap(object value, Dictionary<UnityEngine.Object, UnityEngine.Object> map)
-        {
-            switch (value)
-            {
-                case UnityEngine.Object o:
-                    return map.TryGetValue(o, out UnityEngine.Object copy) ? copy : o;
-                case Array a:
-                    Array array = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
-                    for (int i = 0; i < a.Length; i++)
-                    {
-                        array.SetValue(Remap(a.GetValue(i), map), i);
-                    }
-                    return array;
-                case IList list when value.GetType().IsGenericType:
-                    IList newList = (IList)Activator.CreateInstance(value.GetType());
-                    foreach (object item in list)
-                    {
-                        newList.Add(Remap(item, map));
-                    }
-                    return newList;
-            }
-            return value;
+            T copy = Variant<T>(source, replaced, typeof(T));
+            Prefab(copy.gameObject);
+            return copy;
         }
 
         /// <summary>One gun skeleton per GunMode; child 0 is the muzzle flash the sentinels switch on.</summary>

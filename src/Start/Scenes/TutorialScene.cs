@@ -1,8 +1,6 @@
 // The "Tutorial" scene: a stage's common parts with the tutorial's own manager, pause menu and
 // fighter, the controller hints (LoadController) and the character select of super training.
 using System;
-using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using static Splash.Start.SceneKit;
@@ -23,21 +21,22 @@ namespace Splash.Start
             GameObject stageManager = StageScene.GameManager().gameObject;
             // The tutorial shows no clock.
             Drop(stageManager.transform.Find("Timer").gameObject);
-            TutorialGameManager manager = Retype(stageManager, typeof(LocalGameManager), typeof(TutorialGameManager)).GetComponent<TutorialGameManager>();
+            TutorialGameManager manager = Variant<TutorialGameManager>(stageManager, typeof(LocalGameManager), typeof(TutorialGameManager));
             Drop(stageManager);
             // Idle panels (nobody joined yet) still look up a stat graphic by the prefab's name.
             manager.GetComponent<GameManagerView>().statPrefab.charName = GameConst.charactersName[0];
-            GameObject player = Retype(Field<PlayerCharacter>(manager, "playerPrefab").gameObject,
+            TutorialPlayerCharacter player = Variant<TutorialPlayerCharacter>(Field<PlayerCharacter>(manager, "playerPrefab").gameObject,
                 typeof(LocalPlayerCharacter), typeof(TutorialPlayerCharacter),
                 typeof(UserControl), typeof(TutorialUserControl),
                 typeof(DummyAIControl), typeof(TutorialAI));
-            manager.Set("playerPrefab", Prefab(player).GetComponent<TutorialPlayerCharacter>());
+            Prefab(player.gameObject);
+            manager.Set("playerPrefab", player);
             manager.gameData = Data();
             StageScene.GameLimit();
             StageScene.Spawn();
             StageScene.PauseScreen();
             GameObject stagePause = GameObject.Find("PauseScreen");
-            PauseScreen(Retype(stagePause, typeof(PauseScreen), typeof(TutorialPauseScreen)).GetComponent<TutorialPauseScreen>());
+            PauseScreen(Variant<TutorialPauseScreen>(stagePause, typeof(PauseScreen), typeof(TutorialPauseScreen)));
             Drop(stagePause);
             StageScene.DeathEffect();
             Make<PathfindingManager>("PathfindingManager");
@@ -137,108 +136,12 @@ namespace Splash.Start
             return select;
         }
 
-        static T Field<T>(object target, string name)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null)
-                {
-                    return (T)f.GetValue(target);
-                }
-            }
-            throw new MissingFieldException(target.GetType().Name, name);
-        }
-
         /// <summary>A stage part the tutorial replaces: switched off before its scripts wake, then removed.</summary>
         static void Drop(GameObject part)
         {
             part.transform.SetParent(null, false);
             part.SetActive(false);
             UnityEngine.Object.Destroy(part);
-        }
-
-        /// <summary>
-        /// A copy of a built object whose components of the given types (pairs: stage type,
-        /// tutorial type) are the tutorial's: the same components in the same order with what the
-        /// scene sets on them, and the same children. The stage's object is switched off, so its
-        /// scripts never wake.
-        /// </summary>
-        static GameObject Retype(GameObject source, params Type[] swaps)
-        {
-            Dictionary<Type, Type> swap = new Dictionary<Type, Type>();
-            for (int i = 0; i < swaps.Length; i += 2)
-            {
-                swap[swaps[i]] = swaps[i + 1];
-            }
-            GameObject copy = Make(source.name, source.transform.parent, source.transform.localPosition.x, source.transform.localPosition.y);
-            copy.tag = source.tag;
-            copy.layer = source.layer;
-            List<Component> made = new List<Component>();
-            foreach (Component c in source.GetComponentsInChildren(typeof(Component), true))
-            {
-                if (c.gameObject != source || c is Transform)
-                {
-                    continue;
-                }
-                Type type = swap.TryGetValue(c.GetType(), out Type to) ? to : c.GetType();
-                // A component a former one required is already there.
-                Component target = null;
-                foreach (Component had in copy.GetComponentsInChildren(type, true))
-                {
-                    if (had.gameObject == copy && had.GetType() == type && !made.Contains(had))
-                    {
-                        target = had;
-                    }
-                }
-                target = target ?? copy.AddComponent(type);
-                made.Add(target);
-                CopyInto(c, target);
-            }
-            foreach (Transform child in source.transform)
-            {
-                child.SetParent(copy.transform, false);
-            }
-            source.SetActive(false);
-            return copy;
-        }
-
-        /// <summary>
-        /// What the scene sets, for the types both components share: the public and
-        /// [SerializeField] fields of the game's scripts, the settable properties of the engine's.
-        /// </summary>
-        static void CopyInto(Component from, Component to)
-        {
-            if (from is MonoBehaviour b)
-            {
-                ((MonoBehaviour)to).enabled = b.enabled;
-            }
-            for (Type t = from.GetType(); t != typeof(Component) && t != typeof(MonoBehaviour); t = t.BaseType)
-            {
-                if (!t.IsAssignableFrom(to.GetType()))
-                {
-                    continue;
-                }
-                BindingFlags declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-                if (t.Namespace == "UnityEngine")
-                {
-                    foreach (PropertyInfo p in t.GetProperties(declared))
-                    {
-                        if (p.CanRead && p.CanWrite && p.GetMethod.IsPublic && p.SetMethod.IsPublic && p.GetIndexParameters().Length == 0)
-                        {
-                            p.SetValue(to, p.GetValue(from));
-                        }
-                    }
-                    continue;
-                }
-                foreach (FieldInfo f in t.GetFields(declared))
-                {
-                    if (!f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
-                    {
-                        f.SetValue(to, f.GetValue(from));
-                    }
-                }
-            }
         }
     }
 }
