@@ -130,12 +130,7 @@ namespace Splash.Start
             go.AddComponent<PlayerFX>();
 
             NumberBadge(go.transform);
-            GameObject bodyPart = Make("BodyPart", go.transform);
-            Make<BodySide>("Right", bodyPart.transform, 0.4f, 0f).Add<BoxCollider2D>().isTrigger = true;
-            Make<BodySide>("Left", bodyPart.transform, -0.4f, 0f).Add<BoxCollider2D>().isTrigger = true;
-            BoxCollider2D foot = Make<Foot>("Foot", bodyPart.transform, 0f, -0.6f).Add<BoxCollider2D>();
-            foot.isTrigger = true;
-            foot.size = new Vector2(0.6f, 0.1f);
+            BodyPart(go.transform);
             Make<MouseCursor>("MouseCursor", go.transform, 0f, 0f, false).Add<SpriteRenderer>().sprite = Sprite("MouseCursor");
 
             player.Set("m_CharAnimPrefab", Bodies());
@@ -146,6 +141,18 @@ namespace Splash.Start
             actions.wataPrefab = water;
             Prefab(go);
             return player;
+        }
+
+        /// <summary>The fighter's "BodyPart": its two sides and its foot, as trigger boxes.</summary>
+        internal static GameObject BodyPart(Transform fighter)
+        {
+            GameObject bodyPart = Make("BodyPart", fighter);
+            Make<BodySide>("Right", bodyPart.transform, 0.4f, 0f).Add<BoxCollider2D>().isTrigger = true;
+            Make<BodySide>("Left", bodyPart.transform, -0.4f, 0f).Add<BoxCollider2D>().isTrigger = true;
+            BoxCollider2D foot = Make<Foot>("Foot", bodyPart.transform, 0f, -0.6f).Add<BoxCollider2D>();
+            foot.isTrigger = true;
+            foot.size = new Vector2(0.6f, 0.1f);
+            return bodyPart;
         }
     }
 }

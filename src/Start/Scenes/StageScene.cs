@@ -264,12 +264,7 @@ namespace Splash.Start
             Anim("Clouds", go.transform, 0f, -0.6f, "respawn", true, false);
             Anim("GoldGlow", go.transform, 0f, 0f, null, false, false);
             Anim("Waggle", go.transform);
-            GameObject bodyPart = Make("BodyPart", go.transform);
-            Make<BodySide>("Right", bodyPart.transform, 0.4f, 0f).Add<BoxCollider2D>().isTrigger = true;
-            Make<BodySide>("Left", bodyPart.transform, -0.4f, 0f).Add<BoxCollider2D>().isTrigger = true;
-            BoxCollider2D foot = Make<Foot>("Foot", bodyPart.transform, 0f, -0.6f).Add<BoxCollider2D>();
-            foot.isTrigger = true;
-            foot.size = new Vector2(0.6f, 0.1f);
+            GameObject bodyPart = FighterParts.BodyPart(go.transform);
             BoxCollider2D head = Make<Head>("Head", bodyPart.transform, 0f, 0.6f).Add<BoxCollider2D>();
             head.isTrigger = true;
             head.size = new Vector2(0.6f, 0.1f);
