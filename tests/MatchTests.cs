@@ -8,7 +8,7 @@ namespace Splash.Tests
 {
     public class MatchTests
     {
-        // Title, LOCAL, four pads join and pick CAT, ROBO, SHIN and SHINOBI.
+        // Title, LOCAL, four pads join and pick CAT, OWL, LUCHA and SHIN.
         internal const string FourPads = "wait 60\nKMConfirm\nwait 30\nKMConfirm\nwait 300\nKMJump\nwait 60\n"
             + "P1.Action1\nP2.Action1\nP3.Action1\nP4.Action1\nwait 10\nP4.LeftStickLeft 10\n"
             + "P1.LeftStickUp+P2.LeftStickUp+P3.LeftStickUp+P4.LeftStickUp 45\nwait 5\nP1.Action1\nP2.Action1\nP3.Action1\nP4.Action1\nwait 30\n";

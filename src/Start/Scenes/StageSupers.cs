@@ -29,7 +29,7 @@ namespace Splash.Start
             SuperLuchadette luchadette = Super<SuperLuchadette>(CharaName.LUCHADETTE);
             luchadette.Set("slapPrefab", Part("Slap"));
             luchadette.Set("superZonePrefab", Zone("LuchadetteZone", luchadette, true));
-            SuperMoose moose = Super<SuperMoose>(CharaName.MOOSE);
+            SuperMoose moose = Super<SuperMoose>(CharaName.MOOSE, polygon: true);
             moose.Set("m_ArrowPrefab", Part("MooseArrow"));
             moose.Set("m_BombWaterPrefab", StageScene.BombWata("MooseBomb"));
             SuperDjinn djinn = Super<SuperDjinn>(CharaName.DJINN);
@@ -79,15 +79,19 @@ namespace Splash.Start
             return Prefab(anim.gameObject);
         }
 
-        static T Super<T>(CharaName chara, string name = null) where T : Super
+        /// <summary>A super's prefab with its hit zone, a "Collision" child: a 2x2 box, or a polygon where the super switches one on.</summary>
+        static T Super<T>(CharaName chara, string name = null, bool polygon = false) where T : Super
         {
             SkeletonAnimation anim = Anim(name ?? "Super" + chara, null, 0f, 0f, "super", true);
             anim.Add<Rigidbody2D>().isKinematic = true;
             T super = StageHazards.Events(anim.Add<T>());
-            BoxCollider2D zone = Make<BoxCollider2D>("Collision", anim.transform);
+            Collider2D zone = polygon ? Make<PolygonCollider2D>("Collision", anim.transform) : Make<BoxCollider2D>("Collision", anim.transform);
             zone.gameObject.layer = LayerMask.NameToLayer("Super");
             zone.isTrigger = true;
-            zone.size = new Vector2(2f, 2f);
+            if (zone is BoxCollider2D box)
+            {
+                box.size = new Vector2(2f, 2f);
+            }
             SuperCollision collision = zone.Add<SuperCollision>();
             collision.super = super;
             super.collision = collision;
