@@ -99,21 +99,9 @@ namespace FMOD.Studio
             return RESULT.OK;
         }
 
-        public RESULT getPitch(out float value)
-        {
-            value = pitch;
-            return RESULT.OK;
-        }
-
         public RESULT setVolume(float value)
         {
             volume = value;
-            return RESULT.OK;
-        }
-
-        public RESULT getVolume(out float value)
-        {
-            value = volume;
             return RESULT.OK;
         }
 
@@ -123,21 +111,9 @@ namespace FMOD.Studio
             return RESULT.OK;
         }
 
-        public RESULT getParameterValue(string name, out float value)
-        {
-            parameters.TryGetValue(name, out value);
-            return RESULT.OK;
-        }
-
         public RESULT set3DAttributes(ATTRIBUTES_3D value)
         {
             attributes = value;
-            return RESULT.OK;
-        }
-
-        public RESULT get3DAttributes(out ATTRIBUTES_3D value)
-        {
-            value = attributes;
             return RESULT.OK;
         }
     }
