@@ -45,9 +45,9 @@ namespace Splash.Tests
         /// Plays the script in this process, so the game's objects can be read afterwards; the
         /// engine is reset first and the data folder is one of this process' own.
         /// </summary>
-        public static string RunHere(string scene, string script)
+        public static string RunHere(string scene, string script, string dataDir = null)
         {
-            Environment.SetEnvironmentVariable("SPLASH_DATA_DIR", dataHere);
+            Environment.SetEnvironmentVariable("SPLASH_DATA_DIR", dataDir ?? dataHere);
             UnityEngine.StandIn.Reset();
             StringWriter output = new StringWriter();
             UnityEngine.StandIn.Output = output;

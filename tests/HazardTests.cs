@@ -36,5 +36,16 @@ namespace Splash.Tests
             Assert.True(Play(stage, true).isActive);
             Assert.False(Play(stage, false).isActive);
         }
+
+        // Kittymanjaro's kitties and the space stage's scrolling background never read the rule.
+        [Fact]
+        public void KittiesClimbAndSpaceScrollsWithHazardsOff()
+        {
+            Play(0, false);
+            UnityEngine.StandIn.Frames(600);
+            Assert.NotNull(UnityEngine.GameObject.Find("Kitty(Clone)"));
+            Play(9, false);
+            Assert.NotEqual(UnityEngine.Vector3.zero, UnityEngine.GameObject.Find("MovingBackground").transform.localPosition);
+        }
     }
 }

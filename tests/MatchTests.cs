@@ -9,9 +9,12 @@ namespace Splash.Tests
     public class MatchTests
     {
         // Title, LOCAL, four pads join and pick CAT, OWL, LUCHA and SHIN.
-        internal const string FourPads = "wait 60\nKMConfirm\nwait 30\nKMConfirm\nwait 300\nKMJump\nwait 60\n"
-            + "P1.Action1\nP2.Action1\nP3.Action1\nP4.Action1\nwait 10\nP4.LeftStickLeft 10\n"
-            + "P1.LeftStickUp+P2.LeftStickUp+P3.LeftStickUp+P4.LeftStickUp 45\nwait 5\nP1.Action1\nP2.Action1\nP3.Action1\nP4.Action1\nwait 30\n";
+        internal const string FourPads = Join + "P4.LeftStickLeft 10\n" + Up + Pick;
+        // Title, LOCAL, four pads join; their cursors move (19 frames a square), go up to the
+        // first row (45 frames) or the second (30), and all four pick.
+        const string Join = "wait 60\nKMConfirm\nwait 30\nKMConfirm\nwait 300\nKMJump\nwait 60\nP1.Action1\nP2.Action1\nP3.Action1\nP4.Action1\nwait 10\n";
+        const string Up = "P1.LeftStickUp+P2.LeftStickUp+P3.LeftStickUp+P4.LeftStickUp 45\n";
+        const string Pick = "wait 5\nP1.Action1\nP2.Action1\nP3.Action1\nP4.Action1\nwait 30\n";
         // OPTIONS held, then STOCKS with one life.
         const string OneStock = "P1.Action3 80\nwait 40\nP1.LeftStickDown 3\nwait 10\nP1.LeftStickRight 3\nwait 10\nP1.LeftStickDown 3\nwait 10\n"
             + "P1.LeftStickLeft 3\nwait 10\nP1.LeftStickLeft 3\nwait 10\nP1.Action2\nwait 60\n";
@@ -85,18 +88,43 @@ namespace Splash.Tests
             Assert.Contains("[text] Victory/Row4/PlayerName: PLAYER 2", output);
         }
 
-        [Fact]
-        public void ItemsArePickedUpAndASuperFires()
+        [Theory]
+        [InlineData(CatOwl, "SuperCat", "SuperOwl")]
+        [InlineData(RoboLucha, "SuperRobo", "SuperLucha")]
+        [InlineData(ShinShinobi, "SuperShin", "SuperShinobi")]
+        [InlineData(LuchadetteHunter, "SuperLuchadette", "SuperHunter")]
+        [InlineData(KoalaMoose, "SuperKoala", "SuperMoose")]
+        [InlineData(DjinnMechanica, "SuperDjinn", "SuperRobo")]
+        public void ItemsArePickedUpAndEachFightersSuperFires(string picks, string superP3, string superP4)
         {
-            // Items MADNESS, item duration HALF, supers DOUBLE GAIN; everyone shoots, then P3 fires its super.
+            // The locked fighters unlocked; items MADNESS, item duration HALF, supers DOUBLE GAIN;
+            // everyone shoots, then P3 or P4, whose bars are full, fires its super (one runs at a time).
+            string data = Game.NewDataDir();
+            File.WriteAllText(Path.Combine(data, "config.txt"), "unlocked=LUCHADETTE,HUNTER,KOALA,MOOSE,DJINN,MECHANICA\n");
             string rules = "P1.Action3 80\nwait 40\n" + Down(3) + "P1.LeftStickRight 3\nwait 10\n" + Down(1) + "P1.LeftStickLeft 3\nwait 10\n"
                 + Down(1) + "P1.LeftStickRight 3\nwait 10\nP1.Action2\nwait 60\n";
-            string script = FourPads + rules + FirstStage + "P1.RightStickRight+P2.RightStickLeft+P3.RightStickLeft+P4.RightStickRight 1500\nP1.Action3+P2.Action3+P3.Action3+P4.Action3\nwait 80\n";
-            string output = Game.RunHere("TitleScreen", script);
-            Assert.NotEmpty(Game.Lines(output, "[text] ItemText: "));
-            Assert.NotNull(UnityEngine.Object.FindObjectOfType<Super>());
-            Assert.DoesNotContain("[error]", output);
+            string[] supers = { superP3, superP4 };
+            for (int pad = 3; pad <= 4; pad++)
+            {
+                string script = Join + picks + Pick + rules + FirstStage
+                    + "P1.RightStickRight+P2.RightStickLeft+P3.RightStickLeft+P4.RightStickRight 1500\nP" + pad + ".Action3\nwait 80\n";
+                string output = Game.RunHere("TitleScreen", script, data);
+                Assert.NotEmpty(Game.Lines(output, "[text] ItemText: "));
+                Super fired = UnityEngine.Object.FindObjectOfType<Super>();
+                Assert.Equal(supers[pad - 3], fired.GetType().Name);
+                Assert.Equal((PlayerNumber)pad, fired.m_PlayerNumber);
+                Assert.DoesNotContain("[error]", output);
+            }
         }
+
+        // P3 and P4's picks for the supers.
+        const string CatOwl = "P1.LeftStickRight+P2.LeftStickRight 38\nwait 5\nP3.LeftStickLeft 57\nwait 5\nP4.LeftStickLeft 76\nwait 5\n" + Up;
+        const string RoboLucha = "P3.LeftStickLeft 19\nwait 5\nP4.LeftStickLeft 38\nwait 5\n" + Up;
+        const string ShinShinobi = "P3.LeftStickRight 19\nwait 5\n" + Up;
+        const string LuchadetteHunter = "P3.LeftStickRight 57\nwait 5\nP4.LeftStickLeft 95\nwait 5\nP1.LeftStickUp+P2.LeftStickUp+P3.LeftStickUp 45\nwait 5\nP4.LeftStickUp 30\n";
+        const string KoalaMoose = "P3.LeftStickLeft 38\nwait 5\nP4.LeftStickLeft 57\nwait 5\n" + SecondRow;
+        const string DjinnMechanica = "P4.LeftStickLeft 19\nwait 5\n" + SecondRow;
+        const string SecondRow = "P1.LeftStickUp+P2.LeftStickUp 45\nwait 5\nP3.LeftStickUp+P4.LeftStickUp 30\n";
 
         [Theory]
         [InlineData("EASY", -1)]

@@ -52,6 +52,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			Engine.Reset();
+			Random.InitState(12345);
 			ActiveScene = null;
 			QuitRequested = false;
 			held.Clear();
