@@ -118,5 +118,24 @@ namespace Splash.Tests
             Assert.Contains("[log] SPACE BOSS KILL: P4 LOWER FALLLIFE", output);
             Assert.EndsWith("[log] Move To Menu: Credits (Splash.Credits) from ArcadeScreen (Splash.ArcadeScreenMenu)", Game.Lines(output, "[log] Move To Menu")[^1]);
         }
+
+        [Fact]
+        public void OnNormalTheBigBossFollowsTheSpaceBossAndItsFallEndsTheRun()
+        {
+            string normal = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "scripts", "ArcadeLadderNormal.txt"));
+            int fall = normal.IndexOf("# the big boss has fallen", StringComparison.Ordinal);
+            string output = Game.RunHere("TitleScreen", normal.Substring(0, fall));
+            Assert.Equal(new[] { "CosmicChaos", "NewMenu", "CosmicChaos" }, Game.Scenes(output)[^3..]);
+            ArcadeGameManager manager = UnityEngine.Object.FindObjectOfType<ArcadeGameManager>();
+            Assert.Equal(ArcadeDifficulty.NORMAL, ArcadeManager.instance.difficulty);
+            Assert.NotNull(manager.currentBigBoss);
+            Assert.True(manager.currentLifeBar.currentLife <= 0);
+            Assert.True(manager.Exited);
+            StringWriter rest = new StringWriter();
+            UnityEngine.StandIn.Output = rest;
+            Splash.Start.InputScript.Play(new StringReader(normal.Substring(fall)));
+            Assert.Contains("[log] Move To Menu: Credits", rest.ToString());
+            Assert.DoesNotContain("[error]", output + rest);
+        }
     }
 }

@@ -11,6 +11,10 @@ namespace UnityEngine
 	public static class Time
 	{
 		internal const double Frame = 1.0 / 60.0;
+		// Real time runs at a display's 59.94 Hz: a wall clock is never in exact step with the
+		// frames, and on an exact one the arcade's 3 s phase-2 timer stops exactly on its 1.5 s
+		// middle, where neither of its halves runs and the big boss comes in with no life.
+		internal const double RealFrame = 1.0 / 59.94;
 		internal static double timeD, fixedTimeD, realD;
 		internal static float frameDelta;
 		internal static int frames;
@@ -132,7 +136,7 @@ namespace UnityEngine
 			{
 				StandIn.BeginFrame();
 				Time.frames++;
-				Time.realD += Time.Frame;
+				Time.realD += Time.RealFrame;
 				double dt = Time.Frame * Time.timeScale;
 				Time.frameDelta = (float)dt;
 				Time.timeD += dt;

@@ -258,7 +258,7 @@ namespace Splash.Start
             SuperShinobiBoss super = go.Add<SuperShinobiBoss>().Events("arcade/boss");
             super.Set("superZonePrefab", Prefab(SpriteObject("ShinobiZone", null).gameObject));
             super.shurikenPrefab = Zone("Shuriken", null, true);
-            super.Set("sakuraPetalPrefab", Prefab(SpriteObject("SakuraPetal", null).gameObject));
+            super.Set("sakuraPetalPrefab", Prefab(Anim("SakuraPetal", null, 0f, 0f, "idle", true).gameObject));
             Prefab(go.gameObject);
             return super;
         }
