@@ -43,7 +43,7 @@ namespace Splash.Tests
 
         /// <summary>
         /// Plays the script in this process, so the game's objects can be read afterwards; the
-        /// engine is reset first and the data folder is one of this process' own.
+        /// engine is reset first and the data folder, unless given, is one of this process' own.
         /// </summary>
         public static string RunHere(string scene, string script, string dataDir = null)
         {

@@ -10,9 +10,11 @@ namespace Splash.Tests
     {
         // Title, LOCAL, four pads join and pick CAT, OWL, LUCHA and SHIN.
         internal const string FourPads = Join + "P4.LeftStickLeft 10\n" + Up + Pick;
+        // Title, then LOCAL.
+        const string ToLocal = "wait 60\nKMConfirm\nwait 30\nKMConfirm\nwait 300\nKMJump\nwait 60\n";
         // Title, LOCAL, four pads join; their cursors move (19 frames a square), go up to the
         // first row (45 frames) or the second (30), and all four pick.
-        const string Join = "wait 60\nKMConfirm\nwait 30\nKMConfirm\nwait 300\nKMJump\nwait 60\nP1.Action1\nP2.Action1\nP3.Action1\nP4.Action1\nwait 10\n";
+        const string Join = ToLocal + "P1.Action1\nP2.Action1\nP3.Action1\nP4.Action1\nwait 10\n";
         const string Up = "P1.LeftStickUp+P2.LeftStickUp+P3.LeftStickUp+P4.LeftStickUp 45\n";
         const string Pick = "wait 5\nP1.Action1\nP2.Action1\nP3.Action1\nP4.Action1\nwait 30\n";
         // OPTIONS held, then STOCKS with one life.
@@ -136,7 +138,7 @@ namespace Splash.Tests
             string rules = "P1.Action3 80\nwait 40\n" + Down(1) + "P1.LeftStickRight 3\nwait 10\n" + Down(1) + "P1.LeftStickLeft 3\nwait 10\nP1.LeftStickLeft 3\nwait 10\n"
                 + Down(6) + "P1.LeftStickLeft 3\nwait 10\n" + Down(1) + (step < 0 ? "P1.LeftStickLeft 3\nwait 10\n" : step > 0 ? "P1.LeftStickRight 3\nwait 10\n" : "")
                 + "P1.Action2\nwait 60\n";
-            string join = "wait 60\nKMConfirm\nwait 30\nKMConfirm\nwait 300\nKMJump\nwait 60\nP1.Action1\nwait 10\nP1.LeftStickUp 45\nwait 5\nP1.Action1\nwait 30\n";
+            string join = ToLocal + "P1.Action1\nwait 10\nP1.LeftStickUp 45\nwait 5\nP1.Action1\nwait 30\n";
             string output = Game.Run("TitleScreen", join + rules + "P1.Start\nwait 60\nP1.Action1\nwait 3000\n");
             Assert.Contains("[text] GameOptions/AIMode/Value: ALL", output);
             Assert.Contains("[text] GameOptions/AIDifficulty/Value: " + difficulty, output);
@@ -149,7 +151,7 @@ namespace Splash.Tests
         {
             string data = Game.NewDataDir();
             File.WriteAllText(Path.Combine(data, "config.txt"), "expoMode=true\n");
-            string script = "wait 60\nKMConfirm\nwait 30\nKMConfirm\nwait 300\nKMJump\nwait 60\nP1.Action1\nP2.Action1\nwait 10\n"
+            string script = ToLocal + "P1.Action1\nP2.Action1\nwait 10\n"
                 + "P1.LeftStickUp+P2.LeftStickUp 45\nwait 5\nP1.Action1\nP2.Action1\nwait 30\n" + FirstStage + "P3.Action1\nwait 300\n";
             string output = Game.Run("TitleScreen", script, data);
             Assert.Contains("[text] GameManager/PlayerUI(Clone)/PlayerText: PRESS ANY\\nBUTTON TO JOIN", output);
