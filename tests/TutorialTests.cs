@@ -36,5 +36,18 @@ namespace Splash.Tests
             Assert.True(training > output.IndexOf("[scene] Tutorial", StringComparison.Ordinal));
             Assert.DoesNotContain("[error]", output.Substring(training));
         }
+
+        [Fact]
+        public void StartResumesTheTutorialAndPausesItAgain()
+        {
+            // Pause, resume with START, walk (the MOVE phase ends), pause again, EXIT TO MENU (up wraps to it).
+            string script = ToTutorial + "P1.Start\nwait 10\nP1.Start\nwait 10\nP1.LeftStickRight 90\nwait 30\n"
+                + "P1.Start\nwait 10\nP1.LeftStickUp 3\nwait 5\nP1.Action1\nwait 300\n";
+            string output = Game.Run("TitleScreen", script);
+            string[] lines = Game.Lines(output, "[");
+            string[] pauses = Array.FindAll(lines, l => l.StartsWith("[log] PAUSE") || l == "[log] PLAY" || l.StartsWith("[text] LoadController/SHOOT"));
+            Assert.Equal(new[] { "[log] PAUSE: P1", "[log] PLAY", "[text] LoadController/SHOOT: SHOOT", "[log] PAUSE: P1" }, pauses);
+            Assert.Equal(new[] { "TitleScreen", "NewMenu", "Tutorial", "NewMenu" }, Game.Scenes(output));
+        }
     }
 }

@@ -203,7 +203,9 @@ namespace UnityEngine
 		static void Pass(string message)
 		{
 			behaviours.RemoveAll(b => b.destroyed);
-			IEnumerable<MonoBehaviour> ordered = executionOrder.Count == 0 ? behaviours.ToArray() : behaviours.OrderBy(Order).ToArray();
+			// As in the engine, a behaviour switched on during a pass gets its message from the next pass.
+			IEnumerable<MonoBehaviour> ordered = behaviours.Where(b => b.on && b.started);
+			ordered = executionOrder.Count == 0 ? ordered.ToArray() : ordered.OrderBy(Order).ToArray();
 			foreach (MonoBehaviour mb in ordered)
 				if (mb.on && mb.started && !mb.destroyed)
 					Call(mb, message);

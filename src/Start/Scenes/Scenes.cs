@@ -16,9 +16,10 @@ namespace Splash.Start
             ArcadeScene.Register();
             StandIn.AddResource("SoundManager", ScriptableObject.CreateInstance<SoundManager>().Events("sound"));
             StandIn.AddResource("MusicManager", ScriptableObject.CreateInstance<MusicManager>().Events("music"));
-            // The pause panels read START after the players' controls, so the press that resumes
-            // the match is not read again as a new pause.
+            // The pause panels and the tutorial's pause menu read START after the players' controls,
+            // so the press that resumes the match is not read again as a new pause.
             StandIn.SetExecutionOrder(typeof(PauseChar), 1);
+            StandIn.SetExecutionOrder(typeof(TutorialPauseScreen), 1);
         }
     }
 }
