@@ -1215,7 +1215,8 @@ namespace Splash
 					}
 
 					// In team matches, the team of the first slot found with no lives left is
-					// taken as the losing side. If it is team 1, the result is game over.
+					// taken as the losing side. If it is team 1, or the corridor's time ran out,
+					// the result is game over.
 					if(gd.versusMode == VersusMode.TeamVersus || arcadeManager.arcadeIndex == ArcadeIndex.MORPHING_2V2)
 					{
 						int winningTeam = 0;
@@ -1231,7 +1232,7 @@ namespace Splash
 							}
 						}
 						
-						if(winningTeam == 1)
+						if(winningTeam == 1 || (arcadeManager.arcadeIndex == ArcadeIndex.MECHANICA_CORRIDOR && arcadeManager.finishMechanicaTime))
 						{
 							ManageGameOver(gameManager);
 							Destroy(gameManager.gameObject);

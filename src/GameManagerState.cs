@@ -2,9 +2,9 @@ namespace Splash
 {
 	public enum GameManagerState
 	{
+		INTRO_CHAR,
 		NONE,
 		BEGIN,
-		INTRO_CHAR,
 		INTRO_TRANSITION,
 		PLAYING_ROUND,
 		SUDDEN_DEATH_TRANSITION,

@@ -55,6 +55,13 @@ namespace Splash.Tests
             return output.ToString();
         }
 
+        /// <summary>Plays more input after RunHere and returns all that was printed since RunHere began.</summary>
+        public static string PlayHere(string script)
+        {
+            Splash.Start.InputScript.Play(new StringReader(script));
+            return UnityEngine.StandIn.Output.ToString();
+        }
+
         static readonly string dataHere = NewDataDir();
 
         /// <summary>The printed lines that start with PREFIX.</summary>

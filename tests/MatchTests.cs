@@ -23,18 +23,38 @@ namespace Splash.Tests
         // OPTIONS held, then a one-minute time match.
         const string OneMinute = "P1.Action3 80\nwait 40\nP1.LeftStickDown 3\nwait 10\nP1.LeftStickDown 3\nwait 10\n"
             + "P1.LeftStickLeft 3\nwait 10\nP1.LeftStickLeft 3\nwait 10\nP1.Action2\nwait 60\n";
-        // OPTIONS held, then LINKED TEAM, STOCKS with one life.
-        const string LinkedOneStock = "P1.Action3 80\nwait 40\nP1.LeftStickRight 3\nwait 10\nP1.LeftStickDown 3\nwait 10\nP1.LeftStickRight 3\nwait 10\n"
-            + "P1.LeftStickDown 3\nwait 10\nP1.LeftStickLeft 3\nwait 10\nP1.LeftStickLeft 3\nwait 10\nP1.Action2\nwait 60\n";
+        // OPTIONS held, then LINKED TEAM, STOCKS with two lives.
+        const string LinkedTwoStocks = "P1.Action3 80\nwait 40\nP1.LeftStickRight 3\nwait 10\nP1.LeftStickDown 3\nwait 10\nP1.LeftStickRight 3\nwait 10\n"
+            + "P1.LeftStickDown 3\nwait 10\nP1.LeftStickLeft 3\nwait 10\nP1.Action2\nwait 60\n";
         // START, then CONFIRM the first stage.
         const string FirstStage = "P1.Start\nwait 60\nP1.Action1\nwait 400\n";
         // P1, P2 and P3 walk off the floor one after the other.
         const string ThreeFall = "P1.LeftStickLeft 150\nwait 60\nP2.LeftStickRight 150\nwait 60\nP3.LeftStickLeft 200\nwait 900\n";
 
+        // The fighters' places, read in the test process.
+        static UnityEngine.Vector3[] Places()
+        {
+            return UnityEngine.Object.FindObjectOfType<GameManager>().players.Select(p => p.transform.position).ToArray();
+        }
+
+        // Plays on through the intro, input held, and checks that nobody moved and START did not pause.
+        static void StillThroughTheIntro(string held)
+        {
+            Assert.True(UnityEngine.Object.FindObjectOfType<GameManager>().Intro);
+            UnityEngine.Vector3[] before = Places();
+            string output = Game.PlayHere(held + " 100\n");
+            Assert.True(UnityEngine.Object.FindObjectOfType<GameManager>().Intro);
+            Assert.Equal(before, Places());
+            Assert.DoesNotContain("[log] PAUSE", output);
+        }
+
         [Fact]
         public void AStockMatchEndsOnTheVictoryScreenWithTheLastOneStandingFirst()
         {
-            string output = Game.Run("TitleScreen", FourPads + OneStock + FirstStage + ThreeFall);
+            // The stage is in its intro 130 frames after CONFIRM; "blast!" comes 400 frames after it.
+            Game.RunHere("TitleScreen", FourPads + OneStock + "P1.Start\nwait 60\nP1.Action1\nwait 130\n");
+            StillThroughTheIntro("P1.LeftStickRight+P1.Start");
+            string output = Game.PlayHere("wait 169\n" + ThreeFall);
             Assert.Equal(new[] { "TitleScreen", "NewMenu", "Kittymanjaro", "NewMenu" }, Game.Scenes(output));
             Assert.Contains("[text] Victory/Row1/PlayerName: PLAYER 4", output);
             Assert.Contains("[text] Victory/Row1/Rank:  1ST", output);
@@ -83,7 +103,12 @@ namespace Splash.Tests
         [Fact]
         public void LinkedPartnersFallTogetherAndTheWinningTeamRanksFirst()
         {
-            string output = Game.Run("TitleScreen", FourPads + LinkedOneStock + FirstStage + "P1.LeftStickLeft 200\nwait 900\n");
+            // Two stocks: the pair falls, respawns and lands on the floor (y -2.4), and stays there.
+            Game.RunHere("TitleScreen", FourPads + LinkedTwoStocks + FirstStage + "P1.LeftStickLeft 200\nwait 600\n");
+            Assert.Equal(new[] { 2, 1, 2, 2 }, UnityEngine.Object.FindObjectOfType<GameManager>().lives);
+            Game.PlayHere("wait 300\n");
+            Assert.All(Places().Take(2), p => Assert.True(Math.Abs(p.x) < 6f && Math.Abs(p.y + 2.4f) < 0.3f, p.ToString()));
+            string output = Game.PlayHere("P1.LeftStickLeft 200\nwait 900\n");
             Assert.Contains("[text] Victory/Row1/PlayerName: PLAYER 3", output);
             Assert.Contains("[text] Victory/Row2/PlayerName: PLAYER 4", output);
             Assert.Contains("[text] Victory/Row2/Rank:  1ST", output);
@@ -139,7 +164,9 @@ namespace Splash.Tests
                 + Down(6) + "P1.LeftStickLeft 3\nwait 10\n" + Down(1) + (step < 0 ? "P1.LeftStickLeft 3\nwait 10\n" : step > 0 ? "P1.LeftStickRight 3\nwait 10\n" : "")
                 + "P1.Action2\nwait 60\n";
             string join = ToLocal + "P1.Action1\nwait 10\nP1.LeftStickUp 45\nwait 5\nP1.Action1\nwait 30\n";
-            string output = Game.Run("TitleScreen", join + rules + "P1.Start\nwait 60\nP1.Action1\nwait 3000\n");
+            Game.RunHere("TitleScreen", join + rules + "P1.Start\nwait 60\nP1.Action1\nwait 130\n");
+            StillThroughTheIntro("wait");
+            string output = Game.PlayHere("wait 2769\n");
             Assert.Contains("[text] GameOptions/AIMode/Value: ALL", output);
             Assert.Contains("[text] GameOptions/AIDifficulty/Value: " + difficulty, output);
             Assert.Contains("[text] Victory/Row4/Rank:  4TH", output);

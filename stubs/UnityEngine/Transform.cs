@@ -79,16 +79,19 @@ namespace UnityEngine
 			return t;
 		}
 
+		// Counts the moves made through position and localPosition, so physics can tell a body a script moved.
+		internal int moves;
+
 		public Vector3 localPosition
 		{
 			get { return lp; }
-			set { lp = value; }
+			set { lp = value; moves++; }
 		}
 
 		public Vector3 position
 		{
 			get { return _parent == null ? lp : _parent.TransformPoint(lp); }
-			set { lp = _parent == null ? value : _parent.InverseTransformPoint(value); }
+			set { lp = _parent == null ? value : _parent.InverseTransformPoint(value); moves++; }
 		}
 
 		public Vector3 localScale

@@ -105,7 +105,7 @@ namespace Splash.Start
             GameObject limit = Make("GameLimit");
             Limit("Left", limit.transform, -14f, 0f, 2f, 36f);
             Limit("Right", limit.transform, 14f, 0f, 2f, 36f);
-            Limit("Up", limit.transform, 0f, 11f, 36f, 2f);
+            Limit("Up", limit.transform, 0f, 14f, 36f, 2f);
             Limit("Down", limit.transform, 0f, -10f, 36f, 2f);
         }
 
@@ -276,8 +276,8 @@ namespace Splash.Start
             actions.wataPrefab = wata;
             actions.megaWataPrefab = Shot<Wata>("MegaWata", 0.6f);
             actions.megaWataPrefab.isMega = true;
-            actions.bombWataPrefab = BombWata("BombWata");
-            actions.bubblePrefab = Shot<BubbleWata>("BubbleWata", 0.5f);
+            actions.bombWataPrefab = BombWata("BombWater");
+            actions.bubblePrefab = Shot<BubbleWata>("BubbleWata", 0.5f).Events("bubble");
             actions.homingPrefab = Shot<HomingWata>("HomingWata", 0.3f);
             actions.canonPrefab = CanonWata();
             ghost.wataPrefab = wata;

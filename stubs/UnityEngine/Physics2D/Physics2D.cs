@@ -90,6 +90,9 @@ namespace UnityEngine
 				Body b = new Body { rb = rb, pos = p, start = p, z = p.z, vel = rb.velocity, dynamic = !rb.isKinematic };
 				if (b.dynamic)
 				{
+					// A body that a script moved since the last step, and gave no velocity, starts this step from rest.
+					if (rb.stepped >= 0 && !rb.velocitySet && rb.transform.moves != rb.stepped)
+						b.vel = Vector2.zero;
 					b.invMass = 1f / rb.mass;
 					b.vel += (gravity * rb.gravityScale + rb.force * b.invMass) * step;
 				}
@@ -128,9 +131,9 @@ namespace UnityEngine
 
 			foreach (Body b in bodies)
 			{
-				b.rb.velocity = b.vel;
 				if (b.pos != b.start)
 					b.rb.transform.position = new Vector3(b.pos.x, b.pos.y, b.z);
+				b.rb.Stepped(b.vel);
 			}
 
 			SendContacts(cols);

@@ -4,9 +4,17 @@ namespace UnityEngine
 	public class Rigidbody2D : Component
 	{
 		float m_Mass = 1f;
+		Vector2 m_Velocity;
 		internal Vector2 force;
+		// The transform's move count when the last physics step left the body, and whether a script has set its velocity since.
+		internal int stepped = -1;
+		internal bool velocitySet;
 
-		public Vector2 velocity { get; set; }
+		public Vector2 velocity
+		{
+			get { return m_Velocity; }
+			set { m_Velocity = value; velocitySet = true; }
+		}
 		public float gravityScale { get; set; } = 1f;
 		public bool isKinematic { get; set; }
 		public bool simulated { get; set; } = true;
@@ -21,6 +29,14 @@ namespace UnityEngine
 		}
 
 		public Vector2 position => transform.position;
+
+		// Ends a physics step: the body's velocity as the step left it.
+		internal void Stepped(Vector2 v)
+		{
+			m_Velocity = v;
+			velocitySet = false;
+			stepped = transform.moves;
+		}
 
 		// A force acts over the next physics step; an impulse changes the velocity at once.
 		public void AddForce(Vector2 f, ForceMode2D mode = ForceMode2D.Force)
