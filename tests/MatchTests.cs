@@ -75,6 +75,21 @@ namespace Splash.Tests
             Assert.Contains("[log] PAUSE: P2", output);
         }
 
+        [Fact]
+        public void TheKeyboardPlayerPicksWithTheMouseAndSoaksThePadPlayerWhereTheMouseIs()
+        {
+            // P1's pad and the keyboard join; P1 picks CAT, the mouse goes onto OWL (screen pixels:
+            // 100 a world unit at the menu's camera) and KMJump picks it. In the match the keyboard
+            // walks left and fires at the mouse, put on P1 as the stage's camera now shows it.
+            string join = ToLocal + "P1.Action1\nKMHorizontal+\nwait 10\nP1.LeftStickUp 45\nwait 5\nP1.Action1\nmouse 640 860\nKMJump\nwait 30\n";
+            string output = Game.Run("TitleScreen", join + OneStock + FirstStage + "KMHorizontal- 60\nmouse 550 324\nKMFire 150\nwait 400\n");
+            Assert.Contains("[text] CharaSelect/Squares/OWL/PlayerSelect(Clone)/Number: P2", output);
+            Assert.Equal(new[] { "TitleScreen", "NewMenu", "Kittymanjaro", "NewMenu" }, Game.Scenes(output));
+            Assert.Contains("[text] Victory/Row1/PlayerName: PLAYER 2", output);
+            Assert.Contains("[text] Victory/Row1/Score: KILLS: 1", output);
+            Assert.DoesNotContain("[error]", output);
+        }
+
         static string Down(int rows)
         {
             return string.Concat(Enumerable.Repeat("P1.LeftStickDown 3\nwait 10\n", rows));

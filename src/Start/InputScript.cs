@@ -1,6 +1,7 @@
 // Reads the input script, one step a line: `wait N`, `NAME [N]`, `NAME+NAME [N]`, `type TEXT`,
-// `plug P2` / `unplug P2`, `# comment`; in TEXT, \b is a backspace. A held control is released
-// after its N frames (default 1), and one more frame runs so the release is seen before the next step.
+// `plug P2` / `unplug P2`, `mouse X Y` (screen pixels, kept until the next such step), `# comment`;
+// in TEXT, \b is a backspace. A held control is released after its N frames (default 1), and one more
+// frame runs so the release is seen before the next step.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -39,6 +40,11 @@ namespace Splash.Start
                 case "plug":
                 case "unplug":
                     StandIn.SetPad(int.Parse(rest.TrimStart('P', 'p')), words[0] == "plug");
+                    StandIn.Frame();
+                    return;
+                case "mouse":
+                    string[] xy = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    StandIn.SetMouse(int.Parse(xy[0]), int.Parse(xy[1]));
                     StandIn.Frame();
                     return;
             }

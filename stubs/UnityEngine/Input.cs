@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Input: keys, buttons and axes read from the StandIn input state.
+// Stands in for UnityEngine.Input: keys, buttons, axes and the mouse read from the StandIn input state.
 namespace UnityEngine
 {
 	public static class Input
@@ -8,7 +8,7 @@ namespace UnityEngine
 		public static bool GetButtonDown(string buttonName) => StandIn.WasPressed(buttonName);
 		public static bool GetButtonUp(string buttonName) => StandIn.WasReleased(buttonName);
 		public static bool GetMouseButton(int button) => StandIn.IsHeld("Mouse" + button);
-		public static Vector3 mousePosition => Vector3.zero;
+		public static Vector3 mousePosition => StandIn.Mouse;
 		public static string inputString => StandIn.Typed;
 	}
 }

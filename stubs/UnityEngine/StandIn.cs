@@ -60,6 +60,7 @@ namespace UnityEngine
 			down.Clear();
 			up.Clear();
 			typed = typedNext = "";
+			mouse = Vector3.zero;
 			for (int i = 1; i < pads.Length; i++)
 				pads[i] = true;
 			Physics2D.gravity = new Vector2(0f, -9.81f);
@@ -85,6 +86,7 @@ namespace UnityEngine
 		static readonly HashSet<string> up = new HashSet<string>();
 		static string typed = "", typedNext = "";
 		static readonly bool[] pads = { false, true, true, true, true };
+		static Vector3 mouse;
 
 		public static void Hold(string control) => held.Add(control);
 		public static void Release(string control) => held.Remove(control);
@@ -98,6 +100,10 @@ namespace UnityEngine
 		}
 
 		internal static string Typed => typed;
+
+		/// <summary>Puts the mouse at a screen position in pixels, where it stays until moved again.</summary>
+		public static void SetMouse(float x, float y) => mouse = new Vector3(x, y, 0f);
+		internal static Vector3 Mouse => mouse;
 
 		public static void SetPad(int pad, bool attached)
 		{

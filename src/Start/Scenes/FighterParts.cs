@@ -131,7 +131,7 @@ namespace Splash.Start
 
             NumberBadge(go.transform);
             BodyPart(go.transform);
-            Make<MouseCursor>("MouseCursor", go.transform, 0f, 0f, false).Add<SpriteRenderer>().sprite = Sprite("MouseCursor");
+            Make<MouseCursor>("MouseCursor", go.transform, 0f, 0f, false).Set("mouseSprites", Sprites("MouseCursor", 4)).Add<SpriteRenderer>().sprite = Sprite("MouseCursor");
 
             player.Set("m_CharAnimPrefab", Bodies());
             player.Set("m_CharArmPrefab", Arms());
