@@ -9,37 +9,41 @@ namespace Splash.Tests
     {
         // ARCADE is the entry above VERSUS; EASY is the first difficulty.
         const string ToArcade = "wait 60\nKMConfirm\nwait 30\nKMConfirm\nwait 400\nP1.LeftStickUp\nwait 20\nP1.Action1\nwait 60\nP1.Action1\nwait 60\n";
-        // P1 joins and picks CAT, START, then START skips the cinematic's panels and the first stage is won.
+        // P1 joins and picks CAT, START, then START skips the cinematic's panels and the first stage plays for 15 s.
         const string Solo = ToArcade + "P1.Action1\nwait 10\nP1.LeftStickUp 45\nwait 5\nP1.Action1\nwait 60\n" + Cinematic;
         const string Cinematic = "P1.Start\nwait 120\nP1.Start\nwait 60\nP1.Start\nwait 60\nP1.Start\nwait 60\nP1.Start\nwait 900\n";
-        // The tally is done: CONFIRM, then the next stage's card.
-        const string NextStage = "P1.Action1\nwait 60\nP1.Start\nwait 60\nP1.Action1\n";
 
         [Fact]
         public void ASoloRunWinsTheFirstStageTalliesAndGoesOn()
         {
-            string output = Game.Run("TitleScreen", Solo + NextStage + "wait 300\n");
+            // Left alone for 45 s, the EASY opponent is still in play: the stage is won only by hitting it off.
+            Assert.Equal(new[] { "TitleScreen", "NewMenu", "Kittymanjaro" }, Game.Scenes(Game.Run("TitleScreen", Solo + "wait 1800\n")));
+            string output = Game.Run("TitleScreen", LadderUntil("SERENG_TARGET") + "wait 300\n");
             Assert.Equal(new[] { "TitleScreen", "NewMenu", "Kittymanjaro", "NewMenu", "SerengHooty" }, Game.Scenes(output));
             Assert.Contains("[text] ArcadeScreen/Score: SCORE: 00000200", output);
-            Assert.Contains("[text] ArcadeScreen/Score: SCORE: 00000260", output);
+            Assert.Contains("[text] ArcadeScreen/Score: SCORE: 00000350", output);
         }
 
         [Fact]
-        public void TwoPadsPlayInCoop()
+        public void TwoPadsPlayInCoopAndTheCorridorTimeOutIsAGameOver()
         {
-            string script = ToArcade + "P1.Action1\nP2.Action1\nwait 10\nP1.LeftStickUp+P2.LeftStickUp 45\nwait 5\nP1.Action1\nP2.Action1\nwait 60\n"
-                + Cinematic + "wait 4800\n";
-            string output = Game.Run("TitleScreen", script);
+            string coop = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "scripts", "ArcadeCoop.txt"));
+            string output = Game.Run("TitleScreen", coop + "P1.Action1\nwait 300\n");
             Assert.Contains("[text] GameManager/PlayerUI(Clone)/PlayerText: PLAYER 2", output);
-            // The stage is won and the tally counts each player's bonus.
-            Assert.Equal(new[] { "TitleScreen", "NewMenu", "Kittymanjaro", "NewMenu" }, Game.Scenes(output));
-            Assert.Equal(2, Game.Lines(output, "[text] ScoreFX(Clone): +50").Length);
+            // The first stage is won and the tally counts each player's bonus.
+            string first = output.Substring(0, output.IndexOf("[scene] SerengHooty", StringComparison.Ordinal));
+            Assert.Equal(2, Game.Lines(first, "[text] ScoreFX(Clone): +50").Length);
+            // The corridor's time runs out: no tally, and CONTINUE plays it again.
+            Assert.Equal(new[] { "MechanicaCorridor", "NewMenu", "MechanicaCorridor" }, Game.Scenes(output)[^3..]);
+            string over = output.Substring(output.LastIndexOf("[scene] NewMenu", StringComparison.Ordinal));
+            Assert.DoesNotContain("RemainingTime", over);
+            Assert.DoesNotContain("ScoreFX", over);
         }
 
         [Fact]
         public void ContinueHalvesTheScoreAndExitResetsTheRun()
         {
-            string script = Solo + NextStage + "wait 5400\nP1.Action1\nwait 300\nwait 5400\nP1.LeftStickDown\nwait 20\nP1.Action1\nwait 300\n";
+            string script = LadderUntil("SERENG_TARGET") + "wait 5400\nP1.Action1\nwait 300\nwait 5400\nP1.LeftStickDown\nwait 20\nP1.Action1\nwait 300\n";
             string output = Game.Run("TitleScreen", script);
             int over = output.IndexOf("GameOverOptions/Continue/Text:  CONTINUE", StringComparison.Ordinal);
             Assert.True(over > 0);
@@ -52,7 +56,7 @@ namespace Splash.Tests
         public void AnUnlockIsShownRecordedAndKeptAfterARestart()
         {
             string data = Game.NewDataDir();
-            string output = Game.Run("TitleScreen", Solo, data);
+            string output = Game.Run("TitleScreen", LadderUntil("SERENG_TARGET"), data);
             Assert.Contains("[log] Menu SET ACTIVE: CharaUnlock", output);
             Assert.Contains("[log] Achievement: SLEEPING_BEAUTY", output);
             Assert.Contains("[text] ArcadeScreen/Achievement Anchor/VictoryAchievement(Clone)/AchievementText: GOLD STAR", output);
@@ -60,7 +64,7 @@ namespace Splash.Tests
             // KOALA stands right of the first-row start, one row down.
             string pick = ToArcade + "P1.Action1\nwait 10\nP1.LeftStickUp+P1.LeftStickRight 28\nP1.LeftStickUp 6\nwait 5\nP1.Action1\nwait 60\n";
             Assert.Contains("[log] SET CHARA SELECT: KOALA", Game.Run("TitleScreen", pick, data));
-            Assert.DoesNotContain("[log] Achievement: SLEEPING_BEAUTY", Game.Run("TitleScreen", Solo, data));
+            Assert.DoesNotContain("[log] Achievement: SLEEPING_BEAUTY", Game.Run("TitleScreen", LadderUntil("SERENG_TARGET"), data));
         }
 
         // The whole EASY ladder played by P1 (CAT), one section a stage, each headed by a "# STAGE" line.
