@@ -85,7 +85,7 @@ namespace Splash.Tests
         {
             // On the first target stage: walk to the middle, let the targets gather, then jetpack up and stomp down, eight times.
             string stomps = "wait 300\nP1.LeftStickRight 57\nwait 150\n"
-                + string.Concat(System.Linq.Enumerable.Repeat("P1.LeftStickUp 50\nP1.LeftStickUp+P1.RightTrigger 2\nP1.LeftStickDown 25\n", 8));
+                + string.Concat(System.Linq.Enumerable.Repeat("P1.LeftStickUp 70\nP1.LeftStickUp+P1.RightTrigger 2\nP1.LeftStickDown 25\n", 8));
             string data = Game.NewDataDir();
             string output = Game.Run("TitleScreen", LadderUntil("SERENG_TARGET") + stomps, data);
             Assert.Contains("[log] Achievement: UPGRADE", output);

@@ -1,4 +1,4 @@
-// Stands in for the Spine runtime's skeleton model (namespace Spine): placeholder data, every animation one set length.
+// Stands in for the Spine runtime's skeleton model (namespace Spine): placeholder data, every animation one set length unless a builder sets another.
 using System.Collections.Generic;
 
 namespace Spine

@@ -121,6 +121,7 @@ namespace Splash.Start
             for (int i = 0; i < 4; i++)
             {
                 SkeletonAnimation p = AnimPlatform("Nest" + i, level.transform, xs[i], i < 2 ? 0f : 3f, 2.4f);
+                p.GetComponent<BoxCollider2D>().usedByEffector = true;
                 p.Add<Rigidbody2D>().isKinematic = true;
                 p.Add<PlatformEffector2D>();
                 if (i < 2)
@@ -152,7 +153,9 @@ namespace Splash.Start
             {
                 SpriteRenderer r = SpriteObject("GhostPlatform" + i, ghosts.transform, xs[i], 0.5f, true, Sprite("GhostPlatform", 2.4f, 0.4f));
                 r.gameObject.layer = LayerMask.NameToLayer("Ground");
-                r.Add<BoxCollider2D>().size = new Vector2(2.4f, 0.4f);
+                BoxCollider2D box = r.Add<BoxCollider2D>();
+                box.size = new Vector2(2.4f, 0.4f);
+                box.usedByEffector = true;
                 r.Add<PlatformEffector2D>();
                 SkeletonAnimation torch = Anim("torch", r.transform, 0f, 0.6f, "on", true);
                 Make<Light>("Spotlight", torch.transform);
@@ -215,30 +218,41 @@ namespace Splash.Start
             return null;
         }
 
-        /// <summary>Two scales tip under the fighters' weight; the big head spits fireballs.</summary>
+        /// <summary>
+        /// Two pans hang from the ends of a beam turning on a hinge, over a pit on either side of
+        /// the floor: a fighter's weight sinks its pan, and a low pan has the big head spit fireballs.
+        /// </summary>
         static LevelGimmick LuchaSteps()
         {
-            Floor(false);
+            GameObject level = Make("Level");
+            Ground("Floor", level.transform, 0f, -3.25f, 5f);
+            Ground("PitLeft", level.transform, -4.5f, -5.15f, 3f);
+            Ground("PitRight", level.transform, 4.5f, -5.15f, 3f);
             SkeletonAnimation head = Anim("LuchaManager", null, 0f, 4f, "closed", true);
             // Every child of the head is a smoke puff.
             Anim("Smoke0", head.transform, -1f, 0f);
             Anim("Smoke1", head.transform, 1f, 0f);
             LuchaManager lucha = head.Add<LuchaManager>();
             Rigidbody2D anchor = Make<Rigidbody2D>("Anchor", null, 0f, 2f);
-            anchor.isKinematic = true;
-            Balance[] balances = new Balance[2];
+            anchor.Add<HingeJoint2D>();
+            // Its ends, 4.5 out, as hard to move as a pan.
+            anchor.inertia = 20f;
+            GameObject[] pans = new GameObject[2];
             for (int i = 0; i < 2; i++)
             {
-                GameObject pan = Make(i == 0 ? "BalanceLeft" : "BalanceRight", null, i == 0 ? -4f : 4f, 3f);
+                float x = i == 0 ? -4.5f : 4.5f;
+                SkeletonAnimation pan = AnimPlatform(i == 0 ? "BalanceLeft" : "BalanceRight", null, x, -3.2f, 2.6f);
+                // Child 0: the lock the head opens while it fires.
                 Anim("Lock", pan.transform, 0f, 0.3f, "idle", true);
-                SkeletonAnimation plate = AnimPlatform("Plate", pan.transform, 0f, 0f, 3f);
-                plate.Add<Rigidbody2D>().isKinematic = true;
-                Events(plate.Add<LuchaPlatform>());
-                balances[i] = pan.AddComponent<Balance>();
+                pan.Add<Rigidbody2D>();
+                DistanceJoint2D chain = pan.Add<DistanceJoint2D>();
+                chain.connectedBody = anchor;
+                chain.autoConfigureConnectedAnchor = false;
+                chain.connectedAnchor = new Vector2(x, 0f);
+                Events(pan.Add<LuchaPlatform>());
+                pans[i] = pan.gameObject;
             }
-            balances[0].otherBalance = balances[1];
-            balances[1].otherBalance = balances[0];
-            lucha.Set("luchaBalances", new[] { balances[0].gameObject, balances[1].gameObject });
+            lucha.Set("luchaBalances", pans);
             lucha.Set("m_Anchor", anchor);
             lucha.Set("m_FireballPrefab", FireballPrefab());
             lucha.Set("superGlow", SpriteObject("SuperGlow", null, 0f, 4f, false).gameObject);
@@ -280,13 +294,20 @@ namespace Splash.Start
             SkeletonAnimation[] spots = new SkeletonAnimation[4];
             float[] xs = { -4.5f, 4.5f, -1.5f, 1.5f };
             Vector3[] low = new Vector3[4], high = new Vector3[4];
+            // The platforms' art: they vanish and come back within the half second of a shuffle.
+            SkeletonDataAsset art = new SkeletonDataAsset();
+            art.GetSkeletonData(true).FindAnimation("disappear").duration = 0.2f;
+            art.GetSkeletonData(true).FindAnimation("reappear").duration = 0.2f;
             for (int i = 0; i < 4; i++)
             {
-                GameObject holder = Make("PlatformHolder" + i, null, xs[i], 0f);
-                platforms[i] = AnimPlatform("CasinoPlatform" + i, holder.transform, 0f, 0f, 2.4f).gameObject;
+                // High enough over the slot platform for a fighter to come down on it.
+                GameObject holder = Make("PlatformHolder" + i, null, xs[i], 1f);
+                SkeletonAnimation platform = AnimPlatform("CasinoPlatform" + i, holder.transform, 0f, 0f, 2.4f);
+                platform.skeletonDataAsset = art;
+                platforms[i] = platform.gameObject;
                 spots[i] = Anim("FrontSpot" + i, casino.transform, xs[i], 1f);
-                low[i] = new Vector3(xs[i], 0f, 0f);
-                high[i] = new Vector3(xs[i], 1.5f, 0f);
+                low[i] = new Vector3(xs[i], 1f, 0f);
+                high[i] = new Vector3(xs[i], 2.5f, 0f);
             }
             casino.platforms = platforms;
             casino.frontSpots = spots;
@@ -294,7 +315,9 @@ namespace Splash.Start
             casino.positions.Add(new CasinoManager.PlatformPositions { positions = low });
             casino.positions.Add(new CasinoManager.PlatformPositions { positions = high });
 
-            PipeManager pipes = Events(Make<PipeManager>("PipeManager", null, 0f, 0f, false));
+            // Its pipes fire only when the slot draws them.
+            PipeManager pipes = Events(Make<PipeManager>("PipeManager"));
+            pipes.timingSplash = false;
             PipeObject("PipeLeft", pipes.transform, -7f, -5f, 0f);
             PipeObject("PipeRight", pipes.transform, 7f, -5f, 0f);
             casino.pipeManager = pipes;
@@ -327,7 +350,7 @@ namespace Splash.Start
             Rigidbody2D spike = Make<Rigidbody2D>("Spikes");
             spike.isKinematic = true;
             spike.Add<SpriteRenderer>().sprite = Sprite("Spikes", 1f, 1f);
-            spike.Add<BoxCollider2D>();
+            spike.Add<BoxCollider2D>().isTrigger = true;
             clock.Set("spikePrefab", spike.Add<Spikes>());
             Prefab(spike.gameObject);
 

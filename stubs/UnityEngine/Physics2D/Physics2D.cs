@@ -18,8 +18,8 @@ namespace UnityEngine
 		{
 			public Rigidbody2D rb;
 			public Vector2 pos, start, vel;
-			public float z, invMass;
-			public bool dynamic;
+			public float z, invMass, angle, invInertia;
+			public bool dynamic, pinned;
 		}
 
 		sealed class Col
@@ -93,6 +93,17 @@ namespace UnityEngine
 					b.invMass = 1f / rb.mass;
 					b.vel += (gravity * rb.gravityScale + rb.force * b.invMass) * step;
 				}
+				// A hinge to no other body holds its body where it is; the body only turns.
+				HingeJoint2D hinge = rb.GetComponent<HingeJoint2D>();
+				if (b.dynamic && Live(hinge) && hinge.connectedBody == null)
+				{
+					b.pinned = true;
+					b.invMass = 0f;
+					b.vel = Vector2.zero;
+				}
+				b.angle = rb.transform.eulerAngles.z;
+				if (b.dynamic && !rb.freezeRotation)
+					b.invInertia = 1f / rb.inertia;
 				rb.force = Vector2.zero;
 				bodies.Add(b);
 				map[rb] = b;
@@ -102,7 +113,7 @@ namespace UnityEngine
 			foreach (Body b in bodies)
 			{
 				Vector2 d = b.vel * step;
-				if (!b.dynamic)
+				if (!b.dynamic || b.pinned)
 				{
 					b.pos += d;
 					continue;
@@ -123,7 +134,7 @@ namespace UnityEngine
 
 			SolveJoints(map, step);
 			foreach (Body b in bodies)
-				if (b.dynamic)
+				if (b.dynamic && !b.pinned)
 					Resolve(b, cols, 0f);
 
 			foreach (Body b in bodies)
@@ -131,6 +142,9 @@ namespace UnityEngine
 				b.rb.velocity = b.vel;
 				if (b.pos != b.start)
 					b.rb.transform.position = new Vector3(b.pos.x, b.pos.y, b.z);
+				Vector3 e = b.rb.transform.eulerAngles;
+				if (b.angle != e.z)
+					b.rb.transform.eulerAngles = new Vector3(e.x, e.y, b.angle);
 			}
 
 			SendContacts(cols);
@@ -201,7 +215,7 @@ namespace UnityEngine
 					continue;
 				if (j.autoConfigureDistance && !j.configured)
 				{
-					j.distance = (b.pos - a.pos).magnitude;
+					j.distance = (b.pos + Anchor(j, b) - a.pos).magnitude;
 					j.configured = true;
 				}
 				joints.Add((j, a, b));
@@ -216,21 +230,33 @@ namespace UnityEngine
 			{
 				foreach ((DistanceJoint2D j, Body a, Body b) in joints)
 				{
-					Vector2 d = b.pos - a.pos;
+					Vector2 r = Anchor(j, b);
+					Vector2 d = b.pos + r - a.pos;
 					float len = d.magnitude;
 					float err = len - j.distance;
-					float w = a.invMass + b.invMass;
-					if (len < 1E-06f || w == 0f || (j.maxDistanceOnly && err <= 0f))
+					if (len < 1E-06f)
 						continue;
 					Vector2 n = d / len;
+					// A connected anchor off the centre turns the connected body as well as moving it.
+					float cr = r.x * n.y - r.y * n.x;
+					float w = a.invMass + b.invMass + b.invInertia * cr * cr;
+					if (w == 0f || (j.maxDistanceOnly && err <= 0f))
+						continue;
 					a.pos += n * err * a.invMass / w;
 					b.pos -= n * err * b.invMass / w;
+					b.angle -= b.invInertia * cr * err / w * Mathf.Rad2Deg;
 				}
 			}
 			// A body the joints moved keeps moving that way, as the joint's impulse would have it: the
 			// velocity that took it past the distance is gone, and a hanging chain does not keep falling.
 			foreach (KeyValuePair<Body, Vector2> h in held)
 				h.Key.vel += (h.Key.pos - h.Value) / step;
+		}
+
+		// The joint's point on the connected body from its centre: the connected anchor turned with the body, when it is set by hand.
+		static Vector2 Anchor(DistanceJoint2D j, Body b)
+		{
+			return j.autoConfigureConnectedAnchor ? Vector2.zero : (Vector2)(Quaternion.Euler(0f, 0f, b.angle) * (Vector3)j.connectedAnchor);
 		}
 
 		// Finds the touching pairs and sends exit messages for pairs that parted, then enter or stay for the others.

@@ -11,6 +11,8 @@ namespace UnityEngine
 		public bool isKinematic { get; set; }
 		public bool simulated { get; set; } = true;
 		public bool freezeRotation { get; set; }
+		// Resists turning by a joint's pull off the centre; nothing else turns a body.
+		public float inertia { get; set; } = 1f;
 		public CollisionDetectionMode2D collisionDetectionMode { get; set; }
 
 		// The engine keeps the mass above a small minimum.
@@ -31,7 +33,7 @@ namespace UnityEngine
 				force += f;
 		}
 
-		// No rotation is simulated, so the point of application only matters for torque, which is dropped.
+		// A force turns no body (only a joint pulling off its centre does), so the point of application is dropped.
 		public void AddForceAtPosition(Vector2 f, Vector2 point, ForceMode2D mode = ForceMode2D.Force) => AddForce(f, mode);
 	}
 }
