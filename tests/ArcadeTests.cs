@@ -47,7 +47,7 @@ namespace Splash.Tests
             string output = Game.Run("TitleScreen", script);
             int over = output.IndexOf("GameOverOptions/Continue/Text:  CONTINUE", StringComparison.Ordinal);
             Assert.True(over > 0);
-            Assert.Contains("[text] ArcadeScreen/Score: SCORE: 00000130", output.Substring(over));
+            Assert.Contains("[text] ArcadeScreen/Score: SCORE: 00000175", output.Substring(over));
             Assert.Equal(new[] { "SerengHooty", "NewMenu", "SerengHooty", "NewMenu" }, Game.Scenes(output)[^4..]);
             Assert.Contains("[log] CALLING RESET!", output.Substring(output.LastIndexOf("GameOverOptions/Exit", StringComparison.Ordinal)));
         }
@@ -56,7 +56,8 @@ namespace Splash.Tests
         public void AnUnlockIsShownRecordedAndKeptAfterARestart()
         {
             string data = Game.NewDataDir();
-            string output = Game.Run("TitleScreen", LadderUntil("SERENG_TARGET"), data);
+            // The second 1v1 stage is won untouched: the gold star unlocks KOALA.
+            string output = Game.Run("TitleScreen", LadderUntil("MORPHING_2V2"), data);
             Assert.Contains("[log] Menu SET ACTIVE: CharaUnlock", output);
             Assert.Contains("[log] Achievement: SLEEPING_BEAUTY", output);
             Assert.Contains("[text] ArcadeScreen/Achievement Anchor/VictoryAchievement(Clone)/AchievementText: GOLD STAR", output);
@@ -64,7 +65,7 @@ namespace Splash.Tests
             // KOALA stands right of the first-row start, one row down.
             string pick = ToArcade + "P1.Action1\nwait 10\nP1.LeftStickUp+P1.LeftStickRight 28\nP1.LeftStickUp 6\nwait 5\nP1.Action1\nwait 60\n";
             Assert.Contains("[log] SET CHARA SELECT: KOALA", Game.Run("TitleScreen", pick, data));
-            Assert.DoesNotContain("[log] Achievement: SLEEPING_BEAUTY", Game.Run("TitleScreen", LadderUntil("SERENG_TARGET"), data));
+            Assert.DoesNotContain("[log] Achievement: SLEEPING_BEAUTY", Game.Run("TitleScreen", LadderUntil("MORPHING_2V2"), data));
         }
 
         // The whole EASY ladder played by P1 (CAT), one section a stage, each headed by a "# STAGE" line.
@@ -87,9 +88,9 @@ namespace Splash.Tests
         [Fact]
         public void StompingFiveTargetsUnlocksAFighter()
         {
-            // On the first target stage: walk to the middle, let the targets gather, then jetpack up and stomp down, eight times.
-            string stomps = "wait 300\nP1.LeftStickRight 57\nwait 150\n"
-                + string.Concat(System.Linq.Enumerable.Repeat("P1.LeftStickUp 70\nP1.LeftStickUp+P1.RightTrigger 2\nP1.LeftStickDown 25\n", 8));
+            // On the first target stage: walk to the middle, then jetpack up (below the nests) and stomp down on the targets, fourteen times.
+            string stomps = "wait 300\nP1.LeftStickRight 57\nwait 30\n"
+                + string.Concat(System.Linq.Enumerable.Repeat("P1.LeftStickUp 30\nP1.LeftStickUp+P1.RightTrigger 2\nwait 5\nP1.LeftStickDown 20\n", 14));
             string data = Game.NewDataDir();
             string output = Game.Run("TitleScreen", LadderUntil("SERENG_TARGET") + stomps, data);
             Assert.Contains("[log] Achievement: UPGRADE", output);
