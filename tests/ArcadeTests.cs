@@ -122,6 +122,7 @@ namespace Splash.Tests
                 "MorphingMansion", "GambleRumble", "CosmicChaos", "CosmicChaos" }, stages);
             Assert.Contains("[log] SPACE BOSS KILL: P4 LOWER FALLLIFE", output);
             Assert.EndsWith("[log] Move To Menu: Credits (Splash.Credits) from ArcadeScreen (Splash.ArcadeScreenMenu)", Game.Lines(output, "[log] Move To Menu")[^1]);
+            Assert.DoesNotContain("[error]", output);
         }
 
         [Fact]
