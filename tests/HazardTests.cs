@@ -106,13 +106,14 @@ namespace Splash.Tests
             Assert.DoesNotContain("[text] CasinoManager/SlotText: HAZARD", Spin(false, spins).output);
         }
 
-        // The clock's spikes sweep across the stage; the first fighter one meets is knocked back.
+        // The clock's spikes sweep across the stage (a wrapping platform may sweep the fighters off first, and they
+        // respawn); the first fighter one meets is knocked back.
         [Fact]
         public void TheClockSpikesKnockAFighterBack()
         {
             Play(8, true);
             PlayerCharacter[] fighters = UnityEngine.Object.FindObjectsOfType<PlayerCharacter>();
-            for (int i = 0; i < 1800 && fighters.All(f => f.hitTimer.Over()); i++)
+            for (int i = 0; i < 3600 && fighters.All(f => f.hitTimer.Over()); i++)
             {
                 StandIn.Frames(1);
             }
