@@ -28,11 +28,10 @@ namespace Splash.Tests
         /// <summary>Plays more of the script on the stage and returns what it printed, with no error line.</summary>
         static string More(string script)
         {
-            StringWriter output = new StringWriter();
-            StandIn.Output = output;
-            Splash.Start.InputScript.Play(new StringReader(script));
-            Assert.DoesNotContain("[error]", output.ToString());
-            return output.ToString();
+            StandIn.Output = new StringWriter();
+            string output = Game.PlayHere(script);
+            Assert.DoesNotContain("[error]", output);
+            return output;
         }
 
         [Theory]

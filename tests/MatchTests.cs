@@ -28,6 +28,8 @@ namespace Splash.Tests
             + "P1.LeftStickDown 3\nwait 10\nP1.LeftStickLeft 3\nwait 10\nP1.Action2\nwait 60\n";
         // START, then CONFIRM the first stage.
         const string FirstStage = "P1.Start\nwait 60\nP1.Action1\nwait 400\n";
+        // The same, up to the stage's intro (130 frames after CONFIRM; "blast!" comes 400 frames after it).
+        const string IntoTheIntro = "P1.Start\nwait 60\nP1.Action1\nwait 130\n";
         // P1, P2 and P3 walk off the floor one after the other.
         const string ThreeFall = "P1.LeftStickLeft 150\nwait 60\nP2.LeftStickRight 150\nwait 60\nP3.LeftStickLeft 200\nwait 900\n";
 
@@ -51,8 +53,7 @@ namespace Splash.Tests
         [Fact]
         public void AStockMatchEndsOnTheVictoryScreenWithTheLastOneStandingFirst()
         {
-            // The stage is in its intro 130 frames after CONFIRM; "blast!" comes 400 frames after it.
-            Game.RunHere("TitleScreen", FourPads + OneStock + "P1.Start\nwait 60\nP1.Action1\nwait 130\n");
+            Game.RunHere("TitleScreen", FourPads + OneStock + IntoTheIntro);
             StillThroughTheIntro("P1.LeftStickRight+P1.Start");
             string output = Game.PlayHere("wait 169\n" + ThreeFall);
             Assert.Equal(new[] { "TitleScreen", "NewMenu", "Kittymanjaro", "NewMenu" }, Game.Scenes(output));
@@ -179,7 +180,7 @@ namespace Splash.Tests
                 + Down(6) + "P1.LeftStickLeft 3\nwait 10\n" + Down(1) + (step < 0 ? "P1.LeftStickLeft 3\nwait 10\n" : step > 0 ? "P1.LeftStickRight 3\nwait 10\n" : "")
                 + "P1.Action2\nwait 60\n";
             string join = ToLocal + "P1.Action1\nwait 10\nP1.LeftStickUp 45\nwait 5\nP1.Action1\nwait 30\n";
-            Game.RunHere("TitleScreen", join + rules + "P1.Start\nwait 60\nP1.Action1\nwait 130\n");
+            Game.RunHere("TitleScreen", join + rules + IntoTheIntro);
             StillThroughTheIntro("wait");
             string output = Game.PlayHere("wait 2769\n");
             Assert.Contains("[text] GameOptions/AIMode/Value: ALL", output);

@@ -100,6 +100,12 @@ namespace Splash.Start
             return wata;
         }
 
+        /// <summary>The keyboard player's cursor on a fighter, hidden, with a sprite for each team.</summary>
+        internal static void MouseCursor(Transform fighter)
+        {
+            Make<MouseCursor>("MouseCursor", fighter, 0f, 0f, false).Set("mouseSprites", Sprites("MouseCursor", 4)).Add<SpriteRenderer>().sprite = Sprite("MouseCursor");
+        }
+
         /// <summary>The number badge above a fighter: a team-coloured sprite and its P label.</summary>
         public static PlayerNumberView NumberBadge(Transform parent)
         {
@@ -131,7 +137,7 @@ namespace Splash.Start
 
             NumberBadge(go.transform);
             BodyPart(go.transform);
-            Make<MouseCursor>("MouseCursor", go.transform, 0f, 0f, false).Set("mouseSprites", Sprites("MouseCursor", 4)).Add<SpriteRenderer>().sprite = Sprite("MouseCursor");
+            MouseCursor(go.transform);
 
             player.Set("m_CharAnimPrefab", Bodies());
             player.Set("m_CharArmPrefab", Arms());

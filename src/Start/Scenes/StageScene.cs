@@ -269,7 +269,7 @@ namespace Splash.Start
             head.isTrigger = true;
             head.size = new Vector2(0.6f, 0.1f);
             SpriteObject("Shadow", go.transform, 0f, -0.6f);
-            Make<MouseCursor>("MouseCursor", go.transform, 0f, 0f, false).Set("mouseSprites", Sprites("MouseCursor", 4)).Add<SpriteRenderer>().sprite = Sprite("MouseCursor");
+            FighterParts.MouseCursor(go.transform);
             FighterParts.NumberBadge(go.transform);
 
             Wata wata = FighterParts.Water();
