@@ -1024,6 +1024,7 @@ namespace Splash
                                 Destroy(view.outicons[3].gameObject);
                                 thatGuy.GetComponent<PlayerAnim>().skeletonAnim.loop = true;
                                 thatGuy.GetComponent<PlayerAnim>().skeletonAnim.AnimationName = "bubbletrap";
+                                bossPhase1AnimPos = thatGuy.transform.position;
                             }
                             break;
                     }
