@@ -159,7 +159,7 @@ namespace Splash
 			{
 				player2unplug = true;
 
-				player2chara = menuDataManager.gameData.characters[0];
+				player2chara = menuDataManager.gameData.characters[1];
 			}
 		}
 
@@ -471,10 +471,9 @@ namespace Splash
 								arcadeTargetCountTimer.Reset();
 
 								// The count is decremented after the bonus is awarded, so the loop
-								// only stops once it drops below zero. That makes one more
-								// 30-point tick than targetCount, for example 3 targets gives 4
-								// ticks and 120 points.
-								if(arcadeManager.targetCount < 0)
+								// stops once it reaches zero. That makes one 30-point tick per
+								// target, for example 3 targets gives 3 ticks and 90 points.
+								if(arcadeManager.targetCount <= 0)
 								{
 									// When the time tally follows, the sound is left running and
 									// the time branch stops it instead.
