@@ -225,7 +225,7 @@ namespace Splash
 
         /// <summary>
         /// Limit checks run before Move so a target that left the area explodes without being
-        /// pushed again. Each box edge is taken as position + offset ± size along one axis.
+        /// pushed again. Each box edge is taken as position + offset ± half the size along one axis.
         /// </summary>
         private void FixedUpdate()
         {
@@ -235,22 +235,22 @@ namespace Splash
             float limitPosition = 0;
 
             // Top
-            limitPosition = gameManager.gameLimitBoxes[2].transform.position.y + gameManager.gameLimitBoxes[2].offset.y + gameManager.gameLimitBoxes[2].size.y;
+            limitPosition = gameManager.gameLimitBoxes[2].transform.position.y + gameManager.gameLimitBoxes[2].offset.y + gameManager.gameLimitBoxes[2].size.y / 2f;
             if (transform.position.y > limitPosition)
                 outOfLimits = true;
 
             // Bottom
-            limitPosition = gameManager.gameLimitBoxes[3].transform.position.y + gameManager.gameLimitBoxes[3].offset.y - gameManager.gameLimitBoxes[3].size.y;
+            limitPosition = gameManager.gameLimitBoxes[3].transform.position.y + gameManager.gameLimitBoxes[3].offset.y - gameManager.gameLimitBoxes[3].size.y / 2f;
             if (transform.position.y < limitPosition)
                 outOfLimits = true;
 
             // Left
-            limitPosition = gameManager.gameLimitBoxes[0].transform.position.x + gameManager.gameLimitBoxes[0].offset.x - gameManager.gameLimitBoxes[0].size.x;
+            limitPosition = gameManager.gameLimitBoxes[0].transform.position.x + gameManager.gameLimitBoxes[0].offset.x - gameManager.gameLimitBoxes[0].size.x / 2f;
             if (transform.position.x < limitPosition)
                 outOfLimits = true;
 
             // Right
-            limitPosition = gameManager.gameLimitBoxes[1].transform.position.x + gameManager.gameLimitBoxes[1].offset.x + gameManager.gameLimitBoxes[1].size.x;
+            limitPosition = gameManager.gameLimitBoxes[1].transform.position.x + gameManager.gameLimitBoxes[1].offset.x + gameManager.gameLimitBoxes[1].size.x / 2f;
             if (transform.position.x > limitPosition)
                 outOfLimits = true;
 
