@@ -52,8 +52,8 @@ namespace Splash
         Chronometer m_CloseDownTimer = new Chronometer(-1f, 0.333f);
         public Chronometer m_ReloadTimer = new Chronometer(-1, 1.033f);
 		/// <summary>
-		/// Never assigned here, so a deploy sets the arm timer to zero and the arm moves to shoot
-		/// on the next frame.
+		/// Length of the arm's deploy animation, set in Start, so the arm moves to shoot once the
+		/// deploy has played.
 		/// </summary>
 		float deployPeriod;
 		float armShootPeriod;
@@ -71,6 +71,7 @@ namespace Splash
             // covers both.
             m_ReloadTimer.period = m_ArmAnim.GetAnimDuration("reload") + m_ArmAnim.skeletonDataAsset.GetSkeletonData(true).FindAnimation("put away").duration;
             armShootPeriod = m_ArmAnim.GetAnimDuration("shoot");
+            deployPeriod = m_ArmAnim.GetAnimDuration("deploy");
 		}
 
         /// <summary>
