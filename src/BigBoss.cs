@@ -107,9 +107,9 @@ namespace Splash
       var chosenAttack = 0;
       for (chosenAttack = 0; chosenAttack < bossAttackProb.Length; ++chosenAttack)
       {
-        // The test is >= roulette, so a roulette of 0 always lands on the first attack, and each
-        // bucket's top value belongs to that bucket.
-        if (accumulated + bossAttackProb[chosenAttack] >= roulette) break;
+        // The test is > roulette, so a roulette of 0 always lands on the first attack, and each
+        // bucket holds exactly as many values as its weight.
+        if (accumulated + bossAttackProb[chosenAttack] > roulette) break;
         accumulated += bossAttackProb[chosenAttack];
       }
       // The weight index is cast straight to BossAttack, so bossAttackProb must keep the enum's
@@ -360,8 +360,8 @@ namespace Splash
                 {
                   var rand1 = ChooseAttack();
                   var rand2 = ChooseAttack();
-                  // MOVE outranks GWAHAHA, which outranks a dual-hand attack. Only the attack
-                  // branch resets idleTimer here.
+                  // MOVE outranks GWAHAHA, which outranks a dual-hand attack. The move branch
+                  // leaves idleTimer to be reset when the move ends.
                   if (rand1 == BossAttack.MOVE || rand2 == BossAttack.MOVE)
                   {
                     InitMove();
@@ -370,6 +370,7 @@ namespace Splash
                   {
                     SetState(BossState.GWAHAHA);
                     animTimer.Reset();
+                    idleTimer.Reset();
                   }
                   else
                   {
@@ -391,14 +392,15 @@ namespace Splash
           }
           break;
         case BossState.ATTACKING:
-          // There is no break after switching to HIT, so the hand-idle check below still runs and
-          // can set the state back to IDLE in the same frame.
+          // After switching to HIT the case ends, so the hand-idle check below does not set the
+          // state back to IDLE in the same frame.
           if (hitToMove >= 1)
           {
             SetState(BossState.HIT);
             animTimer.Reset();
             foreach (var h in hands)
               h.ResetToIdle();
+            break;
           }
           if (CheckHandIdle())
           {
