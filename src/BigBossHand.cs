@@ -122,7 +122,7 @@ namespace Splash {
             ball.IsBoss = true;
             // The horizontal part is mirrored by the sign of localScale.x, so a flipped hand
             // sprays toward its own side.
-            ball.direction = new Vector2(Mathf.Sign(transform.localScale.x) * Mathf.Sin(shootingAngle / Mathf.PI * 180), Mathf.Cos(shootingAngle / Mathf.PI * 180));
+            ball.direction = new Vector2(Mathf.Sign(transform.localScale.x) * Mathf.Sin(shootingAngle * Mathf.Deg2Rad), Mathf.Cos(shootingAngle * Mathf.Deg2Rad));
             // Spawns the ball 0.7 units out along its direction instead of at the hand's centre.
             ball.transform.position = transform.position.to2() + ball.direction * fireballOriginPosOffset;
             ball.transform.localScale = Vector3.one * fireballScale;
@@ -147,7 +147,8 @@ namespace Splash {
             }
             // Entries may already be destroyed fireballs, since the list is only pruned in Update.
             foreach (Fireball ball in balls) {
-                Destroy(ball.gameObject);
+                if (ball != null)
+                    Destroy(ball.gameObject);
             }
         }
 
