@@ -114,7 +114,9 @@ namespace Splash {
 				currentSpeed = initSpeed + (finalSpeed - initSpeed) * (speedTimer.period - speedTimer.time)/speedTimer.period;
 				// While slowing down, velocity is reset each step along initAngle, so pushes from
 				// collisions are lost until the timer ends.
-				m_Rigidbody2D.velocity = new Vector3(currentSpeed * Mathf.Cos(initAngle/180f*Mathf.PI), currentSpeed * Mathf.Sin(initAngle/180f*Mathf.PI));
+				if (m_Rigidbody2D != null) {
+					m_Rigidbody2D.velocity = new Vector3(currentSpeed * Mathf.Cos(initAngle/180f*Mathf.PI), currentSpeed * Mathf.Sin(initAngle/180f*Mathf.PI));
+				}
 			}
 			
 		}
