@@ -31,9 +31,8 @@ namespace Splash
 			{
 				Vector3 mouseWorld = Camera.main.ScreenToWorldPoint(Input.mousePosition).withZ(0f);
 				Vector3 direction = mouseWorld - base.transform.position;
-				// Vector3.Angle is unsigned, so aims below the horizontal give the same angle as
-				// their mirror above it.
-				float initAngle = Vector3.Angle(Vector3.right, direction);
+				// Atan2 gives a signed angle, so aims below the horizontal stay below it.
+				float initAngle = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
 				CanonWater canonWater = UnityEngine.Object.Instantiate<CanonWater>(this.canonWaterPrefab);
 				canonWater.transform.position = base.transform.position;
 				canonWater.initAngle = initAngle;
