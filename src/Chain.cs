@@ -18,12 +18,11 @@ namespace Splash
             joint = GetComponent<DistanceJoint2D>();
         }
         
-        // Update is called once per frame
-        void Update () {
+        // FixedUpdate is called once per physics step
+        void FixedUpdate () {
             if (m_Body != null && joint != null && joint.connectedBody != null) {
                 Vector2 dir = joint.connectedBody.position - m_Body.position;
-                // This pull is added on top of the joint, in Update, so its strength per second
-                // depends on frame rate.
+                // This pull is added on top of the joint, once per physics step.
                 if (dir.magnitude > maxDistance) {
                     m_Body.AddForce(dir.normalized * jointForce);
                 }
