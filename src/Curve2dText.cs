@@ -34,8 +34,8 @@ public class Curve2dText : MonoBehaviour
 
             for (int i = 0; i < vertices.Length; i++)
             {
-                // The y coordinate is set to 0, which flattens the mesh.
-                vertices[i] = new Vector3(vertices[i].x, 0, vertices[i].z - curve + curve * Mathf.Cos(Mathf.PI * vertices[i].x));
+                // The y coordinate is kept, so only z is bent.
+                vertices[i] = new Vector3(vertices[i].x, vertices[i].y, vertices[i].z - curve + curve * Mathf.Cos(Mathf.PI * vertices[i].x));
             }
 
             mesh.vertices = vertices;
