@@ -188,7 +188,10 @@ namespace Splash {
             }
             // Normalizing keeps pushed directions at length 1; a corner case of (-1, -1) becomes
             // about (-0.71, -0.71).
-            direction.Normalize();
+            if (outside)
+            {
+                direction.Normalize();
+            }
         }
 
         //ControlYSpeed
@@ -279,10 +282,9 @@ namespace Splash {
                 // Recomputed for the chosen target because toTarget still holds the value from the
                 // last player looped over, not the best one.
                 toTarget = PredictPositionAfterDelta(targetPlayer.transform.position, targetPlayer.GetComponent<PlayerPhysics>().GetVelocity(), dashReaction) - transform.position.to2(); //Update it to the last running check                
-                // The second argument is passed as a direction, not an end point, so the ray is
-                // cast from this player along the target's world position vector and is not
-                // limited to the span between the two.
-                RaycastHit2D[] hits = Physics2D.RaycastAll(transform.position, targetPlayer.transform.position);
+                // The ray is cast from this player toward the target and is limited to the span
+                // between the two.
+                RaycastHit2D[] hits = Physics2D.RaycastAll(transform.position, targetPlayer.transform.position - transform.position, (targetPlayer.transform.position - transform.position).magnitude);
 
                 foreach (var hit in hits)
                 {
@@ -326,6 +328,11 @@ namespace Splash {
                     continue;
                 }
                 PlayerCharacter playerPChar = player.GetComponent<PlayerCharacter>();
+
+                if (pChar.teamNumber == playerPChar.teamNumber)
+                {
+                    continue;
+                }
 
                 if (playerPChar.playerItems != null)
                 {
@@ -536,9 +543,9 @@ namespace Splash {
                     //Find the straight line, get size from the width of the moose
                     Vector3 mooseVelocity = moose.currentVelocity;
                     Vector3 playerDisplacement = transform.position - moose.transform.position;
-                    // This projects along the moose's velocity, so the test is on distance along
-                    // its path compared against the mesh height.
-                    Vector3 scalarProject = Vector3.Project(playerDisplacement, mooseVelocity.normalized);
+                    // This removes the part along the moose's velocity, so the test is on distance
+                    // from its path compared against the mesh height.
+                    Vector3 scalarProject = playerDisplacement - Vector3.Project(playerDisplacement, mooseVelocity.normalized);
                     if (scalarProject.magnitude < moose.GetComponent<MeshRenderer>().bounds.size.y)
                     {
                         return true;
@@ -708,7 +715,7 @@ namespace Splash {
                     //Find the straight line, get size from the width of the moose
                     Vector3 mooseVelocity = moose.currentVelocity;
                     Vector3 playerDisplacement = transform.position - moose.transform.position;
-                    Vector3 scalarProject = Vector3.Project(playerDisplacement, mooseVelocity.normalized);
+                    Vector3 scalarProject = playerDisplacement - Vector3.Project(playerDisplacement, mooseVelocity.normalized);
                     if (scalarProject.magnitude < moose.GetComponent<MeshRenderer>().bounds.size.y)
                     {
                         direction = scalarProject.normalized;
@@ -738,9 +745,11 @@ namespace Splash {
             {
                 case AIDecision.PLAYER_TARGET:
                     //Chases a player while holding a dangerous item
-                    //Stops when the item is gone
-                    if (pChar.playerItems == null || !pChar.playerItems.GoldPack && pChar.playerItems.gunMode != GunMode.ScatterGun
+                    //Stops when the item is gone (HARD without an item keeps chasing until the commit time ends)
+                    commitDecisionTimer.Update(Time.deltaTime);
+                    if ((pChar.playerItems == null || !pChar.playerItems.GoldPack && pChar.playerItems.gunMode != GunMode.ScatterGun
                         && pChar.playerItems.gunMode != GunMode.IceyGun && pChar.playerItems.gunMode != GunMode.BubbleGun && !pChar.playerItems.SpikeHelmet)
+                        && (difficulty != AIDifficulty.HARD || commitDecisionTimer.Over()))
                     {
                         currentDecision = AIDecision.NONE;
                         break;

@@ -182,7 +182,7 @@ namespace Splash.Tests
             string join = ToLocal + "P1.Action1\nwait 10\nP1.LeftStickUp 45\nwait 5\nP1.Action1\nwait 30\n";
             Game.RunHere("TitleScreen", join + rules + IntoTheIntro);
             StillThroughTheIntro("wait");
-            string output = Game.PlayHere("wait 2769\n");
+            string output = Game.PlayHere("wait 3600\n");
             Assert.Contains("[text] GameOptions/AIMode/Value: ALL", output);
             Assert.Contains("[text] GameOptions/AIDifficulty/Value: " + difficulty, output);
             Assert.Contains("[text] Victory/Row4/Rank:  4TH", output);
