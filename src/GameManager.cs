@@ -1429,7 +1429,7 @@ namespace Splash
 						
                         if (gameData.cloudMode)
                         {
-                            players[(int)playerNumber - 1].GetComponent<PlayerCharacter>().respawnPosition = (spawn.transform.Find("Player" + playerNumber).position + new Vector3(0, 1f, 0));
+                            players[(int)playerNumber - 1].GetComponent<PlayerCharacter>().respawnPosition = (spawn.transform.Find("Player" + (int)playerNumber).position + new Vector3(0, 1f, 0));
 						if ( players[(int)playerNumber-1].GetComponent<PlayerCharacter>().respawnPosition.y < 2 )
 						{
 							players[(int)playerNumber-1].GetComponent<PlayerCharacter>().respawnPosition = 
