@@ -434,11 +434,11 @@ namespace Splash
                     Debug.Log("ANNOUNCER PERIOD: " + announcer.GetComponent<SkeletonAnimation>().GetAnimDuration("game!") + " TIME SCALE " + Time.timeScale);
 
 
-                    // Scaling the period by Time.timeScale and the skeleton speed by its inverse
-                    // keeps the "game!" animation at normal wall-clock speed however timeScale is
-                    // set.
-                    announcerTimer.period = announcer.GetComponent<SkeletonAnimation>().GetAnimDuration("game!") * Time.timeScale;
-                    announcer.GetComponent<SkeletonAnimation>().timeScale = 1.0f / Time.timeScale;
+                    // The period is in real time, matching the real-time timer update, and the
+                    // skeleton speed is scaled by the inverse of Time.timeScale to keep the
+                    // "game!" animation at normal wall-clock speed while timeScale is above zero.
+                    announcerTimer.period = announcer.GetComponent<SkeletonAnimation>().GetAnimDuration("game!");
+                    announcer.GetComponent<SkeletonAnimation>().timeScale = Time.timeScale > 0.0f ? 1.0f / Time.timeScale : 1.0f;
                     //무슨 짓을 당할지 모르니 Fade In, Fade out은 원래 시간대로 유지.
                     announcerTimer.Reset();
                     announcerState = state;
