@@ -92,7 +92,9 @@ namespace Splash {
 				}
 			}
 			TopText.TopTextContent topText = TopText.TopTextContent.NONE;
-			mouseCursor.gameObject.SetActive(false);
+			if (mouseCursor != null) {
+				mouseCursor.gameObject.SetActive(false);
+			}
 			switch(charaSelectHandler.menuDataManager.gameData.versusMode) {
 			case VersusMode.Versus:
 				topText = TopText.TopTextContent.VERSUS;
