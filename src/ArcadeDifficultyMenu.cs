@@ -63,7 +63,10 @@ namespace Splash
                     this.menuManager.MoveToMenu(this.charaSelect, MenuManager.TransitionDir.RIGHT, TopText.TopTextContent.NONE);
                     // Hides the cursor on entering character select; it shows again when the mouse
                     // moves.
-                    mouseCursor.gameObject.SetActive(false);
+                    if (mouseCursor != null)
+                    {
+                        mouseCursor.gameObject.SetActive(false);
+                    }
                     break;
                 case ArcadeDifficultyMenu.ArcadeDifficultyEntry.BACK:
                     if (this.menuManager.transitioning)

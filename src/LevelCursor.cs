@@ -389,7 +389,10 @@ namespace Splash
                     }
                 }
 
-                mouseCursor.gameObject.SetActive(false);
+                if (mouseCursor != null)
+                {
+                    mouseCursor.gameObject.SetActive(false);
+                }
                 charaSelectHandler.Init();
                 SingletonScriptableObject<SoundManager>.Instance.PlaySound(SoundManager.GUISound.CANCEL, SoundManager.PlayerPitch.NONE);
                 if (soundManager != null)

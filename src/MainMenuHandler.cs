@@ -217,7 +217,10 @@ namespace Splash
                             TOCharacterSelect = TopText.TopTextContent.TEAMVERSUS;
                             break;
                     }
-                    mouseCursor.gameObject.SetActive(false);
+                    if (mouseCursor != null)
+                    {
+                        mouseCursor.gameObject.SetActive(false);
+                    }
                     menuManager.MoveToMenu(charaSelectMenu, MenuManager.TransitionDir.RIGHT, TOCharacterSelect);
                     break;
                 case MainMenuEntry.OPTIONS:
