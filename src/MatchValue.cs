@@ -57,7 +57,7 @@ namespace Splash
 		{
 			index++;
 			
-			if (index >= values.Length - 1) {
+			if (index >= values.Length) {
 				index = 0;
 			}
 			
