@@ -175,7 +175,8 @@ namespace Splash
             if (transitioning && transitionTimer.Over())
             {
                 transitioning = false;
-                currentMenu.transform.position = directions[(int)transitionDir].times(new Vector3(Camera.main.aspect * Camera.main.orthographicSize * 2, Camera.main.orthographicSize * 2));
+                if (currentMenu != null)
+                    currentMenu.transform.position = directions[(int)transitionDir].times(new Vector3(Camera.main.aspect * Camera.main.orthographicSize * 2, Camera.main.orthographicSize * 2));
                 currentMenu = toMenuTransition;
                 currentMenu.transform.position = Vector3.zero;
                 currentMenu.SetActive();
