@@ -139,8 +139,8 @@ namespace Splash
 
 
                 MeshRenderer sRenderer = playerAnim.skeletonAnim.GetComponent<MeshRenderer>();
-                // Adds on top of the order set in Init, so player 2 ends at 40 here, not 20.
-                sRenderer.sortingOrder += (int)playerNumber * 10;
+                // Matches the order set in Init, so player 2 stays at 20 here.
+                sRenderer.sortingOrder = (int)playerNumber * 10;
 
                 m_Trail = playerAnim.skeletonAnim.transform.GetComponent<TrailRenderer>();
                 // One below the skeleton's base band so the trail draws just behind the player,
