@@ -207,6 +207,13 @@ namespace Splash
             }
 
             // Konami code special selection
+            konamiTimer.Update(Time.deltaTime);
+            if (konamiTimer.Over() && konamiState != KonamiState.SELECTED)
+            {
+                wasDown = false;
+                isKonaming = false;
+                konamiState = KonamiState.DEFAULT;
+            }
             switch (konamiState)
             {
                 case KonamiState.DEFAULT:
@@ -305,8 +312,7 @@ namespace Splash
                         AchievementSystem.Instance.ActivateAchievement(GlobalAchievement.RANDMAN);
                     }
                     break;
-                // No named state reaches here, so konamiTimer never expires the sequence; a
-                // partial sequence stays at its step.
+                // No named state reaches here; konamiTimer expiry is handled before the switch.
                 default:
                     konamiTimer.Update(Time.deltaTime);
                     if (konamiTimer.Over() && konamiState != KonamiState.SELECTED)
