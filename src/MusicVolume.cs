@@ -12,7 +12,7 @@ public class MusicVolume : OptionItem {
     }
 
     public override void Init(){
-        index = (int)(SingletonScriptableObject<MusicManager>.Instance.maxVolume*10f);
+        index = Mathf.RoundToInt(SingletonScriptableObject<MusicManager>.Instance.maxVolume*10f);
         SetNewText();
     }
 

@@ -15,7 +15,7 @@ public class SoundVolume : OptionItem {
 
         public override void Init()
         {
-            index = (int) (SoundManager.maxVolume*10f);
+            index = Mathf.RoundToInt(SoundManager.maxVolume*10f);
             SetNewText();
         }
 

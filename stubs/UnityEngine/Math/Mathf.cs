@@ -22,6 +22,7 @@ namespace UnityEngine
 		public static float Pow(float f, float p) => (float)Math.Pow(f, p);
 		public static float Abs(float f) => Math.Abs(f);
 		public static int Min(int a, int b) => a < b ? a : b;
+		public static int RoundToInt(float f) => (int)Math.Round(f);
 
 		// As the engine does: 1 for zero and positive values.
 		public static float Sign(float f) => f >= 0f ? 1f : -1f;
