@@ -97,6 +97,7 @@ namespace Splash
 			if (Camera.main.GetComponent<ZoomingCamera>().focus) {
 				gameObject.SetActive (false);
 			}
+			active = gameObject.activeSelf;
 		}
 
 		public void setPosition (Vector3 position)
