@@ -60,8 +60,8 @@ namespace Splash
 		// Update is called once per frame
 		void Update ()
 		{
-			// Input is read only for slots that have a controller assigned.
-			if (isPlaying && (gameManager.gameData.controls [(int)playerNmb - 1] != ControllerNumber.NONE)) {
+			// Input is read only for slots that have a controller assigned or are the keyboard player.
+			if (isPlaying && (gameManager.gameData.controls [(int)playerNmb - 1] != ControllerNumber.NONE || gameManager.gameData.keyboardPlayer == playerNmb)) {
 				
 				
 				if (Singleton<SplashInputManager>.Instance.GetButton (playerNmb, SplashInputManager.ButtonAction.CONFIRM, SplashInputManager.ButtonStatus.WAS_PRESSED)) {
