@@ -93,6 +93,9 @@ namespace Splash
 			}   
 			Debug.Log ("PAUSE: " + startedPlayer);
 			playerNmbPause = startedPlayer;
+			foreach (PauseChar pc in playerPanel) {
+				pc.selected = false;
+			}
 			m_PauseTimer.Reset ();
 			gameManager.isPause = true;
 			// Disarms start for the pausing player so that PauseChar.Update does not read the same
