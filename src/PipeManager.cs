@@ -51,9 +51,8 @@ namespace Splash
                 // The bound is rolled again on each pass, so the count of shots isn't a plain 1 to
                 // 3.
                 for (int i = 0; i < Random.Range(1, 4); i++) {
-                    // The exclusive upper bound Length - 1 means the last pipe is never picked
-                    // here, and the same pipe can be picked twice.
-                    int rdm = Random.Range(0, m_PipeArray.Length - 1);
+                    // Any pipe can be picked here, and the same pipe can be picked twice.
+                    int rdm = Random.Range(0, m_PipeArray.Length);
                     m_PipeArray[rdm].BeginSplash();
                 }
                 splashTimer.Reset();
