@@ -466,7 +466,7 @@ namespace Splash
                         if ((comp.wataHit) / (float)totalWata > wataRatio)
                             superSoaked = false;
                     }
-                    else if((comp.wataHit / (float)(totalWata - comp.playerShot)) > wataRatio)
+                    else if((comp.wataHit / (float)(totalWata - comp.playerShot)) > wataRatioAgainst)
                         superSoaked = false;
                 }
 
