@@ -118,9 +118,9 @@ namespace Splash
 			if (gunMode == GunMode.WaterBombGun)
 			{
 				// Bombs aimed within angleRange of straight down or up are shifted by
-				// bombDeltaYPos to clear the body; num is negative when aiming down, so -90 fails
-				// the 270 test.
-				if (num % 360f > 270f - this.angleRange && num % 360f < 270f + this.angleRange)
+				// bombDeltaYPos to clear the body; num is negative when aiming down, so it is
+				// wrapped into [0, 360) for the 270 test.
+				if ((num + 360f) % 360f > 270f - this.angleRange && (num + 360f) % 360f < 270f + this.angleRange)
 				{
 					wata.transform.position -= new Vector3(0f, this.bombDeltaYPos, 0f);
 				}
@@ -149,7 +149,7 @@ namespace Splash
 			{
 				return attack;
 			}
-			if (AI && component2.gameManager.Intro)
+			if (AI && component2.gameManager != null && component2.gameManager.Intro)
 			{
 				return attack;
 			}
