@@ -1126,7 +1126,8 @@ public abstract class PlayerCharacter : Player {
         if (superPrep && superTimer.Over()) {
             playerAnim.skeletonAnim.timeScale = 1f;
             GetComponent<SuperManager>().Super();
-            m_OutIcon.setInactive();
+            if (m_OutIcon != null)
+                m_OutIcon.setInactive();
             Camera.main.GetComponent<ZoomingCamera>().Darken(false);
             superPrep = false;
 
@@ -1307,7 +1308,7 @@ public abstract class PlayerCharacter : Player {
                 // linked by joints.
                 if (gameManager.gameData.versusMode == VersusMode.SoloVersus || gameManager.gameData.versusMode == VersusMode.UnlinkTeamVersus) {
                     m_PlayerPhysics.SetVelocity(new Vector2(m_PlayerPhysics.GetVelocity().x, spikeVelocity), 3);
-                } else if (gameManager.gameData.versusMode == VersusMode.TeamVersus && dashedTimer.CurrentTime() < hitEffectPeriod) {
+                } else if (gameManager.gameData.versusMode == VersusMode.TeamVersus && spikeTimer.CurrentTime() < hitEffectPeriod) {
                     Vector2 spikeForce = new Vector2(m_PlayerPhysics.WantedSpeedToForce(m_PlayerPhysics.GetVelocity().x), m_PlayerPhysics.WantedSpeedToForce(spikeVelocity));
                     if (Mathf.Abs(spikeForce.y) > m_MegaForce)
                         spikeForce = spikeForce.normalized * m_MegaForce;
@@ -1648,7 +1649,8 @@ public abstract class PlayerCharacter : Player {
                         soundManager.PlaySound(PlayerSoundManager.PlayerSound.EJECT, false);
                     }
                 }
-                m_OutIcon.setInactive();
+                if (m_OutIcon != null)
+                    m_OutIcon.setInactive();
                 gameManager.PlayerFall(playerNumber, false);
             } else {
                 Debug.LogError("Contact with GAME LIMIT GAME MANAGER IS NULL");
