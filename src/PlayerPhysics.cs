@@ -75,13 +75,17 @@ namespace Splash
         }
 
         /// <summary>
-        /// An equal or higher priority adds to the total, but a higher one keeps the forces already
+        /// An equal priority adds to the total, and a higher one replaces the forces already
         /// queued at lower priority.
         /// </summary>
         public void AddForce(Vector2 newForce, int priority)
         {
             if (m_Body != null && forcePriority <= priority)
             {
+                if (priority > forcePriority)
+                {
+                    totalForce = Vector2.zero;
+                }
                 forcePriority = priority;
                 totalForce += newForce;
             }
@@ -112,13 +116,17 @@ namespace Splash
         }
 
         /// <summary>
-        /// Requests at equal or higher priority add up, e.g. (1,0) and (0,2) at the same priority
+        /// Requests at equal priority add up, and a higher priority replaces earlier ones, e.g. (1,0) and (0,2) at the same priority
         /// give (1,2).
         /// </summary>
         public void SetVelocity(Vector2 newVelocity, int priority)
         {
             if (m_Body != null && velPriority <= priority)
             {
+                if (priority > velPriority)
+                {
+                    wantedVelocity = Vector2.zero;
+                }
                 wantedVelocity += newVelocity;
                 velPriority = priority;
             }
@@ -164,6 +172,10 @@ namespace Splash
                 if(newCap > 0 && Mathf.Abs(newForce.magnitude) > newCap)
                 {
                     newForce = newForce.normalized * newCap;
+                }
+                if (priority > forcePriority)
+                {
+                    totalForce = Vector2.zero;
                 }
                 totalForce += (new Vector2(newForce.x * direction.x, newForce.y * direction.y));
                 forcePriority = priority;
