@@ -67,7 +67,7 @@ public class PlayerSelect : MonoBehaviour, System.IEquatable<PlayerSelect>, Syst
 
 	public override int GetHashCode()
 	{
-		return base.GetHashCode();
+		return playerNumber.GetHashCode();
 	}
 
 	public bool Equals(PlayerSelect other)
