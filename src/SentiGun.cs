@@ -65,8 +65,7 @@ namespace Splash
                 ttl = ttl * 2;
             }
 
-            // Destruction is scheduled once here. The blink below starts at a fixed 9 s regardless
-            // of ttl.
+            // Destruction is scheduled once here. The blink below starts one second before ttl.
             Destroy(gameObject, ttl);
             canon = transform.Find("Canon").gameObject;
 
@@ -120,9 +119,9 @@ namespace Splash
 
             time += Time.deltaTime;
 
-            // After 9 s the sentry blinks in 0.15 s off and 0.15 s on phases to warn that it is
-            // about to vanish.
-            if(time > 9.0f)
+            // In the last second of its lifetime the sentry blinks in 0.15 s off and 0.15 s on
+            // phases to warn that it is about to vanish.
+            if(time > ttl - 1.0f)
             {
                 if((time % 0.3f) < 0.15f)
                 {
