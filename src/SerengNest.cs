@@ -87,6 +87,7 @@ namespace Splash
                         // will not fire once the collider is off.
                         foot.foot--;
                     }
+                    footList.Clear();
 
                     // Walks backwards because FreeOwl unparents each owl, which shifts the
                     // remaining child indices.
