@@ -104,7 +104,7 @@ namespace Splash
                 PlayerCharacter pCharacter = collider.gameObject.GetComponent<Foot>().m_Player;
                 if (pCharacter.dashing || pCharacter.dashed)
                 {
-                    PressButton();
+                    PressButton(pCharacter);
                 }
             }
         }
