@@ -132,6 +132,10 @@ namespace Splash
 			// The winner announcement is not a one-shot, because it needs one parameter per
 			// winning player before it starts.
 			EventInstance soundInstance = CreateSoundInstance(soundsEvent[(int)GUISound.WINNER_IS]);
+			if (soundInstance == null)
+			{
+				return;
+			}
 			soundInstance.set3DAttributes(Camera.main.transform.position.To3DAttributes());
 			soundInstance.setVolume(maxVolume);
 			for(int i =0; i < playerNumbers.Count; i++)
@@ -240,7 +244,12 @@ namespace Splash
 				{
 					soundInstances.RemoveAt(i);
 				}
-				soundInstances[i].getPlaybackState(out playbackState);
+				if (soundInstances[i].getPlaybackState(out playbackState) != FMOD.RESULT.OK)
+				{
+					// A released handle becomes invalid once it has finished, so it is only removed.
+					soundInstances.RemoveAt(i);
+					continue;
+				}
 				// Only stopped instances are removed. Paused or playing ones stay in the list so
 				// that PauseSounds still reaches them.
 				if(playbackState == PLAYBACK_STATE.STOPPED)
