@@ -251,9 +251,9 @@ namespace Splash
                 controllers[((int)i) - 1] != null &&
                 controllers[((int)i) - 1].controllerIndex != ControllerNumber.NONE)
             {
-                // The name comes from the device at position controllerIndex-1 in InControl's
-                // device list, not from the slot's stored inputDevice.
-                InputDevice inputDevice = InputManager.Devices[(int)controllers[((int)i) - 1].controllerIndex - 1];
+                // The name comes from the slot's stored inputDevice, not from a position in
+                // InControl's device list.
+                InputDevice inputDevice = controllers[((int)i) - 1].inputDevice;
                 return inputDevice.Name;
             }
             else
@@ -710,13 +710,13 @@ namespace Splash
             }
             for (var i = 0; i < InputManager.Devices.Count; i++)
             {
-                // InControl's device list shifts when a device is added or removed, so the index
-                // is re-read from the device's current position: a GUID found at position 1 gives
-                // controller number 2. Empty GUIDs are skipped, and an entry whose device is
+                // InControl's device list shifts when a device is added or removed, so positions
+                // there are not used: a GUID found anywhere in the list gives the slot's own
+                // controller number. Empty GUIDs are skipped, and an entry whose device is
                 // absent keeps its old number.
                 if (InputManager.Devices[i].GUID != System.Guid.Empty && controllerId.guid == InputManager.Devices[i].GUID)
                 {
-                    controllerId.controllerIndex = (ControllerNumber)i + 1;
+                    controllerId.controllerIndex = (ControllerNumber)(Array.IndexOf(controllers, controllerId) + 1);
                 }
             }
         }
@@ -777,8 +777,8 @@ namespace Splash
                         Debug.Log("Plugged Device Found");
                         plugged = controller;
                         plugged.inputDevice = pluggedDevice;
-                        // After reattaching, the index is set to the slot number i+1, replacing
-                        // the value CorrectControllerIndex derived from the device list.
+                        // After reattaching, the index is set to the slot number i+1, whether or
+                        // not CorrectControllerIndex already did so.
                         plugged.controllerIndex = (ControllerNumber)i + 1;
                         break;
                     }
