@@ -133,7 +133,6 @@ namespace Splash
                         // Release after start lets FMOD free the instance once it has stopped; the
                         // handle is still used below to stop it.
                         stormInstance.release();
-                        SoundManager.PlayOneShot(stormEvent, new Vector3(-windDir, 0, 0), SoundManager.maxVolume, SoundManager.PlayerPitch.NONE, string.Empty, -1);
 
                     }
 
@@ -192,6 +191,7 @@ namespace Splash
                     // reports done.
                     if(wataDropTimer.Over())
                     {
+                        wataDropTimer.Reset();
                         WataEffect fx = Instantiate(waterParticulePrefab);
                         fx.transform.position = new Vector3(9.6f * -windDir, Random.Range(-5.4f, 5.4f), 0);
                         // Gives -180 for leftward wind and 0 for rightward.
