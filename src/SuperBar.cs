@@ -52,7 +52,7 @@ namespace Splash
        private int GetSkinPercent()
        {
            var percent = 0;
-           if (barFill > 0.1f && barFill < 0.2f)
+           if (barFill >= 0.1f && barFill < 0.2f)
            {
                percent = 10;
            }
