@@ -145,12 +145,12 @@ namespace Splash {
                         return;
                     }
                     else {
-                        // Next marker goes opposite the cat about the origin, then the camera
-                        // branch adds a second offset relative to the camera centre.
+                        // Next marker goes opposite the cat about the origin, or with a moving
+                        // camera, opposite the cat about the camera centre.
                         m_RedButton.transform.position = -transform.position.normalized * 3.5f;
                         //Corrige
                         if (Camera.main.GetComponent<MovingCamera>()) {
-                            m_RedButton.transform.position +=
+                            m_RedButton.transform.position =
                                 -new Vector3(transform.position.x,
                                     transform.position.y - Camera.main.GetComponent<MovingCamera>().movingPos.y, 0)
                                 .normalized * 3.5f
