@@ -239,9 +239,9 @@ namespace Splash {
 					Finish();
 				}
 			} else {
-				// While waiting the plane is held at amplitude on x; after 3 s of prep it dashes
+				// While waiting the plane is held at side * amplitude on x; after 3 s of prep it dashes
 				// on its own.
-				transform.position = new Vector3(amplitude, originY, 0f);
+				transform.position = new Vector3(side * amplitude, originY, 0f);
 				
 				if (Camera.main.GetComponent<MovingCamera>())
 					transform.position += Camera.main.GetComponent<MovingCamera>().movingPos;
