@@ -104,10 +104,9 @@ namespace Splash
                         if (player && player.playerNumber != m_PlayerNumber && this.areaZone.posInBox(player.transform.position) && !player.isInvincible() && !player.isRespawning && !player.GetComponent<GhostPlayer>().enabled && !player.playerItems.GoldPack && player.teamNumber != m_TeamNumber)
                         {
 							var dir = (player.transform.position - rotationCenter).normalized;
-							// Atan(x / y) returns only (-90, 90), so a rival below the pivot gets
-							// the same angle as its mirror above; the wrap checks never trigger
-							// here.
-							var angle = Mathf.Atan(dir.x / dir.y) / Mathf.PI * 180;
+							// Atan2(x, y) covers the full circle, matching the orbit's sin/cos
+							// mapping; the wrap checks keep the angle in (-180, 180].
+							var angle = Mathf.Atan2(dir.x, dir.y) / Mathf.PI * 180;
 							if (angle > 180) // (-180, 180]
 							{
 								angle -= 360;
@@ -175,7 +174,7 @@ namespace Splash
             {
                 // Runs after base.Update so the next frame's Move uses the pivot shifted with the
                 // camera.
-                this.rotationCenter = this.originPos + Camera.main.GetComponent<MovingCamera>().movingPos;
+                this.rotationCenter = this.originPos + Camera.main.GetComponent<MovingCamera>().movingPos - new Vector3(0.0f, amplitude, 0.0f);
             }
 			if (this.AI)
 			{
