@@ -101,7 +101,6 @@ namespace Splash
             Vector3 playerPos = transform.position;
             if (Camera.main.GetComponent<MovingCamera>())
             {
-                playerPos += Camera.main.GetComponent<MovingCamera>().movingPos;
                 offset = Camera.main.GetComponent<MovingCamera>().movingPos;
             }
             float temX = randomDirection.x, temY = randomDirection.y;
