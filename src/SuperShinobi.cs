@@ -166,13 +166,13 @@ namespace Splash
 						// other way.
 						float leftAngle = Vector3.Angle(toTarget, leftAim) * Mathf.Sign(Vector3.Cross(leftAim, toTarget).z);
 						float rightAngle = Vector3.Angle(rightAim, toTarget) * Mathf.Sign(Vector3.Cross(toTarget, rightAim).z);
-						if (leftBestAngle < 0f || Mathf.Abs(leftBestAngle) > Mathf.Abs(leftAngle))
+						if (!leftMovement.targeting || Mathf.Abs(leftBestAngle) > Mathf.Abs(leftAngle))
 						{
 							leftMovement.targeting = true;
 							leftMovement.nextAngle = leftAngle;
 							leftBestAngle = leftAngle;
 						}
-						if (rightBestAngle < 0f || Mathf.Abs(rightBestAngle) > Mathf.Abs(rightAngle))
+						if (!rightMovement.targeting || Mathf.Abs(rightBestAngle) > Mathf.Abs(rightAngle))
 						{
 							rightMovement.targeting = true;
 							rightMovement.nextAngle = rightAngle;
