@@ -102,9 +102,9 @@ namespace Splash
                         played = true;
                     }
 
-                    // Checking allowSceneActivation stops a second press from starting the loading
+                    // Checking loading stops a second press from starting the loading
                     // again.
-                    if (startPressed && !async.allowSceneActivation)
+                    if (startPressed && !loading)
                     {
                         SingletonScriptableObject<SoundManager>.Instance.PlaySound(SoundManager.GUISound.CONFIRM);
 
