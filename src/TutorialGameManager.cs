@@ -105,8 +105,8 @@ namespace Splash {
 		int CountMovedPlayer () {
 			int value = 0;
 
-			foreach (var moved in playerMovedValue) {
-				if (moved) {
+			for (int i = 0; i < playerMovedValue.Length; i++) {
+				if (playerMovedValue [i] && players [i] != null && players [i].GetComponent<PlayerCharacter> () != null) {
 					value++;
 				}
 			}
@@ -117,8 +117,8 @@ namespace Splash {
 		int CountShootPlayer () {
 			int value = 0;
 
-			foreach (var shoot in playerShootValue) {
-				if (shoot) {
+			for (int i = 0; i < playerShootValue.Length; i++) {
+				if (playerShootValue [i] && players [i] != null && players [i].GetComponent<PlayerCharacter> () != null) {
 					value++;
 				}
 			}
@@ -129,8 +129,8 @@ namespace Splash {
 		int CountJetpackPlayer () {
 			int value = 0;
 
-			foreach (var jetpack in playerJetpackValue) {
-				if (jetpack) {
+			for (int i = 0; i < playerJetpackValue.Length; i++) {
+				if (playerJetpackValue [i] && players [i] != null && players [i].GetComponent<PlayerCharacter> () != null) {
 					value++;
 				}
 			}
@@ -141,8 +141,8 @@ namespace Splash {
 		int CountStompPlayer () {
 			int value = 0;
 
-			foreach (var stomp in playerStompValue) {
-				if (stomp) {
+			for (int i = 0; i < playerStompValue.Length; i++) {
+				if (playerStompValue [i] && players [i] != null && players [i].GetComponent<PlayerCharacter> () != null) {
 					value++;
 				}
 			}
