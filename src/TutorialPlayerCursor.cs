@@ -129,6 +129,14 @@ namespace Splash {
 				}
 
 				break;
+			case CursorState.TO_CHAR:
+			case CursorState.TO_SQUARE:
+				transitionTimer.Update (Time.deltaTime);
+				transform.localPosition += transitionDir * transitionSpeed * Time.deltaTime;
+				if (transitionTimer.Over ()) {
+					state = CursorState.IDLE;
+				}
+				break;
 			}
 		}
 	}
