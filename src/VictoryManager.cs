@@ -322,7 +322,7 @@ namespace Splash
                         component2.teamNumber = gameManager.gameData.teamNumber[component2.playerNumber];
                         component2.playerName = gameManager.gameData.playerNames[(2 * index1 + 1 + winner * 2) % 4];
                         if (gameManager.gameData.matchMode == MatchMode.Time)
-                            component2.rank = gameManager.ranks[component1.playerNumber] - 1;
+                            component2.rank = gameManager.ranks[component2.playerNumber] - 1;
                         else
                             component2.rank = index1;
                         if (!gameManager.isPause && gameManager.achievements != null)
