@@ -144,7 +144,7 @@ namespace Splash
                 if (m_LevelSwitchTimer.Over())
                 {
                     // The automatic exit forces plain versus with no AI mode.
-                    this.menuDataManager.gameData.aiMode = AIModeType.NONE;
+                    this.gameManager.gameData.aiMode = AIModeType.NONE;
                     this.gameManager.gameData.versusMode = VersusMode.Versus;
                     this.SwitchToScene(VictoryEntry.CHARA_SELECT);
                 }
