@@ -51,7 +51,9 @@ namespace Splash
 
     	void Start()
     	{
-    		gameManager = GameObject.Find("GameManager").GetComponent<GameManager>() as GameManager;
+    		GameObject gameManagerObject = GameObject.Find("GameManager");
+    		if (gameManagerObject != null)
+    			gameManager = gameManagerObject.GetComponent<GameManager>() as GameManager;
     		m_ScreenShaker = GetComponent<ScreenShaker>();
     		m_MovingCamera = GetComponent<MovingCamera>();
 
@@ -60,8 +62,11 @@ namespace Splash
     		originCameraSize = Camera.main.orthographicSize;
     		cameraSize = originCameraSize;
 
-    		GM_OriginPos = gameManager.transform.position;
-    		GM_OriginScale = gameManager.transform.localScale.x;
+    		if (gameManager != null)
+    		{
+    			GM_OriginPos = gameManager.transform.position;
+    			GM_OriginScale = gameManager.transform.localScale.x;
+    		}
 
     		m_Darken = transform.GetChild(0).gameObject;
         }
@@ -89,6 +94,11 @@ namespace Splash
     			if (GameObject.Find("GameManager") != null)
     			{
     				gameManager = GameObject.Find("GameManager").GetComponent<GameManager>() as GameManager;
+    				if (gameManager != null)
+    				{
+    					GM_OriginPos = gameManager.transform.position;
+    					GM_OriginScale = gameManager.transform.localScale.x;
+    				}
     			}
     			else
     			{
@@ -118,7 +128,8 @@ namespace Splash
     				}
                 }
             }
-            averagePlayersPos = averagePlayersPos / (float)playersLength;
+            if (playersLength > 0)
+                averagePlayersPos = averagePlayersPos / (float)playersLength;
 
             // Sums each counted player's distance from the average, and the sum becomes the target
             // camera size. In this loop a GhostPlayer must also be enabled.
@@ -213,11 +224,11 @@ namespace Splash
                 zoomingPosY = (originPosY - originCameraSize) + cameraSize;
             }
 
-            if (zoomingPosX + Camera.main.aspect * cameraSize > Camera.main.aspect * originCameraSize)
+            if (zoomingPosX + Camera.main.aspect * cameraSize > originPosX + Camera.main.aspect * originCameraSize)
             {
                 zoomingPosX = originPosX + (Camera.main.aspect * originCameraSize - Camera.main.aspect * cameraSize);
             }
-            else if (zoomingPosX - Camera.main.aspect * cameraSize < -Camera.main.aspect * originCameraSize)
+            else if (zoomingPosX - Camera.main.aspect * cameraSize < originPosX - Camera.main.aspect * originCameraSize)
             {
                 zoomingPosX = originPosX - (Camera.main.aspect * originCameraSize - Camera.main.aspect * cameraSize);
             }
