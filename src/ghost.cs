@@ -20,7 +20,7 @@ public class Ghost : MonoBehaviour
         amplitude = Random.Range(1.0f, 2.0f);
         period = Random.Range(0.1f, 0.5f);
         speed = new Vector3(Random.Range(minSpeed, maxSpeed), Random.Range(minSpeed, maxSpeed), 0f);
-        originPos = transform.position;
+        originPos = transform.localPosition;
     }
 
     void FixedUpdate()
