@@ -78,10 +78,12 @@ namespace Splash.Tests
         [Fact]
         public void PauseVotesAndResume()
         {
+            // P1 votes, withdraws and votes again before the resume; in the next pause that vote is gone.
             string script = FourPads + FirstStage
-                + "P2.Start\nwait 30\nP1.Action1\nwait 30\nP1.Action2\nwait 30\nP2.Start\nwait 120\n"
-                + "P3.Start\nwait 30\nP1.Action1\nwait 10\nP2.Action1\nwait 10\nP3.Action1\nwait 10\nP4.Action1\nwait 600\n";
-            string output = Game.Run("TitleScreen", script);
+                + "P2.Start\nwait 30\nP1.Action1\nwait 30\nP1.Action2\nwait 30\nP1.Action1\nwait 30\nP2.Start\nwait 120\n"
+                + "P3.Start\nwait 30\nP2.Action1\nwait 10\nP3.Action1\nwait 10\nP4.Action1\nwait 600\n";
+            Assert.NotEqual("NewMenu", Game.Scenes(Game.RunHere("TitleScreen", script))[^1]);
+            string output = Game.PlayHere("P1.Action1\nwait 600\n");
             string[] pauses = Array.FindAll(Game.Lines(output, "[log] P"), l => l.StartsWith("[log] PAUSE: ") || l == "[log] PLAY");
             Assert.Equal(new[] { "[log] PAUSE: P2", "[log] PLAY", "[log] PAUSE: P3" }, pauses);
             Assert.Contains("[text] PauseScreen/PauseMenuPanel/P1/Quit: QUIT", output);
@@ -92,8 +94,10 @@ namespace Splash.Tests
         [Fact]
         public void UnpluggingAPadPausesTheMatch()
         {
-            string output = Game.Run("TitleScreen", FourPads + FirstStage + "unplug P2\nwait 30\n");
+            // P2's pad is unplugged, then P4's: P3's pad still votes.
+            string output = Game.Run("TitleScreen", FourPads + FirstStage + "unplug P2\nwait 30\nunplug P4\nwait 30\nP3.Action1\nwait 30\n");
             Assert.Contains("[log] PAUSE: P2", output);
+            Assert.Contains("[text] PauseScreen/PauseMenuPanel/P3/Quit: QUIT", output);
         }
 
         [Fact]

@@ -113,6 +113,9 @@ namespace Splash.Tests
             // Pads join in order, so pad 4 takes the fourth cursor, which rests below the random square.
             string script = Join + "P2.Action1\nwait 3\nP3.Action1\nwait 3\nP4.Action1\nwait 3\nP4.LeftStickUp 27\nwait 5\nP4.Action1\nwait 120\n" + sequence;
             Assert.Contains("[log] Achievement: RANDMAN", Game.Run("TitleScreen", script));
+            // Stopped after the second RIGHT, the sequence runs out and CANCEL leaves the pick.
+            string stopped = script.Substring(0, script.IndexOf("P4.Action2", System.StringComparison.Ordinal)) + "wait 60\nP4.Action2\nwait 30\n";
+            Assert.Contains("[log] PODIUM P4 UNREADY", Game.Run("TitleScreen", stopped));
         }
 
         [Fact]
@@ -128,6 +131,9 @@ namespace Splash.Tests
                 Assert.Contains("[text] GameOptions/" + value, output);
             }
             Assert.EndsWith("CurrentMatch: STOCK MATCH", Game.Lines(output, "[text] CharaSelect/GameOptionsButton/CurrentMatch")[^1]);
+            // RIGHT from 3 minutes reaches the last step, 10, before it wraps.
+            script = Pick + "P1.Action3 75\nwait 40\n" + Repeat("P1.LeftStickDown 3\n" + Step, 2) + Repeat("P1.LeftStickRight 3\n" + Step, 7);
+            Assert.StartsWith("[text] GameOptions/MatchValue/Value: 10", Game.Lines(Game.Run("TitleScreen", script), "[text] GameOptions/MatchValue/Value")[^1]);
         }
 
         [Fact]
