@@ -16,7 +16,7 @@ namespace Splash
 		}
 
 		/// <summary>
-		/// Scatter and icey guns fire nothing here; num is the aim angle in degrees in (-180, 180].
+		/// Scatter and icey guns fire nothing here; angle is the aim angle in degrees in (-180, 180].
 		/// </summary>
 		public virtual void SpawnWater(Vector3 attack, GunMode gunMode, float speedFactor)
 		{
@@ -25,30 +25,30 @@ namespace Splash
 				return;
 			}
 			Vector3 vector = attack;
-			float num = Mathf.Atan2(vector.y, vector.x) / 3.14159274f * 180f;
+			float angle = Mathf.Atan2(vector.y, vector.x) / 3.14159274f * 180f;
 			// Watering can drops three small drops at increasing speeds, about 1, 4 and 7, each
 			// with ±0.5 jitter.
 			if (gunMode == GunMode.WateringCan)
 			{
-				float num2 = 3f;
-				Wata[] array = new Wata[3];
+				float speedStep = 3f;
+				Wata[] drops = new Wata[3];
 				for (int i = 0; i < 3; i++)
 				{
-					Wata component = UnityEngine.Object.Instantiate<Wata>(this.wataPrefab);
-					component.playerGunMode = gunMode;
-					component.layer = "Water" + this.pChar.teamNumber;
-					component.originPlayerNumber = this.pChar.playerNumber;
-					component.playerNumber = this.pChar.playerNumber;
-					component.teamNumber = this.pChar.teamNumber;
+					Wata drop = UnityEngine.Object.Instantiate<Wata>(this.wataPrefab);
+					drop.playerGunMode = gunMode;
+					drop.layer = "Water" + this.pChar.teamNumber;
+					drop.originPlayerNumber = this.pChar.playerNumber;
+					drop.playerNumber = this.pChar.playerNumber;
+					drop.teamNumber = this.pChar.teamNumber;
 					// Drops use the per-player water layer, unlike single shots below, which use
 					// the team layer string.
-					component.gameObject.layer = LayerMask.NameToLayer("Water" + (int)this.pChar.playerNumber);
-					component.setLayer(this.pChar.playerNumber);
-					component.initAngle = num;
-					component.initSpeed = num2 * (float)i + 1f + UnityEngine.Random.Range(-0.5f, 0.5f);
-					component.transform.localScale = Vector3.one * 0.5f;
-					component.transform.position = this.pChar.armController.gun.transform.position + 2f * new Vector3(this.deltaPos * Mathf.Cos(num / 180f * 3.14159274f), this.deltaPos * Mathf.Sin(num / 180f * 3.14159274f), 0f);
-					array[i] = component;
+					drop.gameObject.layer = LayerMask.NameToLayer("Water" + (int)this.pChar.playerNumber);
+					drop.setLayer(this.pChar.playerNumber);
+					drop.initAngle = angle;
+					drop.initSpeed = speedStep * (float)i + 1f + UnityEngine.Random.Range(-0.5f, 0.5f);
+					drop.transform.localScale = Vector3.one * 0.5f;
+					drop.transform.position = this.pChar.armController.gun.transform.position + 2f * new Vector3(this.deltaPos * Mathf.Cos(angle / 180f * 3.14159274f), this.deltaPos * Mathf.Sin(angle / 180f * 3.14159274f), 0f);
+					drops[i] = drop;
 				}
 				return;
 			}
@@ -113,18 +113,18 @@ namespace Splash
 			wata.teamNumber = this.pChar.teamNumber;
 			wata.gameObject.layer = LayerMask.NameToLayer(wata.layer);
 			wata.setLayer(this.pChar.playerNumber);
-			wata.initAngle = num;
-			wata.transform.position = this.pChar.armController.gun.transform.position + positionFactor * new Vector3(this.deltaPos * Mathf.Cos(num / 180f * 3.14159274f), this.deltaPos * Mathf.Sin(num / 180f * 3.14159274f), 0f);
+			wata.initAngle = angle;
+			wata.transform.position = this.pChar.armController.gun.transform.position + positionFactor * new Vector3(this.deltaPos * Mathf.Cos(angle / 180f * 3.14159274f), this.deltaPos * Mathf.Sin(angle / 180f * 3.14159274f), 0f);
 			if (gunMode == GunMode.WaterBombGun)
 			{
 				// Bombs aimed within angleRange of straight down or up are shifted by
-				// bombDeltaYPos to clear the body; num is negative when aiming down, so it is
+				// bombDeltaYPos to clear the body; angle is negative when aiming down, so it is
 				// wrapped into [0, 360) for the 270 test.
-				if ((num + 360f) % 360f > 270f - this.angleRange && (num + 360f) % 360f < 270f + this.angleRange)
+				if ((angle + 360f) % 360f > 270f - this.angleRange && (angle + 360f) % 360f < 270f + this.angleRange)
 				{
 					wata.transform.position -= new Vector3(0f, this.bombDeltaYPos, 0f);
 				}
-				else if (num % 360f > 90f - this.angleRange && num % 360f < 90f + this.angleRange)
+				else if (angle % 360f > 90f - this.angleRange && angle % 360f < 90f + this.angleRange)
 				{
 					wata.transform.position += new Vector3(0f, this.bombDeltaYPos, 0f);
 				}
@@ -132,7 +132,7 @@ namespace Splash
 			else if (gunMode == GunMode.BubbleGun)
 			{
 				// Bubbles spawn at a fixed offset, ignoring positionFactor.
-				wata.transform.position = this.pChar.armController.gun.transform.position + new Vector3(this.deltaBubblePos * Mathf.Cos(num / 180f * 3.14159274f), this.deltaBubblePos * Mathf.Sin(num / 180f * 3.14159274f));
+				wata.transform.position = this.pChar.armController.gun.transform.position + new Vector3(this.deltaBubblePos * Mathf.Cos(angle / 180f * 3.14159274f), this.deltaBubblePos * Mathf.Sin(angle / 180f * 3.14159274f));
 			}
 		}
 
@@ -142,96 +142,96 @@ namespace Splash
 		/// </summary>
 		public virtual Vector3 AutoAim(Vector3 attack, float autoAimDelta = 0.3f, bool AI = false)
 		{
-			PlayerCharacter component2 = base.GetComponent<PlayerCharacter>();
+			PlayerCharacter character = base.GetComponent<PlayerCharacter>();
 			// Non-AI callers skip assist for guns without a straight ballistic shot, and for zero
 			// input.
-			if (!AI && (component2 == null || component2.playerItems.gunMode == GunMode.HomingGun || component2.playerItems.gunMode == GunMode.LaserCanon || component2.playerItems.gunMode == GunMode.WaterBombGun || component2.playerItems.gunMode == GunMode.BubbleGun || component2.playerItems.gunMode == GunMode.ScatterGun || component2.playerItems.gunMode == GunMode.WaterCanon || component2.playerItems.gunMode == GunMode.WateringCan || component2.playerItems.gunMode == GunMode.IceyGun || attack == Vector3.zero))
+			if (!AI && (character == null || character.playerItems.gunMode == GunMode.HomingGun || character.playerItems.gunMode == GunMode.LaserCanon || character.playerItems.gunMode == GunMode.WaterBombGun || character.playerItems.gunMode == GunMode.BubbleGun || character.playerItems.gunMode == GunMode.ScatterGun || character.playerItems.gunMode == GunMode.WaterCanon || character.playerItems.gunMode == GunMode.WateringCan || character.playerItems.gunMode == GunMode.IceyGun || attack == Vector3.zero))
 			{
 				return attack;
 			}
-			if (AI && component2.gameManager != null && component2.gameManager.Intro)
+			if (AI && character.gameManager != null && character.gameManager.Intro)
 			{
 				return attack;
 			}
-			if (component2.playerItems.gunMode == GunMode.LaserCanon && component2.armController.laserMode == LaserMode.FIRE)
+			if (character.playerItems.gunMode == GunMode.LaserCanon && character.armController.laserMode == LaserMode.FIRE)
 			{
 				return attack;
 			}
-			// num is the assumed projectile speed and num2 the gravity used in the ballistic
+			// shotSpeed is the assumed projectile speed and gravity the gravity used in the ballistic
 			// solve.
-			float num = 20f;
-			if (component2.playerItems.gunMode == GunMode.MegaGun)
+			float shotSpeed = 20f;
+			if (character.playerItems.gunMode == GunMode.MegaGun)
 			{
-				num = 15f;
+				shotSpeed = 15f;
 			}
-			float num2 = 9.81f;
-			if (component2.playerItems.gunMode == GunMode.NormalGun && component2.firstShots == 0)
+			float gravity = 9.81f;
+			if (character.playerItems.gunMode == GunMode.NormalGun && character.firstShots == 0)
 			{
-				num2 *= 0.8f;
+				gravity *= 0.8f;
 			}
-			else if (component2.playerItems.gunMode == GunMode.DoubleGun || (component2.playerItems.gunMode == GunMode.NormalGun && component2.firstShots > 0))
+			else if (character.playerItems.gunMode == GunMode.DoubleGun || (character.playerItems.gunMode == GunMode.NormalGun && character.firstShots > 0))
 			{
-				num2 = 0f;
+				gravity = 0f;
 			}
-			float num3 = -1f;
-			Vector3 vector = attack.normalized;
-			Vector3 vector2 = Vector3.zero;
-			GameObject gameObject = null;
-			if (component2.gameManager == null)
+			float closestDistance = -1f;
+			Vector3 aimDirection = attack.normalized;
+			Vector3 closestOffset = Vector3.zero;
+			GameObject target = null;
+			if (character.gameManager == null)
 			{
 				// Without a game manager the result is zero, not the input.
 				return Vector3.zero;
 			}
-			foreach (GameObject gameObject2 in component2.gameManager.players)
+			foreach (GameObject player in character.gameManager.players)
 			{
-				if (!(gameObject2 == null) && !(gameObject2 == component2.gameObject) && !(gameObject2.GetComponent<PlayerCharacter>() == null) && component2.teamNumber != gameObject2.GetComponent<PlayerCharacter>().teamNumber)
+				if (!(player == null) && !(player == character.gameObject) && !(player.GetComponent<PlayerCharacter>() == null) && character.teamNumber != player.GetComponent<PlayerCharacter>().teamNumber)
 				{
-					Vector3 vector3 = gameObject2.transform.position - base.transform.position;
-					if (gameObject2.GetComponent<PlayerCharacter>() != null && gameObject2.GetComponent<PlayerCharacter>().enabled && vector3.magnitude < 9.6f)
+					Vector3 offset = player.transform.position - base.transform.position;
+					if (player.GetComponent<PlayerCharacter>() != null && player.GetComponent<PlayerCharacter>().enabled && offset.magnitude < 9.6f)
 					{
-						if ((vector3.normalized - vector).magnitude < autoAimDelta)
+						if ((offset.normalized - aimDirection).magnitude < autoAimDelta)
 						{
-							if (num3 < 0f || vector3.magnitude < num3)
+							if (closestDistance < 0f || offset.magnitude < closestDistance)
 							{
-								gameObject = gameObject2;
-								num3 = vector3.magnitude;
-								vector2 = vector3;
+								target = player;
+								closestDistance = offset.magnitude;
+								closestOffset = offset;
 							}
 						}
 					}
 				}
 			}
-			if (gameObject != null)
+			if (target != null)
 			{
-				Vector3 vector4 = Vector3.zero;
-				// num4 is flight time estimated as distance over speed; for example 10 units at 20
+				Vector3 direction = Vector3.zero;
+				// flightTime is flight time estimated as distance over speed; for example 10 units at 20
 				// gives 0.5 s.
-				float num4 = num3 / num;
-				Vector2 zero = Vector3.zero;
-				if (gameObject.GetComponent<Rigidbody2D>() == null)
+				float flightTime = closestDistance / shotSpeed;
+				Vector2 targetVelocity = Vector3.zero;
+				if (target.GetComponent<Rigidbody2D>() == null)
 				{
 					return attack;
 				}
-				zero = gameObject.GetComponent<Rigidbody2D>().velocity;
-				float num5 = 0f;
+				targetVelocity = target.GetComponent<Rigidbody2D>().velocity;
+				float aimAngle = 0f;
 				// A slow target is aimed at where it is; a faster one at its predicted height
-				// after num4 seconds.
-				if (zero.magnitude < 1f)
+				// after flightTime seconds.
+				if (targetVelocity.magnitude < 1f)
 				{
 					// Asin yields NaN when its argument leaves [-1, 1]; the range check then fails
 					// and the original aim is kept.
-					num5 = Mathf.Asin((gameObject.transform.position.y - base.transform.position.y + 0.5f * num2 * Mathf.Pow(num4, 2f)) / (num * num4)) / 3.14159274f * 180f;
-					if (num5 < 360f && num5 > -360f)
+					aimAngle = Mathf.Asin((target.transform.position.y - base.transform.position.y + 0.5f * gravity * Mathf.Pow(flightTime, 2f)) / (shotSpeed * flightTime)) / 3.14159274f * 180f;
+					if (aimAngle < 360f && aimAngle > -360f)
 					{
-						float num6 = num5;
+						float armAngle = aimAngle;
 						// The arm angle is mirrored when the character faces left.
 						if (base.transform.localScale.x < 0f)
 						{
-							num6 = -num6;
+							armAngle = -armAngle;
 						}
-						if (!AI || component2.playerItems.gunMode != GunMode.LaserCanon || component2.armController.laserMode != LaserMode.FIRE || !component2.gameManager.Intro || Time.deltaTime != 0f)
+						if (!AI || character.playerItems.gunMode != GunMode.LaserCanon || character.armController.laserMode != LaserMode.FIRE || !character.gameManager.Intro || Time.deltaTime != 0f)
 						{
-							component2.armController.angle = num6;
+							character.armController.angle = armAngle;
 						}
 					}
 					else
@@ -241,17 +241,17 @@ namespace Splash
 				}
 				else
 				{
-					num5 = Mathf.Asin((gameObject.transform.position.y + zero.y * num4 - base.transform.position.y + 0.5f * num2 * Mathf.Pow(num4, 2f)) / (num * num4)) / 3.14159274f * 180f;
-					if (num5 < 360f && num5 > -360f)
+					aimAngle = Mathf.Asin((target.transform.position.y + targetVelocity.y * flightTime - base.transform.position.y + 0.5f * gravity * Mathf.Pow(flightTime, 2f)) / (shotSpeed * flightTime)) / 3.14159274f * 180f;
+					if (aimAngle < 360f && aimAngle > -360f)
 					{
-						float num7 = num5;
+						float armAngle = aimAngle;
 						if (base.transform.localScale.x < 0f)
 						{
-							num7 = -num7;
+							armAngle = -armAngle;
 						}
-						if (!AI || component2.playerItems.gunMode != GunMode.LaserCanon || component2.armController.laserMode != LaserMode.FIRE || !component2.gameManager.Intro || Time.deltaTime != 0f)
+						if (!AI || character.playerItems.gunMode != GunMode.LaserCanon || character.armController.laserMode != LaserMode.FIRE || !character.gameManager.Intro || Time.deltaTime != 0f)
 						{
-							component2.armController.angle = num7;
+							character.armController.angle = armAngle;
 						}
 					}
 					else
@@ -259,14 +259,14 @@ namespace Splash
 						return attack;
 					}
 				}
-				vector4 = new Vector3(Mathf.Cos(num5 * 3.14159274f / 180f), Mathf.Sin(num5 * 3.14159274f / 180f));
+				direction = new Vector3(Mathf.Cos(aimAngle * 3.14159274f / 180f), Mathf.Sin(aimAngle * 3.14159274f / 180f));
 				// The x component is flipped for targets on the left, since Asin only gives angles
 				// facing right.
-				if (gameObject.transform.position.x - base.transform.position.x < 0f)
+				if (target.transform.position.x - base.transform.position.x < 0f)
 				{
-					vector4 = new Vector3(-vector4.x, vector4.y, 0f);
+					direction = new Vector3(-direction.x, direction.y, 0f);
 				}
-				return vector4.normalized;
+				return direction.normalized;
 			}
 			return attack;
 		}
