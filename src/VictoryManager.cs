@@ -37,18 +37,18 @@ namespace Splash
                     // Collects 1-based player numbers of every rank-0 entry; this relies on
                     // children being ordered by rank, so the loop stops at the first non-zero
                     // rank.
-                    List<int> intList = new List<int>();
+                    List<int> winnerNumbers = new List<int>();
                     for (int index = 0; index < transform.childCount; ++index)
                     {
-                        VictoryCharacter component = transform.GetChild(index).gameObject.GetComponent<VictoryCharacter>();
-                        if (component.rank == 0)
-                            intList.Add(component.playerNumber + 1);
+                        VictoryCharacter victoryCharacter = transform.GetChild(index).gameObject.GetComponent<VictoryCharacter>();
+                        if (victoryCharacter.rank == 0)
+                            winnerNumbers.Add(victoryCharacter.playerNumber + 1);
                         else
                             break;
                     }
                     // An empty list is still passed when no child has rank 0, for example when
                     // child 0 was never filled.
-                    SingletonScriptableObject<SoundManager>.Instance.WinnerSound(intList);
+                    SingletonScriptableObject<SoundManager>.Instance.WinnerSound(winnerNumbers);
                 }
                 // Set even when gameManager is null or paused, so the announcement is skipped
                 // rather than retried.
@@ -70,8 +70,8 @@ namespace Splash
                             // Speed is the distance to row 0 divided by the remaining time share,
                             // so rows arrive as the timer ends. Example: a 2 unit gap with period
                             // equal to time gives 2 units per second.
-                            float num = (transform.GetChild(0).localPosition.y - child.localPosition.y) * switchingTimer.period / switchingTimer.time;
-                            child.localPosition = new Vector3(child.localPosition.x, child.localPosition.y + num * Time.deltaTime, 0.0f);
+                            float speed = (transform.GetChild(0).localPosition.y - child.localPosition.y) * switchingTimer.period / switchingTimer.time;
+                            child.localPosition = new Vector3(child.localPosition.x, child.localPosition.y + speed * Time.deltaTime, 0.0f);
                         }
                         ++index;
                     }
@@ -91,49 +91,49 @@ namespace Splash
         /// </summary>
         public void ManageVictory()
         {
-            GameObject gameObject = GameObject.Find("GameManager");
-            if (!(gameObject != null))
+            GameObject gameManagerObject = GameObject.Find("GameManager");
+            if (!(gameManagerObject != null))
             {
                 winner = 1;
             }
             else
             {
-                gameManager = gameObject.GetComponent<GameManager>();
+                gameManager = gameManagerObject.GetComponent<GameManager>();
                 if (!(gameManager != null))
                     return;
                 // Find returns null when there is no "Announcer" child, so this line throws in
                 // that case.
                 Destroy(gameManager.transform.Find("Announcer").gameObject);
                 Singleton<SplashInputManager>.Instance.Vibrate(PlayerNumber.ALL, 0.0f);
-                // num1 counts the shown players, num2 the next row to fill when paused, and
-                // numArray the ties already placed at each rank, used to offset rows.
-                int num1 = 0;
-                int num2 = 0;
-                int[] numArray = new int[4];
-                for (int index1 = 0; index1 < gameManager.gameData.characters.Length; ++index1)
+                // shownCount counts the shown players, pausedRow the next row to fill when paused, and
+                // tiesAtRank the ties already placed at each rank, used to offset rows.
+                int shownCount = 0;
+                int pausedRow = 0;
+                int[] tiesAtRank = new int[4];
+                for (int slot = 0; slot < gameManager.gameData.characters.Length; ++slot)
                 {
                     // Only slots with a character that are AI or ready are listed; the inner check
                     // repeats the character test.
-                    if (gameManager.gameData.characters[index1] != CharaName.NONE && (gameManager.gameData.ia[index1] || gameManager.gameData.playerReady[index1]))
+                    if (gameManager.gameData.characters[slot] != CharaName.NONE && (gameManager.gameData.ia[slot] || gameManager.gameData.playerReady[slot]))
                     {
-                        if (gameManager.gameData.characters[index1] != CharaName.NONE)
+                        if (gameManager.gameData.characters[slot] != CharaName.NONE)
                         {
-                            ++num1;
+                            ++shownCount;
                             // From the pause screen, rows are filled in slot order with rank -1
                             // and the Rank label hidden, because the match has no result yet.
                             if (gameManager.isPause)
                             {
-                                VictoryCharacter component = transform.GetChild(num2).gameObject.GetComponent<VictoryCharacter>();
-                                component.charaName = gameManager.gameData.characters[index1];
-                                component.playerNumber = index1;
-                                component.teamNumber = gameManager.gameData.teamNumber[index1];
-                                component.playerName = gameManager.gameData.playerNames[index1];
-                                int life = gameManager.lives[index1];
-                                component.rank = -1;
-                                component.fallen = life;
-                                component.kill = gameManager.kill[index1];
-                                component.transform.Find("Rank").gameObject.SetActive(false);
-                                ++num2;
+                                VictoryCharacter entry = transform.GetChild(pausedRow).gameObject.GetComponent<VictoryCharacter>();
+                                entry.charaName = gameManager.gameData.characters[slot];
+                                entry.playerNumber = slot;
+                                entry.teamNumber = gameManager.gameData.teamNumber[slot];
+                                entry.playerName = gameManager.gameData.playerNames[slot];
+                                int life = gameManager.lives[slot];
+                                entry.rank = -1;
+                                entry.fallen = life;
+                                entry.kill = gameManager.kill[slot];
+                                entry.transform.Find("Rank").gameObject.SetActive(false);
+                                ++pausedRow;
                             }
                             else if (gameManager.gameData.versusMode == VersusMode.Versus || gameManager.gameData.versusMode == VersusMode.UnlinkTeamVersus)
                             {
@@ -141,118 +141,118 @@ namespace Splash
                                 // if several have lives, each overwrites row 0.
                                 if (gameManager.gameData.matchMode == MatchMode.LastStock)
                                 {
-                                    if (gameManager.lives[index1] > 0)
+                                    if (gameManager.lives[slot] > 0)
                                     {
-                                        winner = index1;
-                                        VictoryCharacter component = transform.GetChild(0).gameObject.GetComponent<VictoryCharacter>();
-                                        component.charaName = gameManager.gameData.characters[index1];
-                                        component.playerNumber = index1;
-                                        component.teamNumber = gameManager.gameData.teamNumber[index1];
-                                        component.rank = 0;
-                                        component.playerName = gameManager.gameData.playerNames[index1];
-                                        int life = gameManager.lives[index1];
-                                        foreach (Achievement achievement in gameManager.achievements[index1])
-                                            component.AddAchievement(achievement);
-                                        component.fallen = life;
-                                        component.kill = gameManager.kill[index1];
+                                        winner = slot;
+                                        VictoryCharacter entry = transform.GetChild(0).gameObject.GetComponent<VictoryCharacter>();
+                                        entry.charaName = gameManager.gameData.characters[slot];
+                                        entry.playerNumber = slot;
+                                        entry.teamNumber = gameManager.gameData.teamNumber[slot];
+                                        entry.rank = 0;
+                                        entry.playerName = gameManager.gameData.playerNames[slot];
+                                        int life = gameManager.lives[slot];
+                                        foreach (Achievement achievement in gameManager.achievements[slot])
+                                            entry.AddAchievement(achievement);
+                                        entry.fallen = life;
+                                        entry.kill = gameManager.kill[slot];
                                     }
                                     else
                                     {
                                         // Rank equals the number of other players who survived at
                                         // least as long. Equal times give both players the same
-                                        // rank, and numArray moves the second one to the next row.
+                                        // rank, and tiesAtRank moves the second one to the next row.
                                         int lowerRank = 0;
-                                        for (int index2 = 0; index2 < gameManager.gameData.characters.Length; ++index2)
+                                        for (int otherSlot = 0; otherSlot < gameManager.gameData.characters.Length; ++otherSlot)
                                         {
-                                            if (gameManager.gameData.characters[index2] != CharaName.NONE && index1 != index2 && gameManager.timeSurvived[index2] >= gameManager.timeSurvived[index1])
+                                            if (gameManager.gameData.characters[otherSlot] != CharaName.NONE && slot != otherSlot && gameManager.timeSurvived[otherSlot] >= gameManager.timeSurvived[slot])
                                                 ++lowerRank;
                                         }
                                         // Example: two players both at rank 1 land in rows 1 and
                                         // 2.
-                                        int index3 = lowerRank + numArray[lowerRank];
-                                        ++numArray[lowerRank];
-                                        Debug.Log("Victory Screen index: " + index3 + " charName: " + gameManager.gameData.playerNames[index1]);
-                                        VictoryCharacter component = transform.GetChild(index3).gameObject.GetComponent<VictoryCharacter>();
-                                        component.charaName = gameManager.gameData.characters[index1];
-                                        component.playerNumber = index1;
-                                        component.teamNumber = gameManager.gameData.teamNumber[index1];
-                                        component.rank = lowerRank;
-                                        component.playerName = gameManager.gameData.playerNames[index1];
-                                        int life = gameManager.lives[index1];
-                                        if (gameManager.achievements != null && gameManager.achievements[index1] != null)
+                                        int row = lowerRank + tiesAtRank[lowerRank];
+                                        ++tiesAtRank[lowerRank];
+                                        Debug.Log("Victory Screen index: " + row + " charName: " + gameManager.gameData.playerNames[slot]);
+                                        VictoryCharacter entry = transform.GetChild(row).gameObject.GetComponent<VictoryCharacter>();
+                                        entry.charaName = gameManager.gameData.characters[slot];
+                                        entry.playerNumber = slot;
+                                        entry.teamNumber = gameManager.gameData.teamNumber[slot];
+                                        entry.rank = lowerRank;
+                                        entry.playerName = gameManager.gameData.playerNames[slot];
+                                        int life = gameManager.lives[slot];
+                                        if (gameManager.achievements != null && gameManager.achievements[slot] != null)
                                         {
-                                            foreach (Achievement achievement in gameManager.achievements[index1])
-                                                component.AddAchievement(achievement);
+                                            foreach (Achievement achievement in gameManager.achievements[slot])
+                                                entry.AddAchievement(achievement);
                                         }
-                                        component.fallen = life;
-                                        component.kill = gameManager.kill[index1];
+                                        entry.fallen = life;
+                                        entry.kill = gameManager.kill[slot];
                                     }
                                 }
                                 else if (gameManager.gameData.matchMode == MatchMode.Time)
                                 {
                                     // Time mode: ranks from GameManager are 1-based and only 1 to
                                     // 4 count; any other rank is treated as a tie for first below.
-                                    if (gameManager.ranks[index1] > 0 && gameManager.ranks[index1] <= 4)
+                                    if (gameManager.ranks[slot] > 0 && gameManager.ranks[slot] <= 4)
                                     {
                                         int lowerRank = 0;
                                         // Players with rank 0 count as ahead only when they are on
                                         // another team.
-                                        for (int index2 = 0; index2 < gameManager.gameData.characters.Length; ++index2)
+                                        for (int otherSlot = 0; otherSlot < gameManager.gameData.characters.Length; ++otherSlot)
                                         {
-                                            if (gameManager.gameData.characters[index2] != CharaName.NONE && index1 != index2)
+                                            if (gameManager.gameData.characters[otherSlot] != CharaName.NONE && slot != otherSlot)
                                             {
-                                                if (gameManager.ranks[index2] != 0)
+                                                if (gameManager.ranks[otherSlot] != 0)
                                                 {
-                                                    if (gameManager.ranks[index2] < gameManager.ranks[index1])
+                                                    if (gameManager.ranks[otherSlot] < gameManager.ranks[slot])
                                                         ++lowerRank;
                                                 }
-                                                else if (gameManager.gameData.teamNumber[index1] != gameManager.gameData.teamNumber[index2])
+                                                else if (gameManager.gameData.teamNumber[slot] != gameManager.gameData.teamNumber[otherSlot])
                                                     ++lowerRank;
                                             }
                                         }
-                                        int index3 = lowerRank + numArray[lowerRank];
-                                        ++numArray[lowerRank];
-                                        Debug.Log("Victory Screen index: " + index3 + " charName: " + gameManager.gameData.playerNames[index1]);
-                                        VictoryCharacter component = transform.GetChild(index3).gameObject.GetComponent<VictoryCharacter>();
-                                        component.charaName = gameManager.gameData.characters[index1];
-                                        component.playerNumber = index1;
-                                        component.teamNumber = gameManager.gameData.teamNumber[index1];
+                                        int row = lowerRank + tiesAtRank[lowerRank];
+                                        ++tiesAtRank[lowerRank];
+                                        Debug.Log("Victory Screen index: " + row + " charName: " + gameManager.gameData.playerNames[slot]);
+                                        VictoryCharacter entry = transform.GetChild(row).gameObject.GetComponent<VictoryCharacter>();
+                                        entry.charaName = gameManager.gameData.characters[slot];
+                                        entry.playerNumber = slot;
+                                        entry.teamNumber = gameManager.gameData.teamNumber[slot];
                                         // The stored rank is 1-based, so subtracting 1 gives the
                                         // 0-based row rank; 0 marks the winner.
-                                        component.rank = gameManager.ranks[index1] - 1;
-                                        if (component.rank == 0)
-                                            winner = index1;
-                                        component.playerName = gameManager.gameData.playerNames[index1];
-                                        int life = gameManager.lives[index1];
+                                        entry.rank = gameManager.ranks[slot] - 1;
+                                        if (entry.rank == 0)
+                                            winner = slot;
+                                        entry.playerName = gameManager.gameData.playerNames[slot];
+                                        int life = gameManager.lives[slot];
                                         if (!gameManager.isPause && gameManager.achievements != null)
                                         {
-                                            foreach (Achievement achievement in gameManager.achievements[index1])
-                                                component.AddAchievement(achievement);
+                                            foreach (Achievement achievement in gameManager.achievements[slot])
+                                                entry.AddAchievement(achievement);
                                         }
-                                        component.fallen = life;
-                                        component.kill = gameManager.kill[index1];
+                                        entry.fallen = life;
+                                        entry.kill = gameManager.kill[slot];
                                     }
                                     else
                                     {
                                         // Unranked players share rank 0 and fill rows from 0 in
                                         // order of arrival.
-                                        int index2 = numArray[0];
-                                        ++numArray[0];
-                                        Debug.Log("Victory Screen index: " + 0 + " charName: " + gameManager.gameData.playerNames[index1]);
-                                        VictoryCharacter component = transform.GetChild(index2).gameObject.GetComponent<VictoryCharacter>();
-                                        component.charaName = gameManager.gameData.characters[index1];
-                                        component.playerNumber = index1;
-                                        component.teamNumber = gameManager.gameData.teamNumber[index1];
-                                        component.rank = 0;
-                                        component.playerName = gameManager.gameData.playerNames[index1];
-                                        int life = gameManager.lives[index1];
+                                        int row = tiesAtRank[0];
+                                        ++tiesAtRank[0];
+                                        Debug.Log("Victory Screen index: " + 0 + " charName: " + gameManager.gameData.playerNames[slot]);
+                                        VictoryCharacter entry = transform.GetChild(row).gameObject.GetComponent<VictoryCharacter>();
+                                        entry.charaName = gameManager.gameData.characters[slot];
+                                        entry.playerNumber = slot;
+                                        entry.teamNumber = gameManager.gameData.teamNumber[slot];
+                                        entry.rank = 0;
+                                        entry.playerName = gameManager.gameData.playerNames[slot];
+                                        int life = gameManager.lives[slot];
                                         if (!gameManager.isPause && gameManager.achievements != null)
                                         {
-                                            foreach (Achievement achievement in gameManager.achievements[index1])
-                                                component.AddAchievement(achievement);
+                                            foreach (Achievement achievement in gameManager.achievements[slot])
+                                                entry.AddAchievement(achievement);
                                         }
-                                        component.fallen = life;
-                                        component.kill = gameManager.kill[index1];
+                                        entry.fallen = life;
+                                        entry.kill = gameManager.kill[slot];
                                     }
                                 }
                             }
@@ -262,9 +262,9 @@ namespace Splash
                                 {
                                     // Team last stock: the first dead player found marks the
                                     // losing side and ends the scan.
-                                    if (gameManager.lives[index1] <= 0)
+                                    if (gameManager.lives[slot] <= 0)
                                     {
-                                        loser = index1;
+                                        loser = slot;
                                         break;
                                     }
                                 }
@@ -281,8 +281,8 @@ namespace Splash
                 }
                 if (gameManager.gameData.versusMode == VersusMode.TeamVersus)
                 {
-                    // Team results always show four rows, whatever num1 counted.
-                    num1 = 4;
+                    // Team results always show four rows, whatever shownCount counted.
+                    shownCount = 4;
                     // winner here is a team index, 0 or 1: a loser index of 2 or more means team 0
                     // won.
                     winner = loser >= 2 ? 0 : 1;
@@ -295,112 +295,112 @@ namespace Splash
                         if (!(transform.GetChild(index).gameObject.name == "press_start") && !(transform.GetChild(index).gameObject == options) && index != 1)
                             transform.GetChild(index).gameObject.transform.GetChild(0).localScale = transform.GetChild(1).gameObject.transform.GetChild(0).localScale;
                     }
-                    for (int index1 = 0; index1 < 2; ++index1)
+                    for (int pair = 0; pair < 2; ++pair)
                     {
-                        VictoryCharacter component1 = transform.GetChild(2 * index1).gameObject.GetComponent<VictoryCharacter>();
+                        VictoryCharacter firstEntry = transform.GetChild(2 * pair).gameObject.GetComponent<VictoryCharacter>();
                         // The winning team fills rows 0 and 1 and the other team rows 2 and 3,
                         // which assumes teams are slots 0-1 and 2-3. Example: winner 1 maps rows 0
                         // to 3 to slots 2, 3, 0, 1.
-                        component1.charaName = gameManager.gameData.characters[(2 * index1 + winner * 2) % 4];
-                        component1.playerNumber = (2 * index1 + winner * 2) % 4;
-                        component1.teamNumber = gameManager.gameData.teamNumber[component1.playerNumber];
+                        firstEntry.charaName = gameManager.gameData.characters[(2 * pair + winner * 2) % 4];
+                        firstEntry.playerNumber = (2 * pair + winner * 2) % 4;
+                        firstEntry.teamNumber = gameManager.gameData.teamNumber[firstEntry.playerNumber];
                         if (gameManager.gameData.matchMode == MatchMode.Time)
-                            component1.rank = gameManager.ranks[component1.playerNumber] - 1;
+                            firstEntry.rank = gameManager.ranks[firstEntry.playerNumber] - 1;
                         else
-                            component1.rank = index1;
-                        component1.playerName = gameManager.gameData.playerNames[(2 * index1 + winner * 2) % 4];
-                        component1.fallen = gameManager.lives[(2 * index1 + winner * 2) % 4];
-                        component1.kill = gameManager.kill[(2 * index1 + winner * 2) % 4];
+                            firstEntry.rank = pair;
+                        firstEntry.playerName = gameManager.gameData.playerNames[(2 * pair + winner * 2) % 4];
+                        firstEntry.fallen = gameManager.lives[(2 * pair + winner * 2) % 4];
+                        firstEntry.kill = gameManager.kill[(2 * pair + winner * 2) % 4];
                         if (!gameManager.isPause && gameManager.achievements != null)
                         {
-                            foreach (Achievement achievement in gameManager.achievements[component1.playerNumber])
-                                component1.AddAchievement(achievement);
+                            foreach (Achievement achievement in gameManager.achievements[firstEntry.playerNumber])
+                                firstEntry.AddAchievement(achievement);
                         }
-                        VictoryCharacter component2 = transform.GetChild(2 * index1 + 1).gameObject.GetComponent<VictoryCharacter>();
-                        component2.charaName = gameManager.gameData.characters[(2 * index1 + 1 + winner * 2) % 4];
-                        component2.playerNumber = (2 * index1 + 1 + winner * 2) % 4;
-                        component2.teamNumber = gameManager.gameData.teamNumber[component2.playerNumber];
-                        component2.playerName = gameManager.gameData.playerNames[(2 * index1 + 1 + winner * 2) % 4];
+                        VictoryCharacter secondEntry = transform.GetChild(2 * pair + 1).gameObject.GetComponent<VictoryCharacter>();
+                        secondEntry.charaName = gameManager.gameData.characters[(2 * pair + 1 + winner * 2) % 4];
+                        secondEntry.playerNumber = (2 * pair + 1 + winner * 2) % 4;
+                        secondEntry.teamNumber = gameManager.gameData.teamNumber[secondEntry.playerNumber];
+                        secondEntry.playerName = gameManager.gameData.playerNames[(2 * pair + 1 + winner * 2) % 4];
                         if (gameManager.gameData.matchMode == MatchMode.Time)
-                            component2.rank = gameManager.ranks[component2.playerNumber] - 1;
+                            secondEntry.rank = gameManager.ranks[secondEntry.playerNumber] - 1;
                         else
-                            component2.rank = index1;
+                            secondEntry.rank = pair;
                         if (!gameManager.isPause && gameManager.achievements != null)
                         {
-                            foreach (Achievement achievement in gameManager.achievements[component2.playerNumber])
-                                component2.AddAchievement(achievement);
+                            foreach (Achievement achievement in gameManager.achievements[secondEntry.playerNumber])
+                                secondEntry.AddAchievement(achievement);
                         }
-                        component2.fallen = gameManager.lives[(2 * index1 + 1 + winner * 2) % 4];
-                        component2.kill = gameManager.kill[(2 * index1 + 1 + winner * 2) % 4];
+                        secondEntry.fallen = gameManager.lives[(2 * pair + 1 + winner * 2) % 4];
+                        secondEntry.kill = gameManager.kill[(2 * pair + 1 + winner * 2) % 4];
                     }
                 }
-                // num3 counts result rows seen, num4 counts rows shown, and zero sums their
+                // rowsSeen counts result rows seen, rowsShown counts rows shown, and positionSum sums their
                 // positions to find the centre.
-                int num3 = 0;
-                int num4 = 0;
-                Vector3 zero = Vector3.zero;
+                int rowsSeen = 0;
+                int rowsShown = 0;
+                Vector3 positionSum = Vector3.zero;
                 foreach (Transform childEntry in transform)
                 {
                     if (!(childEntry.gameObject.name == "press_start") && !(childEntry.gameObject == options))
                     {
-                        if (num3 < num1)
+                        if (rowsSeen < shownCount)
                         {
-                            TextMesh component1 = childEntry.Find("PlayerName").gameObject.GetComponent<TextMesh>();
-                            TextMesh component2 = childEntry.Find("Score").gameObject.GetComponent<TextMesh>();
+                            TextMesh nameText = childEntry.Find("PlayerName").gameObject.GetComponent<TextMesh>();
+                            TextMesh scoreText = childEntry.Find("Score").gameObject.GetComponent<TextMesh>();
                             if (!string.IsNullOrEmpty(childEntry.GetComponent<VictoryCharacter>().playerName))
                             {
-                                component1.text = childEntry.GetComponent<VictoryCharacter>().playerName;
+                                nameText.text = childEntry.GetComponent<VictoryCharacter>().playerName;
                             }
                             else
                             {
                                 // The fallback label takes the localized "player 1" text, removes
                                 // the digit and appends the 1-based slot number.
-                                component1.text = SingletonScriptableObject<TextLanguages>.Instance.GetWord(TextCode.player_1).Replace("1", string.Empty).ToUpper() + (childEntry.GetComponent<VictoryCharacter>().playerNumber + 1);
+                                nameText.text = SingletonScriptableObject<TextLanguages>.Instance.GetWord(TextCode.player_1).Replace("1", string.Empty).ToUpper() + (childEntry.GetComponent<VictoryCharacter>().playerNumber + 1);
                             }
                             if (gameManager.gameData.matchMode == MatchMode.Time)
                             {
-                                TextMesh textMesh = component2;
+                                TextMesh textMesh = scoreText;
                                 // Adds to the existing Score text. Fallen is negated for display,
                                 // which gives its size when fallen is not positive.
                                 textMesh.text = textMesh.text + SingletonScriptableObject<TextLanguages>.Instance.GetWord(TextCode.kill) + childEntry.GetComponent<VictoryCharacter>().kill + "\n" + SingletonScriptableObject<TextLanguages>.Instance.GetWord(TextCode.outs) + -childEntry.GetComponent<VictoryCharacter>().fallen;
                             }
                             else if (gameManager.gameData.matchMode == MatchMode.LastStock && childEntry.GetComponent<VictoryCharacter>().rank != 0)
                             {
-                                float f = gameManager.timeSurvived[childEntry.GetComponent<VictoryCharacter>().playerNumber];
+                                float survivedTime = gameManager.timeSurvived[childEntry.GetComponent<VictoryCharacter>().playerNumber];
                                 // Example: 125.7 seconds shows as "2:05".
-                                string str1 = string.Empty + (int)(f / 60f);
-                                string str2 = string.Empty + (int)(f - (int)(f / 60f) * 60f);
-                                if (str2.Length == 1)
-                                    str2 = "0" + str2;
-                                TextMesh textMesh = component2;
+                                string minutesText = string.Empty + (int)(survivedTime / 60f);
+                                string secondsText = string.Empty + (int)(survivedTime - (int)(survivedTime / 60f) * 60f);
+                                if (secondsText.Length == 1)
+                                    secondsText = "0" + secondsText;
+                                TextMesh textMesh = scoreText;
                                 string text = textMesh.text;
-                                textMesh.text = text + (SingletonScriptableObject<TextLanguages>.Instance.GetWord(TextCode.time) + ": " + str1 + ":" + str2 + "\n" + SingletonScriptableObject<TextLanguages>.Instance.GetWord(TextCode.kill) + gameManager.kill[childEntry.GetComponent<VictoryCharacter>().playerNumber]);
+                                textMesh.text = text + (SingletonScriptableObject<TextLanguages>.Instance.GetWord(TextCode.time) + ": " + minutesText + ":" + secondsText + "\n" + SingletonScriptableObject<TextLanguages>.Instance.GetWord(TextCode.kill) + gameManager.kill[childEntry.GetComponent<VictoryCharacter>().playerNumber]);
                             }
                             else if (gameManager.gameData.matchMode == MatchMode.LastStock)
                             {
-                                component2.text = component2.text + SingletonScriptableObject<TextLanguages>.Instance.GetWord(TextCode.kill) + gameManager.kill[childEntry.GetComponent<VictoryCharacter>().playerNumber];
+                                scoreText.text = scoreText.text + SingletonScriptableObject<TextLanguages>.Instance.GetWord(TextCode.kill) + gameManager.kill[childEntry.GetComponent<VictoryCharacter>().playerNumber];
                             }
-                            TextOutline.UpdateOutlines(component1);
-                            TextOutline.UpdateOutlines(component2);
-                            ++num4;
-                            zero += childEntry.transform.localPosition;
+                            TextOutline.UpdateOutlines(nameText);
+                            TextOutline.UpdateOutlines(scoreText);
+                            ++rowsShown;
+                            positionSum += childEntry.transform.localPosition;
                         }
                         else
                             childEntry.gameObject.SetActive(false);
-                        ++num3;
+                        ++rowsSeen;
                     }
                 }
                 // With fewer than four rows shown, the rows move so their average x sits at 0.
-                // num4 is at least 1 here only when a row was shown, otherwise this divides by
+                // rowsShown is at least 1 here only when a row was shown, otherwise this divides by
                 // zero.
-                if (num4 < 4)
+                if (rowsShown < 4)
                 {
-                    Vector3 vector3 = zero / num4;
-                    Vector3 vector2 = new Vector3(vector3.x, 0.0f, 0.0f);
+                    Vector3 centre = positionSum / rowsShown;
+                    Vector3 shift = new Vector3(centre.x, 0.0f, 0.0f);
                     foreach (Transform childEntry in transform)
                     {
                         if (!(childEntry.gameObject.name == "press_start") && !(childEntry.gameObject == options) && childEntry.gameObject.activeSelf)
-                            childEntry.transform.localPosition -= vector2;
+                            childEntry.transform.localPosition -= shift;
                     }
                 }
                 // Paused results put all rows on row 0's line, because no ranking order applies.
