@@ -49,13 +49,13 @@ namespace Splash
 						collider.gameObject.GetComponent<ClockPlatform>().PressButton();
 					}
 					this.soundManager.PlaySound(PlayerSoundManager.PlayerSound.DASHLAND, false, 1f, SoundManager.PlayerPitch.NONE);
-					GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.landingFX);
-					gameObject.transform.position = base.transform.position;
+					GameObject landingEffect = UnityEngine.Object.Instantiate<GameObject>(this.landingFX);
+					landingEffect.transform.position = base.transform.position;
 					this.dashing = false;
 					this.skwish = true;
 					this.skwishTimer.Reset();
 					// The landing effect copy is removed after half a second.
-					Destroy(gameObject, 0.5f);
+					Destroy(landingEffect, 0.5f);
 					this.DashGroundAttack();
 				}
 			}
@@ -65,9 +65,9 @@ namespace Splash
 			{
 				if (this.dashing)
 				{
-					GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(this.landingFX);
-					gameObject2.transform.position = base.transform.position;
-					Destroy(gameObject2, 0.5f);
+					GameObject landingEffect = UnityEngine.Object.Instantiate<GameObject>(this.landingFX);
+					landingEffect.transform.position = base.transform.position;
+					Destroy(landingEffect, 0.5f);
 					this.soundManager.PlaySound(PlayerSoundManager.PlayerSound.DASHLAND, false, 1f, SoundManager.PlayerPitch.NONE);
 					this.dashing = false;
 					this.DashGroundAttack();
