@@ -27,7 +27,7 @@ namespace Splash
 			this.m_Attack = mouseWorld - base.transform.position;
 			// Signed angle of the aim vector in degrees; it is mirrored when the sprite faces
 			// left.
-			float angle = Mathf.Acos(this.m_Attack.x * 1f / Mathf.Sqrt(this.m_Attack.x * this.m_Attack.x + this.m_Attack.y * this.m_Attack.y)) / 3.14159274f * 180f;
+			float angle = Mathf.Acos(this.m_Attack.x * 1f / Mathf.Sqrt(this.m_Attack.x * this.m_Attack.x + this.m_Attack.y * this.m_Attack.y)) / Mathf.PI * 180f;
 			if (this.m_Attack.y < 0f)
 			{
 				angle = -angle;

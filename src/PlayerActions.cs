@@ -25,7 +25,7 @@ namespace Splash
 				return;
 			}
 			Vector3 vector = attack;
-			float angle = Mathf.Atan2(vector.y, vector.x) / 3.14159274f * 180f;
+			float angle = Mathf.Atan2(vector.y, vector.x) / Mathf.PI * 180f;
 			// Watering can drops three small drops at increasing speeds, about 1, 4 and 7, each
 			// with ±0.5 jitter.
 			if (gunMode == GunMode.WateringCan)
@@ -47,7 +47,7 @@ namespace Splash
 					drop.initAngle = angle;
 					drop.initSpeed = speedStep * (float)i + 1f + UnityEngine.Random.Range(-0.5f, 0.5f);
 					drop.transform.localScale = Vector3.one * 0.5f;
-					drop.transform.position = this.pChar.armController.gun.transform.position + 2f * new Vector3(this.deltaPos * Mathf.Cos(angle / 180f * 3.14159274f), this.deltaPos * Mathf.Sin(angle / 180f * 3.14159274f), 0f);
+					drop.transform.position = this.pChar.armController.gun.transform.position + 2f * new Vector3(this.deltaPos * Mathf.Cos(angle / 180f * Mathf.PI), this.deltaPos * Mathf.Sin(angle / 180f * Mathf.PI), 0f);
 					drops[i] = drop;
 				}
 				return;
@@ -114,7 +114,7 @@ namespace Splash
 			wata.gameObject.layer = LayerMask.NameToLayer(wata.layer);
 			wata.setLayer(this.pChar.playerNumber);
 			wata.initAngle = angle;
-			wata.transform.position = this.pChar.armController.gun.transform.position + positionFactor * new Vector3(this.deltaPos * Mathf.Cos(angle / 180f * 3.14159274f), this.deltaPos * Mathf.Sin(angle / 180f * 3.14159274f), 0f);
+			wata.transform.position = this.pChar.armController.gun.transform.position + positionFactor * new Vector3(this.deltaPos * Mathf.Cos(angle / 180f * Mathf.PI), this.deltaPos * Mathf.Sin(angle / 180f * Mathf.PI), 0f);
 			if (gunMode == GunMode.WaterBombGun)
 			{
 				// Bombs aimed within angleRange of straight down or up are shifted by
@@ -132,7 +132,7 @@ namespace Splash
 			else if (gunMode == GunMode.BubbleGun)
 			{
 				// Bubbles spawn at a fixed offset, ignoring positionFactor.
-				wata.transform.position = this.pChar.armController.gun.transform.position + new Vector3(this.deltaBubblePos * Mathf.Cos(angle / 180f * 3.14159274f), this.deltaBubblePos * Mathf.Sin(angle / 180f * 3.14159274f));
+				wata.transform.position = this.pChar.armController.gun.transform.position + new Vector3(this.deltaBubblePos * Mathf.Cos(angle / 180f * Mathf.PI), this.deltaBubblePos * Mathf.Sin(angle / 180f * Mathf.PI));
 			}
 		}
 
@@ -220,7 +220,7 @@ namespace Splash
 				{
 					// Asin yields NaN when its argument leaves [-1, 1]; the range check then fails
 					// and the original aim is kept.
-					aimAngle = Mathf.Asin((target.transform.position.y - base.transform.position.y + 0.5f * gravity * Mathf.Pow(flightTime, 2f)) / (shotSpeed * flightTime)) / 3.14159274f * 180f;
+					aimAngle = Mathf.Asin((target.transform.position.y - base.transform.position.y + 0.5f * gravity * Mathf.Pow(flightTime, 2f)) / (shotSpeed * flightTime)) / Mathf.PI * 180f;
 					if (aimAngle < 360f && aimAngle > -360f)
 					{
 						float armAngle = aimAngle;
@@ -241,7 +241,7 @@ namespace Splash
 				}
 				else
 				{
-					aimAngle = Mathf.Asin((target.transform.position.y + targetVelocity.y * flightTime - base.transform.position.y + 0.5f * gravity * Mathf.Pow(flightTime, 2f)) / (shotSpeed * flightTime)) / 3.14159274f * 180f;
+					aimAngle = Mathf.Asin((target.transform.position.y + targetVelocity.y * flightTime - base.transform.position.y + 0.5f * gravity * Mathf.Pow(flightTime, 2f)) / (shotSpeed * flightTime)) / Mathf.PI * 180f;
 					if (aimAngle < 360f && aimAngle > -360f)
 					{
 						float armAngle = aimAngle;
@@ -259,7 +259,7 @@ namespace Splash
 						return attack;
 					}
 				}
-				direction = new Vector3(Mathf.Cos(aimAngle * 3.14159274f / 180f), Mathf.Sin(aimAngle * 3.14159274f / 180f));
+				direction = new Vector3(Mathf.Cos(aimAngle * Mathf.PI / 180f), Mathf.Sin(aimAngle * Mathf.PI / 180f));
 				// The x component is flipped for targets on the left, since Asin only gives angles
 				// facing right.
 				if (target.transform.position.x - base.transform.position.x < 0f)

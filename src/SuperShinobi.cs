@@ -84,14 +84,14 @@ namespace Splash
 		this.shurikenLeft.GetComponent<SuperCollision>().super = this;
 		// Each shuriken spawns 13 units behind its zone's pivot along the zone axis; the left one
 		// flies along +axis, the right one along -axis, so they cross the pivot.
-		this.shurikenLeft.transform.position = new Vector3(-Mathf.Cos(this.superZoneLeft.transform.eulerAngles.z / 180f * 3.14159274f) * 13f, -Mathf.Sin(this.superZoneLeft.transform.eulerAngles.z / 180f * 3.14159274f) * 13f, 0f) + this.superZoneLeft.transform.position;
+		this.shurikenLeft.transform.position = new Vector3(-Mathf.Cos(this.superZoneLeft.transform.eulerAngles.z / 180f * Mathf.PI) * 13f, -Mathf.Sin(this.superZoneLeft.transform.eulerAngles.z / 180f * Mathf.PI) * 13f, 0f) + this.superZoneLeft.transform.position;
 		// Speed is 52 / 0.7, about 74.3 units/s, so in the flight time each one covers 52 units,
 		// the full zone span from -13 to +39 of the pivot.
-		this.shurikenLeft.GetComponent<Rigidbody2D>().velocity = new Vector2(Mathf.Cos(this.superZoneLeft.transform.eulerAngles.z / 180f * 3.14159274f), Mathf.Sin(this.superZoneLeft.transform.eulerAngles.z / 180f * 3.14159274f)) * this.shurikenVelocity / this.m_ShurikenTimer.period;
+		this.shurikenLeft.GetComponent<Rigidbody2D>().velocity = new Vector2(Mathf.Cos(this.superZoneLeft.transform.eulerAngles.z / 180f * Mathf.PI), Mathf.Sin(this.superZoneLeft.transform.eulerAngles.z / 180f * Mathf.PI)) * this.shurikenVelocity / this.m_ShurikenTimer.period;
 		this.shurikenRight = UnityEngine.Object.Instantiate<GameObject>(this.shurikenPrefab);
 		this.shurikenRight.GetComponent<SuperCollision>().super = this;
-		this.shurikenRight.transform.position = new Vector3(Mathf.Cos(this.superZoneRight.transform.eulerAngles.z / 180f * 3.14159274f) * 13f, Mathf.Sin(this.superZoneRight.transform.eulerAngles.z / 180f * 3.14159274f) * 13f, 0f) + this.superZoneRight.transform.position;
-		this.shurikenRight.GetComponent<Rigidbody2D>().velocity = new Vector2(-Mathf.Cos(this.superZoneRight.transform.eulerAngles.z / 180f * 3.14159274f), -Mathf.Sin(this.superZoneRight.transform.eulerAngles.z / 180f * 3.14159274f)) * this.shurikenVelocity / this.m_ShurikenTimer.period;
+		this.shurikenRight.transform.position = new Vector3(Mathf.Cos(this.superZoneRight.transform.eulerAngles.z / 180f * Mathf.PI) * 13f, Mathf.Sin(this.superZoneRight.transform.eulerAngles.z / 180f * Mathf.PI) * 13f, 0f) + this.superZoneRight.transform.position;
+		this.shurikenRight.GetComponent<Rigidbody2D>().velocity = new Vector2(-Mathf.Cos(this.superZoneRight.transform.eulerAngles.z / 180f * Mathf.PI), -Mathf.Sin(this.superZoneRight.transform.eulerAngles.z / 180f * Mathf.PI)) * this.shurikenVelocity / this.m_ShurikenTimer.period;
 		SoundManager.PlayOneShot(this.superShurikenEvent, base.transform.position, SoundManager.maxVolume, SoundManager.PlayerPitch.NONE, string.Empty, -1f);
 		UnityEngine.Object.Destroy(this.superZoneLeft);
 		UnityEngine.Object.Destroy(this.superZoneRight);
@@ -106,12 +106,12 @@ namespace Splash
 		{
 			if (this.superZoneLeft != null)
 			{
-				return new Vector2(Mathf.Cos(this.superZoneLeft.transform.eulerAngles.z / 180f * 3.14159274f), Mathf.Sin(this.superZoneLeft.transform.eulerAngles.z / 180f * 3.14159274f));
+				return new Vector2(Mathf.Cos(this.superZoneLeft.transform.eulerAngles.z / 180f * Mathf.PI), Mathf.Sin(this.superZoneLeft.transform.eulerAngles.z / 180f * Mathf.PI));
 			}
 		}
 		else if (this.superZoneRight != null)
 		{
-			return new Vector2(-Mathf.Cos(this.superZoneRight.transform.eulerAngles.z / 180f * 3.14159274f), -Mathf.Sin(this.superZoneRight.transform.eulerAngles.z / 180f * 3.14159274f));
+			return new Vector2(-Mathf.Cos(this.superZoneRight.transform.eulerAngles.z / 180f * Mathf.PI), -Mathf.Sin(this.superZoneRight.transform.eulerAngles.z / 180f * Mathf.PI));
 		}
 		return Vector3.zero;
 	}
@@ -125,12 +125,12 @@ namespace Splash
 		{
 			if (this.superZoneLeft != null)
 			{
-				return new Vector3(-Mathf.Cos(this.superZoneLeft.transform.eulerAngles.z / 180f * 3.14159274f) * 13f, -Mathf.Sin(this.superZoneLeft.transform.eulerAngles.z / 180f * 3.14159274f) * 13f, 0f) + this.superZoneLeft.transform.position;
+				return new Vector3(-Mathf.Cos(this.superZoneLeft.transform.eulerAngles.z / 180f * Mathf.PI) * 13f, -Mathf.Sin(this.superZoneLeft.transform.eulerAngles.z / 180f * Mathf.PI) * 13f, 0f) + this.superZoneLeft.transform.position;
 			}
 		}
 		else if (this.superZoneRight != null)
 		{
-			return new Vector3(Mathf.Cos(this.superZoneRight.transform.eulerAngles.z / 180f * 3.14159274f) * 13f, Mathf.Sin(this.superZoneRight.transform.eulerAngles.z / 180f * 3.14159274f) * 13f, 0f) + this.superZoneRight.transform.position;
+			return new Vector3(Mathf.Cos(this.superZoneRight.transform.eulerAngles.z / 180f * Mathf.PI) * 13f, Mathf.Sin(this.superZoneRight.transform.eulerAngles.z / 180f * Mathf.PI) * 13f, 0f) + this.superZoneRight.transform.position;
 		}
 		return Vector3.zero;
 	}
@@ -155,8 +155,8 @@ namespace Splash
 					// Skips self, teammates, invincible, respawning, ghost and GoldPack players.
 					if (target && target.playerNumber != this.m_PlayerNumber && !target.isInvincible() && !target.isRespawning && !target.GetComponent<GhostPlayer>().enabled && !target.playerItems.GoldPack && this.m_TeamNumber != target.teamNumber)
 					{
-						float leftRadians = this.superZoneLeft.transform.eulerAngles.z / 180f * 3.14159274f;
-						float rightRadians = this.superZoneRight.transform.eulerAngles.z / 180f * 3.14159274f;
+						float leftRadians = this.superZoneLeft.transform.eulerAngles.z / 180f * Mathf.PI;
+						float rightRadians = this.superZoneRight.transform.eulerAngles.z / 180f * Mathf.PI;
 						// Both angles are measured from the left zone's position.
 						Vector3 toTarget = target.transform.position - this.superZoneLeft.transform.position;
 						Vector3 leftAim = 10f * new Vector3(Mathf.Cos(leftRadians), Mathf.Sin(leftRadians), 0f);
