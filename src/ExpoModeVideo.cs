@@ -29,7 +29,7 @@ namespace Splash {
 			// The previous volume is stored so StopTrailer can restore it after muting.
 			previousMusicVolume = MusicManager.Instance.maxVolume;
 			MusicManager.Instance.SetVolume(0f);
-			videoPlayer = Camera.main.gameObject.AddComponent<VideoPlayer>() as VideoPlayer;
+			videoPlayer = Camera.main.gameObject.AddComponent<VideoPlayer>();
 			videoPlayer.playOnAwake = false;
 			videoPlayer.renderMode = VideoRenderMode.CameraNearPlane;
 			videoPlayer.source = VideoSource.Url;

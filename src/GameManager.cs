@@ -450,7 +450,7 @@ namespace Splash
 			couples = new GameObject[2];
             for (int i = 0; i < 2; i++)
 			{
-				couples[i] = GameObject.Instantiate(couplePrefab) as GameObject;
+				couples[i] = GameObject.Instantiate(couplePrefab);
 				couples[i].GetComponent<Couple>().chainSprite = chains[i];
 				couples[i].transform.position = spawn.transform.Find("Player"+(i+1)).position;
 			}
@@ -761,7 +761,7 @@ namespace Splash
 
 			if( gameData.itemMode != ItemMode.None && itemTime < 0)
 			{
-				Item newItem = GameObject.Instantiate(itemsPrefab[(int)itemsAvailable.random()]) as Item;
+				Item newItem = GameObject.Instantiate(itemsPrefab[(int)itemsAvailable.random()]);
 
 
 				float random = 0;

@@ -136,7 +136,7 @@ namespace Splash
                 alreadyUI = true;
             }
             else {
-                view = Instantiate(statPrefab) as PlayerUI;
+                view = Instantiate(statPrefab);
                 // Health panels are spaced 3.73 units apart from x = -7.4. Slots 3 and 4 get an
                 // extra 4.06 further down, leaving a gap in the middle.
                 view.transform.position = new Vector3(-7.4f + idx * 3.73f, 4.61f, 0);
@@ -183,7 +183,7 @@ namespace Splash
         /// </summary>        
         public void InitOutIconView(PlayerNumber playerNumber, CharaName charaName, GameData gameData) {
             int idx = (int)playerNumber - 1;           
-            outicons[idx] = Instantiate(outiconPrefab) as OutIconView;
+            outicons[idx] = Instantiate(outiconPrefab);
             if(gameData.versusMode == VersusMode.TeamVersus) {
                 // In modes not listed here the icon keeps the prefab's own playerNumber.
                 outicons[idx].playerNumber = (PlayerNumber)(idx / 2 + 1);

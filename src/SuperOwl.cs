@@ -218,7 +218,7 @@ namespace Splash
             }
             // The plumes prefab carries its own SuperOwl in FX mode; copying player and team
             // numbers keeps its hits from the owner's side.
-            GameObject plumes = Instantiate(plumesFX) as GameObject;
+            GameObject plumes = Instantiate(plumesFX);
             plumes.transform.position = transform.position;
             plumes.GetComponent<SuperOwl>().m_PlayerNumber = this.m_PlayerNumber;
             plumes.GetComponent<SuperOwl>().m_TeamNumber = this.m_TeamNumber;

@@ -47,7 +47,7 @@ namespace Splash
 
             for (int i = 0; i < roboNumber; i++)
             {
-                SentiGun senti = GameObject.Instantiate(roboSentiGun) as SentiGun;
+                SentiGun senti = GameObject.Instantiate(roboSentiGun);
                 senti.super = this;
                 // Staggers the guns evenly along one period, e.g. with 5 guns and period 1 the
                 // offsets are 0, 0.2, 0.4, 0.6, 0.8.
@@ -124,7 +124,7 @@ namespace Splash
                     angle = -angle;
 
                 canon.transform.eulerAngles = new Vector3(0, 0, angle);
-                Wata wata = GameObject.Instantiate(megaWata) as Wata;
+                Wata wata = GameObject.Instantiate(megaWata);
                 // Shots use a per-player layer name built from the player number.
                 wata.layer = "Water" + (int)m_PlayerNumber;
                 wata.isSuper = true;

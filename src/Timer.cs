@@ -15,7 +15,7 @@ namespace Splash
 		void Start ()
 		{
 			timerText = GetComponent<TextMesh>();
-			gameManager = GameObject.Find("GameManager").GetComponent<GameManager>() as GameManager;
+			gameManager = GameObject.Find("GameManager").GetComponent<GameManager>();
 			// Deactivated first; the arcade switch below can switch it back on for the listed
 			// stages.
 			if (gameManager.gameData.matchMode != MatchMode.Time) gameObject.SetActive(false);

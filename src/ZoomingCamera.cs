@@ -53,7 +53,7 @@ namespace Splash
     	{
     		GameObject gameManagerObject = GameObject.Find("GameManager");
     		if (gameManagerObject != null)
-    			gameManager = gameManagerObject.GetComponent<GameManager>() as GameManager;
+    			gameManager = gameManagerObject.GetComponent<GameManager>();
     		m_ScreenShaker = GetComponent<ScreenShaker>();
     		m_MovingCamera = GetComponent<MovingCamera>();
 
@@ -93,7 +93,7 @@ namespace Splash
     		{
     			if (GameObject.Find("GameManager") != null)
     			{
-    				gameManager = GameObject.Find("GameManager").GetComponent<GameManager>() as GameManager;
+    				gameManager = GameObject.Find("GameManager").GetComponent<GameManager>();
     				if (gameManager != null)
     				{
     					GM_OriginPos = gameManager.transform.position;
