@@ -317,7 +317,7 @@ namespace Splash
 
             canon.transform.eulerAngles = new Vector3(0, 0, rot_z);
 
-            GameObject wata = (GameObject)GameObject.Instantiate(bullets[(int)currentGunMode]);
+            GameObject wata = GameObject.Instantiate(bullets[(int)currentGunMode]);
             var wataClass = wata.GetComponent<Wata>();
             wataClass.layer = "Water" + teamNumber;
             wataClass.isLevelGimmick = true;

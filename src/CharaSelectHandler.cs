@@ -536,13 +536,13 @@ namespace Splash
                     if ((menuDataManager.gameData.gameMode == GameMode.Local
                             && ((menuDataManager.gameData.versusMode == VersusMode.FFAVersus
                                     && nmbPlayerReady >= 1
-                                    && (int)(nmbPlayerReady + aiNumber) >= 2)
+                                    && (nmbPlayerReady + aiNumber) >= 2)
                                 || (menuDataManager.gameData.versusMode == VersusMode.TeamVersus
                                     && nmbPlayerReady >= 1
-                                    && (int)(nmbPlayerReady + aiNumber) >= 4)
+                                    && (nmbPlayerReady + aiNumber) >= 4)
                                 || (menuDataManager.gameData.versusMode == VersusMode.UnlinkTeamVersus
                                     && nmbPlayerReady >= 1
-                                    && (int)(nmbPlayerReady + aiNumber) >= 2)
+                                    && (nmbPlayerReady + aiNumber) >= 2)
                                )
                         )
                         ||

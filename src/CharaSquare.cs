@@ -117,7 +117,7 @@ namespace Splash
         {
             PlayerSelect playerSelect = Instantiate(playerSelectPrefab);
             playerSelect.transform.parent = transform;
-            playerSelect.transform.position = transform.position - (Vector3)(boxBounds.extents);
+            playerSelect.transform.position = transform.position - boxBounds.extents;
             playerSelect.playerNumber = playerNumber;
             playerSelect.currentSquare = this;
             playerSelect.teamVersus = menu.menuDataManager.gameData.versusMode == VersusMode.TeamVersus;
@@ -154,7 +154,7 @@ namespace Splash
 
             for (int i = 0; i < playerSelectingChar.Count; ++ i)
             {
-                playerSelectingChar[i].transform.position = transform.position - (Vector3)(boxBounds.extents)
+                playerSelectingChar[i].transform.position = transform.position - boxBounds.extents
                     + new Vector3(i * playerSelectingChar[i].GetComponent<SpriteRenderer>().bounds.size.x, 0, 0);
             }
         }

@@ -24,7 +24,7 @@ public class CloudEnd : MonoBehaviour
 	void FixedUpdate () 
 	{
 		time += Time.deltaTime;
-		this.transform.localPosition += (Vector3)direction*speed*Time.deltaTime;
+		this.transform.localPosition += direction*speed*Time.deltaTime;
 		// Mirrored sprites (negative x scale) spin the other way, at 180° per second.
 		if(this.transform.localScale.x > 0f)
 		{

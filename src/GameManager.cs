@@ -568,7 +568,7 @@ namespace Splash
 			}
 			else if ( (int)gameData.controls[i] >= 0 )
 			{
-				pChar.joystickNumber = (ControllerNumber)gameData.controls[i];
+				pChar.joystickNumber = gameData.controls[i];
 			}
 			
 			if ( gameData.ia[i] == true )

@@ -83,7 +83,7 @@ namespace Splash
                     }
                 }
                 // Slam down
-                m_Player.killerPlayer = (PlayerNumber)block.playerNumber;
+                m_Player.killerPlayer = block.playerNumber;
                 m_Player.iceyDashed = true;
                 m_Player.iceyDashedTimer.Reset();
                 m_Player.skwish = true;
@@ -91,7 +91,7 @@ namespace Splash
                 m_Player.armController.stopLaserPrep();
                 // Slam down: drives the player down at 30 units/s.
                 m_Player.m_PlayerPhysics.SetVelocity(new Vector2(0, -30), 3);
-                m_Player.killerPlayer = (PlayerNumber)block.playerNumber;
+                m_Player.killerPlayer = block.playerNumber;
 
             }
         }

@@ -94,7 +94,7 @@ namespace Splash
                     playerAnim.armController = armController;
 
                     // Sort out the sound manager.
-                    soundManager = (PlayerSoundManager)Instantiate(playerSoundsPrefab[charaNumber]);
+                    soundManager = Instantiate(playerSoundsPrefab[charaNumber]);
                     soundManager.transform.parent = transform;
                     soundManager.transform.localPosition = Vector3.zero;
                 }
@@ -412,7 +412,7 @@ namespace Splash
 
             Wata water;
 
-            water = (Wata)Instantiate(wataPrefab);
+            water = Instantiate(wataPrefab);
 
             if (gunMode == GunMode.DoubleGun)
                 water.GetComponent<Rigidbody2D>().gravityScale = 0;

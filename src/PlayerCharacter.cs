@@ -296,7 +296,7 @@ public abstract class PlayerCharacter : Player {
         MeshRenderer spikeHelmetRenderer = playerAnim.skeletonAnim.transform.Find("SpikeHelmet").GetComponent<MeshRenderer>();
         spikeHelmetRenderer.sortingOrder += ((int)playerNumber) * totalJoyBubbleCount;
         waggle = transform.Find("Waggle").GetComponent<Spine.Unity.SkeletonAnimation>();
-        MeshRenderer waggleRenderer = ((Spine.Unity.SkeletonAnimation) waggle).GetComponent<MeshRenderer>();
+        MeshRenderer waggleRenderer = waggle.GetComponent<MeshRenderer>();
         waggleRenderer.sortingOrder += ((int)playerNumber) * totalJoyBubbleCount;
         MeshRenderer skeletonAnimRenderer = playerAnim.skeletonAnim.GetComponent<MeshRenderer>();
         skeletonAnimRenderer.sortingOrder += ((int)playerNumber) * totalJoyBubbleCount;

@@ -397,7 +397,7 @@ namespace Splash
                     break;
                 case ItemType.SENTIGUN:
                     // The new sentry joins the list before counting, so count includes it.
-                    SentiGun currentGun = (SentiGun)Instantiate(sentiGunPrefab);
+                    SentiGun currentGun = Instantiate(sentiGunPrefab);
                     currentGun.pChar = pChar;
                     int count = 0;
                     sentiGuns.Add(currentGun);

@@ -27,7 +27,7 @@ namespace Splash
             pChar = transform.parent.gameObject.GetComponent<PlayerCharacter>();
             spriteRenderer = GetComponent<SpriteRenderer>();
             int playerNumber = (int)pChar.playerNumber;
-            int teamNumber = (int)pChar.teamNumber;
+            int teamNumber = pChar.teamNumber;
             // Offsetting sorting order by ten per player keeps overlapping badges from
             // interleaving between players.
             spriteRenderer.sortingOrder += playerNumber * 10;

@@ -92,7 +92,7 @@ public class SpaceArmyCharacter : PlayerCharacter {
 		// Uses the live velocity once the shot is ready. Otherwise it rebuilds the direction from
 		// the launch angle given in degrees.
 		if(collideWata.ready && collideWata.m_Rigidbody2D != null)
-			hitDirection = (Vector2)collideWata.m_Rigidbody2D.velocity.normalized;
+			hitDirection = collideWata.m_Rigidbody2D.velocity.normalized;
 		else
 		{
 			hitDirection = (Vector2)new Vector3(collideWata.initSpeed*Mathf.Cos(collideWata.initAngle/180.0f*Mathf.PI), collideWata.initSpeed*Mathf.Sin (collideWata.initAngle/180.0f*Mathf.PI), 0.0f).normalized;

@@ -123,7 +123,7 @@ namespace Splash
                         index = Random.Range(0, 2);
                         // Index 0 or 1 maps to wind direction -1 or +1, and also selects the blow
                         // animation in sides.
-                        windDir = (int)(index * 2 - 1);
+                        windDir = index * 2 - 1;
                         // The warning sign appears on the side the wind comes from, 8 units out.
                         alert.transform.position = new Vector3(8 * -windDir, 0, 0);
                         stormInstance = SoundManager.CreateSoundInstance(stormEvent);

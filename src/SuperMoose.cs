@@ -210,7 +210,7 @@ namespace Splash {
 				m_BombTimer.Update(Time.deltaTime);
 				
 				if (m_BombTimer.Over()) {
-					BombWater bomb = (BombWater)Instantiate(m_BombWaterPrefab);
+					BombWater bomb = Instantiate(m_BombWaterPrefab);
 					bomb.playerNumber = m_PlayerNumber;
 					bomb.teamNumber = m_TeamNumber;
 					bomb.transform.position = transform.position;

@@ -45,7 +45,7 @@ namespace Splash {
 			transitionDir = originPos - transform.localPosition;
 			// Speed is set so the cursor covers the distance in exactly the 0.2-second timer
 			// period; for example, 2 units gives 10 units per second.
-			transitionSpeed = transitionDir.magnitude / (float)transitionTimer.period;
+			transitionSpeed = transitionDir.magnitude / transitionTimer.period;
 			transitionDir.Normalize();
 
 			transitionTimer.Reset ();
@@ -55,7 +55,7 @@ namespace Splash {
 			state = CursorState.TO_SQUARE;
 
 			transitionDir = position - transform.localPosition;
-			transitionSpeed = transitionDir.magnitude / (float)transitionTimer.period;
+			transitionSpeed = transitionDir.magnitude / transitionTimer.period;
 			transitionDir.Normalize();
 
 			transitionTimer.Reset ();
