@@ -24,8 +24,7 @@ namespace Splash
 			{
 				return;
 			}
-			Vector3 vector = attack;
-			float angle = Mathf.Atan2(vector.y, vector.x) / Mathf.PI * 180f;
+			float angle = Mathf.Atan2(attack.y, attack.x) / Mathf.PI * 180f;
 			// Watering can drops three small drops at increasing speeds, about 1, 4 and 7, each
 			// with ±0.5 jitter.
 			if (gunMode == GunMode.WateringCan)

@@ -359,10 +359,9 @@ namespace Splash
                             }
                             if (gameManager.gameData.matchMode == MatchMode.Time)
                             {
-                                TextMesh textMesh = scoreText;
                                 // Adds to the existing Score text. Fallen is negated for display,
                                 // which gives its size when fallen is not positive.
-                                textMesh.text = textMesh.text + SingletonScriptableObject<TextLanguages>.Instance.GetWord(TextCode.kill) + childEntry.GetComponent<VictoryCharacter>().kill + "\n" + SingletonScriptableObject<TextLanguages>.Instance.GetWord(TextCode.outs) + -childEntry.GetComponent<VictoryCharacter>().fallen;
+                                scoreText.text = scoreText.text + SingletonScriptableObject<TextLanguages>.Instance.GetWord(TextCode.kill) + childEntry.GetComponent<VictoryCharacter>().kill + "\n" + SingletonScriptableObject<TextLanguages>.Instance.GetWord(TextCode.outs) + -childEntry.GetComponent<VictoryCharacter>().fallen;
                             }
                             else if (gameManager.gameData.matchMode == MatchMode.LastStock && childEntry.GetComponent<VictoryCharacter>().rank != 0)
                             {
@@ -372,9 +371,7 @@ namespace Splash
                                 string secondsText = string.Empty + (int)(survivedTime - (int)(survivedTime / 60f) * 60f);
                                 if (secondsText.Length == 1)
                                     secondsText = "0" + secondsText;
-                                TextMesh textMesh = scoreText;
-                                string text = textMesh.text;
-                                textMesh.text = text + (SingletonScriptableObject<TextLanguages>.Instance.GetWord(TextCode.time) + ": " + minutesText + ":" + secondsText + "\n" + SingletonScriptableObject<TextLanguages>.Instance.GetWord(TextCode.kill) + gameManager.kill[childEntry.GetComponent<VictoryCharacter>().playerNumber]);
+                                scoreText.text = scoreText.text + (SingletonScriptableObject<TextLanguages>.Instance.GetWord(TextCode.time) + ": " + minutesText + ":" + secondsText + "\n" + SingletonScriptableObject<TextLanguages>.Instance.GetWord(TextCode.kill) + gameManager.kill[childEntry.GetComponent<VictoryCharacter>().playerNumber]);
                             }
                             else if (gameManager.gameData.matchMode == MatchMode.LastStock)
                             {
