@@ -83,6 +83,8 @@ namespace Splash.Tests
             Assert.Equal(new[] { "Kittymanjaro", "NewMenu", "SerengHooty", "NewMenu" }, Game.Scenes(output)[^4..]);
             string tally = output.Substring(output.LastIndexOf("[scene] NewMenu", StringComparison.Ordinal));
             Assert.True(Game.Lines(tally, "[text] ScoreFX(Clone): +30").Length > 10);
+            // One 30-point tick a target: the count stops at zero.
+            Assert.Equal("[text] ArcadeScreen/TargetCount/Text: X 00000000", Game.Lines(tally, "[text] ArcadeScreen/TargetCount/Text")[^1]);
         }
 
         [Fact]
