@@ -450,7 +450,7 @@ namespace Splash
 			couples = new GameObject[2];
             for (int i = 0; i < 2; i++)
 			{
-				couples[i] = GameObject.Instantiate(couplePrefab) as GameObject;
+				couples[i] = GameObject.Instantiate(couplePrefab);
 				couples[i].GetComponent<Couple>().chainSprite = chains[i];
 				couples[i].transform.position = spawn.transform.Find("Player"+(i+1)).position;
 			}
@@ -568,7 +568,7 @@ namespace Splash
 			}
 			else if ( (int)gameData.controls[i] >= 0 )
 			{
-				pChar.joystickNumber = (ControllerNumber)gameData.controls[i];
+				pChar.joystickNumber = gameData.controls[i];
 			}
 			
 			if ( gameData.ia[i] == true )
@@ -761,7 +761,7 @@ namespace Splash
 
 			if( gameData.itemMode != ItemMode.None && itemTime < 0)
 			{
-				Item newItem = GameObject.Instantiate(itemsPrefab[(int)itemsAvailable.random()]) as Item;
+				Item newItem = GameObject.Instantiate(itemsPrefab[(int)itemsAvailable.random()]);
 
 
 				float random = 0;
@@ -1429,7 +1429,7 @@ namespace Splash
 						
                         if (gameData.cloudMode)
                         {
-                            players[(int)playerNumber - 1].GetComponent<PlayerCharacter>().respawnPosition = (spawn.transform.Find("Player" + playerNumber).position + new Vector3(0, 1f, 0));
+                            players[(int)playerNumber - 1].GetComponent<PlayerCharacter>().respawnPosition = (spawn.transform.Find("Player" + (int)playerNumber).position + new Vector3(0, 1f, 0));
 						if ( players[(int)playerNumber-1].GetComponent<PlayerCharacter>().respawnPosition.y < 2 )
 						{
 							players[(int)playerNumber-1].GetComponent<PlayerCharacter>().respawnPosition = 

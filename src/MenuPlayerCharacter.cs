@@ -94,7 +94,7 @@ namespace Splash
                     playerAnim.armController = armController;
 
                     // Sort out the sound manager.
-                    soundManager = (PlayerSoundManager)Instantiate(playerSoundsPrefab[charaNumber]);
+                    soundManager = Instantiate(playerSoundsPrefab[charaNumber]);
                     soundManager.transform.parent = transform;
                     soundManager.transform.localPosition = Vector3.zero;
                 }
@@ -139,8 +139,8 @@ namespace Splash
 
 
                 MeshRenderer sRenderer = playerAnim.skeletonAnim.GetComponent<MeshRenderer>();
-                // Adds on top of the order set in Init, so player 2 ends at 40 here, not 20.
-                sRenderer.sortingOrder += (int)playerNumber * 10;
+                // Matches the order set in Init, so player 2 stays at 20 here.
+                sRenderer.sortingOrder = (int)playerNumber * 10;
 
                 m_Trail = playerAnim.skeletonAnim.transform.GetComponent<TrailRenderer>();
                 // One below the skeleton's base band so the trail draws just behind the player,
@@ -412,7 +412,7 @@ namespace Splash
 
             Wata water;
 
-            water = (Wata)Instantiate(wataPrefab);
+            water = Instantiate(wataPrefab);
 
             if (gunMode == GunMode.DoubleGun)
                 water.GetComponent<Rigidbody2D>().gravityScale = 0;

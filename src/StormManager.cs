@@ -123,7 +123,7 @@ namespace Splash
                         index = Random.Range(0, 2);
                         // Index 0 or 1 maps to wind direction -1 or +1, and also selects the blow
                         // animation in sides.
-                        windDir = (int)(index * 2 - 1);
+                        windDir = index * 2 - 1;
                         // The warning sign appears on the side the wind comes from, 8 units out.
                         alert.transform.position = new Vector3(8 * -windDir, 0, 0);
                         stormInstance = SoundManager.CreateSoundInstance(stormEvent);
@@ -133,7 +133,6 @@ namespace Splash
                         // Release after start lets FMOD free the instance once it has stopped; the
                         // handle is still used below to stop it.
                         stormInstance.release();
-                        SoundManager.PlayOneShot(stormEvent, new Vector3(-windDir, 0, 0), SoundManager.maxVolume, SoundManager.PlayerPitch.NONE, string.Empty, -1);
 
                     }
 
@@ -192,6 +191,7 @@ namespace Splash
                     // reports done.
                     if(wataDropTimer.Over())
                     {
+                        wataDropTimer.Reset();
                         WataEffect fx = Instantiate(waterParticulePrefab);
                         fx.transform.position = new Vector3(9.6f * -windDir, Random.Range(-5.4f, 5.4f), 0);
                         // Gives -180 for leftward wind and 0 for rightward.
