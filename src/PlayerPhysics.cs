@@ -173,12 +173,7 @@ namespace Splash
                 {
                     newForce = newForce.normalized * newCap;
                 }
-                if (priority > forcePriority)
-                {
-                    totalForce = Vector2.zero;
-                }
-                totalForce += (new Vector2(newForce.x * direction.x, newForce.y * direction.y));
-                forcePriority = priority;
+                AddForce(new Vector2(newForce.x * direction.x, newForce.y * direction.y), priority);
             }
         }
 
