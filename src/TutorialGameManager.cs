@@ -102,52 +102,36 @@ namespace Splash {
 			return value;
 		}
 
-		int CountMovedPlayer () {
+		/// <summary>
+		/// Counts the set flags whose player is still in play, so the flag of a player who
+		/// cancelled their character does not count.
+		/// </summary>
+		int CountLivePlayers (bool [] done) {
 			int value = 0;
 
-			for (int i = 0; i < playerMovedValue.Length; i++) {
-				if (playerMovedValue [i] && players [i] != null && players [i].GetComponent<PlayerCharacter> () != null) {
+			for (int i = 0; i < done.Length; i++) {
+				if (done [i] && players [i] != null && players [i].GetComponent<PlayerCharacter> () != null) {
 					value++;
 				}
 			}
 
 			return value;
+		}
+
+		int CountMovedPlayer () {
+			return CountLivePlayers (playerMovedValue);
 		}
 
 		int CountShootPlayer () {
-			int value = 0;
-
-			for (int i = 0; i < playerShootValue.Length; i++) {
-				if (playerShootValue [i] && players [i] != null && players [i].GetComponent<PlayerCharacter> () != null) {
-					value++;
-				}
-			}
-
-			return value;
+			return CountLivePlayers (playerShootValue);
 		}
 
 		int CountJetpackPlayer () {
-			int value = 0;
-
-			for (int i = 0; i < playerJetpackValue.Length; i++) {
-				if (playerJetpackValue [i] && players [i] != null && players [i].GetComponent<PlayerCharacter> () != null) {
-					value++;
-				}
-			}
-
-			return value;
+			return CountLivePlayers (playerJetpackValue);
 		}
 
 		int CountStompPlayer () {
-			int value = 0;
-
-			for (int i = 0; i < playerStompValue.Length; i++) {
-				if (playerStompValue [i] && players [i] != null && players [i].GetComponent<PlayerCharacter> () != null) {
-					value++;
-				}
-			}
-
-			return value;
+			return CountLivePlayers (playerStompValue);
 		}
 
 		/// <summary>
