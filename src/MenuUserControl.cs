@@ -312,16 +312,6 @@ namespace Splash
                         AchievementSystem.Instance.ActivateAchievement(GlobalAchievement.RANDMAN);
                     }
                     break;
-                // No named state reaches here; konamiTimer expiry is handled before the switch.
-                default:
-                    konamiTimer.Update(Time.deltaTime);
-                    if (konamiTimer.Over() && konamiState != KonamiState.SELECTED)
-                    {
-                        wasDown = false;
-                        isKonaming = false;
-                        konamiState = KonamiState.DEFAULT;
-                    }
-                    break;
             }
         }
 
