@@ -89,9 +89,9 @@ namespace Splash {
                         // Fireballs come up under the other scale: a low left scale (index 0)
                         // fires from the right one.
                         if (i == 0) {
-                            left = false;
-                        } else {
                             left = true;
+                        } else {
+                            left = false;
                         }
                     }
                 }

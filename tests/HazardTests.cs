@@ -59,7 +59,8 @@ namespace Splash.Tests
             Assert.NotEqual(UnityEngine.Vector3.zero, UnityEngine.GameObject.Find("MovingBackground").transform.localPosition);
         }
 
-        // P2 walks off the right pan, and P1's weight sinks the left one; the head fires only with HAZARDS on.
+        // P2 walks off the right pan, and P1's weight sinks the left one; the head fires only with HAZARDS on,
+        // and its fireballs come up under the other pan.
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
@@ -68,7 +69,9 @@ namespace Splash.Tests
             LuchaManager lucha = (LuchaManager)Play(6, hazards);
             More("P2.LeftStickLeft 40\nwait 400\n");
             Assert.True(lucha.minLeft < lucha.minLimit);
-            Assert.Equal(hazards, UnityEngine.Object.FindObjectsOfType<Fireball>().Length > 0);
+            Fireball[] fireballs = UnityEngine.Object.FindObjectsOfType<Fireball>();
+            Assert.Equal(hazards, fireballs.Length > 0);
+            Assert.All(fireballs, f => Assert.True(f.transform.position.x > 0f));
         }
 
         // P3 jetpacks up beside the slot platform and over it, and air-stomps it; then stomps it
