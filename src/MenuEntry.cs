@@ -60,8 +60,8 @@ namespace Splash
 				// Places the button 0.2 left and 0.2 up from the shadow, then gives the shadow the
 				// same local offset, so the shadow keeps its world spot. The gap grows from
 				// UnSelect's 0.1 to 0.2.
-				transform.position = shadowRenderer.transform.position - new Vector3(0.2f, -0.2f, 0f);
 				if (shadowRenderer != null) {
+					transform.position = shadowRenderer.transform.position - new Vector3(0.2f, -0.2f, 0f);
 					shadowRenderer.transform.localPosition = new Vector3 (0.2f, -0.2f, 0f);
 				}
 			}
@@ -75,8 +75,8 @@ namespace Splash
 				menuEntryRenderer.sprite = unselectedSprite;
 			}
 			if (move) {
-				transform.position = shadowRenderer.transform.position - new Vector3(0.1f, -0.1f, 0f);
 				if (shadowRenderer != null) {
+					transform.position = shadowRenderer.transform.position - new Vector3(0.1f, -0.1f, 0f);
 					shadowRenderer.transform.localPosition = new Vector3 (0.1f, -0.1f, 0f);
 				}
 			}
