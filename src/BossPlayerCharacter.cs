@@ -20,10 +20,10 @@ namespace Splash {
                 if (superNmb < 0) {
                     superNmb = 0;
                 }
-                // Fill is boss damage scaled to 2.2 bars, minus the supers already used. For
-                // example, life 50 gives 1.1. After one super that leaves 0.1. With no supers used
-                // it is capped at 1.
-                float currentSuperFill = 1 - bossLifebar.currentLife / 100;
+                // Fill is the share of the boss's life lost, scaled to 2.2 bars, minus the supers
+                // already used. For example, half the life left gives 1.1. After one super that
+                // leaves 0.1. With no supers used it is capped at 1.
+                float currentSuperFill = 1 - bossLifebar.currentLife / bossLifebar.totalLife;
                 currentSuperFill *= totalSuperNmb;
                 if(currentSuperFill - superNmb < 1) {
                     currentSuperFill -= superNmb;
