@@ -16,12 +16,10 @@ namespace Splash
         
         // Update is called once per frame
         void Update () {
-            // foot counts the ground colliders touched, clamped to 0..1, so overlapping platforms
-            // still read as grounded.
+            // foot counts the ground colliders touched, kept from going below 0, so a foot on two
+            // overlapping platforms still reads as grounded after it leaves one of them.
             if (foot < 0)
                 foot = 0;
-            if (foot > 1)
-                foot = 1;
             // Stop standing on a head once its owner leaves the ground.
             if (m_Player.onTopOf != null && !m_Player.onTopOf.m_Player.grounded) {
                 m_Player.onTopOf = null;

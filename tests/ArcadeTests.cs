@@ -108,6 +108,12 @@ namespace Splash.Tests
             Assert.Contains("[text] ArcadeScreen/RemainingTime: TIME: 1:", tally);
             Assert.Contains("[text] ScoreFX(Clone): +10", tally);
 
+            // On the last platform, which the floor meets edge to edge, P1 still stands once its foot leaves the floor.
+            Game.RunHere("TitleScreen", LadderUntil("MECHANICA_CORRIDOR") + "P1.Action1\nwait 276\nP1.LeftStickRight 1680\n");
+            PlayerCharacter p1 = Array.Find(UnityEngine.Object.FindObjectsOfType<PlayerCharacter>(), p => p.playerNumber == PlayerNumber.P1);
+            Assert.Equal("LastPlatform", p1.platform.name);
+            Assert.True(p1.grounded);
+
             output = Game.Run("TitleScreen", LadderUntil("MECHANICA_CORRIDOR") + "P1.Action1\nwait 6600\n");
             tally = output.Substring(output.LastIndexOf("[scene] NewMenu", StringComparison.Ordinal));
             Assert.Equal("MechanicaCorridor", Game.Scenes(output)[^2]);
